@@ -1,0 +1,20 @@
+namespace GalacticGateways
+{
+	using UnityEngine;
+
+	/// <summary>
+	/// Has no behaviour; both methods are empty.
+	/// </summary>
+	public class nebulaTextureLoader : MonoBehaviour {
+
+		// Use this for initialization
+		void Start () {
+		
+		}
+	
+		// Update is called once per frame
+		void Update () {
+		
+		}
+	}
+}
