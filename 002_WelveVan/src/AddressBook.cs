@@ -1,5 +1,4 @@
 using UnityEngine;
-using SimpleJSON;
 
 #pragma warning disable 0219
 #pragma warning disable 0414

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using TALNETRO;
 
 /// <summary>
 /// Shows the active booster's sprite, multiplier and particle colour, or the character's idle

@@ -7,6 +7,7 @@ using Newtonsoft.Json;
 using SmartLocalization;
 
 using LanlaTix;
+using TALNETRO;
 
 public static class Constants
 {

@@ -1,6 +1,4 @@
-using JNCommon;
 using LanlaTix;
-using NAT.JSON;
 using UnityEngine;
 using TALNETRO;
 

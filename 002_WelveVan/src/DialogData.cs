@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-using SimpleJSON;
 using SmartLocalization;
 
 #pragma warning disable 0219
@@ -301,7 +300,7 @@ public class DialogInfo
 	/// Fills {0}, {1}, ... in order and stops at the first placeholder missing from str. The
 	/// parameters already used are then removed from the front, so the next text starts again at
 	/// {0]. Example: params [a,b,c] with "{0} {1}" stops at i=2 and leaves [c]. If every parameter
-	/// is used, the list is left unchanged.
+	/// is used, the list is emptied.
 	/// </summary>
 	private string GetNewString(string str, ref List<string> strParams)
 	{
@@ -311,16 +310,12 @@ public class DialogInfo
 			if (result.IndexOf(parsedStr) != -1) {
 				result = result.Replace(parsedStr, strParams[i]); 
 			} else {
-				if (i < strParams.Count) {
-					strParams.RemoveRange(0, i);
-				} else {
-					strParams.Clear();
-				}
-			
-				break;
+				strParams.RemoveRange(0, i);
+				return result;
 			}
 		}
 		
+		strParams.Clear();
 		return result;
 	}
 }

@@ -1,6 +1,9 @@
 using UnityEngine;
 using TALNETRO;
 
+namespace TALNETRO
+{
+
 /// <summary>
 /// Holds one value only as an encrypted string; the type given at construction decides how the
 /// setter parses input and which getter fits.
@@ -96,4 +99,5 @@ public enum ENCRYPTTYPE
 	INT = 3,
 	STRING = 4,
 	LONG = 5
+}
 }

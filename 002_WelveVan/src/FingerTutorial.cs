@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using System;
 using Newtonsoft.Json;
+using TALNETRO;
 
 [RequireComponent(typeof(CanvasGroup))]
 public class FingerTutorial : MonoBehaviour

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Analytics;
 using TALNETRO;
-using DG.Tweening;
 using System.Collections.Generic;
 
 /*

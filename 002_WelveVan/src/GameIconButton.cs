@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System;
+using TALNETRO;
 
 /// <summary>
 /// One icon on the ring. It starts locked and is unlocked once the player level reaches

@@ -7,7 +7,7 @@ public static class Helper {
     public static bool IsV2LineIntersection(Vector2 p11, Vector2 p12, Vector2 p21, Vector2 p22, ref Vector2 intersection) {
 
         float xdiff10 = p12.x - p11.x;
-        float xdiff32 = p22.x - p21.x;
+        float xdiff32 = p21.x - p22.x;
         float x0, x1;
 
         // Orders the first segment's x extent so that x0 <= x1 for the bounding-box rejection

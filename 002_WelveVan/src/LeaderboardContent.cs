@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using Newtonsoft.Json;
 using LanlaTix;
+using TALNETRO;
 
 /// <summary>
 /// Sizes and scrolls a vertical list of leaderboard rows and tracks which row belongs to the

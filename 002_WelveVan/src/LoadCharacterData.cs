@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using UnityEngine.UI;
+using TALNETRO;
 
 public class LoadCharacterData : MonoBehaviour 
 {

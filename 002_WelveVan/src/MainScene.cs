@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using TALNETRO;
 
 /// <summary>
 /// Login scene: restores a saved session from PlayerPrefs, online or offline, gates non-guest users

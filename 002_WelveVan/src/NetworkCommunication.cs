@@ -5,10 +5,11 @@ using Newtonsoft.Json;
 
 using System.IO.Compression;
 using System.Net.NetworkInformation;
+using TALNETRO;
 
 public class NetworkCommunication
 {
-    public static readonly string _currenServer = "https://rest.gameserver.example";
+    public static readonly string _currenServer = Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "https://rest.gameserver.example";
 
     private const string SUFFIX = "_";
     public const string MD5_SALT = "MD5_SALT_PLACEHOLDER";
@@ -442,6 +443,17 @@ public class NetworkCommunication
     {
         _customCallback = callback;
         TALNETRO.TimeManager.Instance.StartPing(ConnectionCallbackCustom, timeout, "8.8.8.8");
+    }
+
+    public void CheckConnectionWithCallbackAndReturn(Action<bool> callback, float timeout = 1f)
+    {
+        CheckConnectionWithCallback(() =>
+        {
+            if (callback != null)
+            {
+                callback(_isOnline);
+            }
+        }, timeout);
     }
 
     public void CheckConnection()

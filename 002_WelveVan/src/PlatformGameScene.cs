@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using TALNETRO;
 
 /// <summary>
 /// Game scene: builds tutorial, challenge, tutorial bar and title overlays under MidgroundCanvas,

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using DG.Tweening;
 using UnityEngine.Analytics;
+using TALNETRO;
 
 /// <summary>
 /// Each value is stored in the saved list as its integer, so existing entries must keep their

@@ -1,11 +1,11 @@
 using UnityEngine;
-using DG.Tweening;
 using System;
 using System.Collections.Generic;
 using System.Collections;
 using LanlaTix;
 using SmartLocalization;
 using UnityEngine.Analytics;
+using TALNETRO;
 
 public class PlatformPanelManager : MonoBehaviour {
 
@@ -462,7 +462,7 @@ public class PlatformPanelManager : MonoBehaviour {
     }
 
     public void CheckFirstTimeTutorial() {
-        if (_currentscene == SCENE.GAME && _gameScene != null) {
+        if (_currentscene == SCENE.MAIN) {
             _scene.CheckFirstTimeTutorial();
         } else {
             SwitchScene(SCENE.MAIN);

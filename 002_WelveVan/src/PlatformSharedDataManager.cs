@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System;
 using System.IO;
 using LanlaTix;
+using TALNETRO;
 
 public class PlatformSharedDataManager : MonoBehaviour
 {

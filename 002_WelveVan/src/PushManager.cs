@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using SmartLocalization;
+using TALNETRO;
 
 /// <summary>
 /// Persists across scene loads, asks once for notification permission, registers for Android push

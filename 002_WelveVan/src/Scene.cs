@@ -1,6 +1,9 @@
 using System;
 using UnityEngine;
 
+namespace TALNETRO
+{
+
 /// <summary>
 /// Base for scenes: subscribes to network events while enabled and relays restart, pause, start and
 /// quit to static listeners.
@@ -130,4 +133,5 @@ public abstract class Scene : MonoBehaviour
 			}
 		}
 	}
+}
 }

@@ -3,12 +3,14 @@ using System.Collections;
 using System.Collections.Generic;
 using SmartLocalization;
 using System;
-using DATA;
 using TALNETRO;
 using Facebook.Unity;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using UnityEngine.Analytics;
+
+namespace TALNETRO
+{
 
 public class SceneManager : MonoBehaviour
 {
@@ -102,7 +104,7 @@ public class SceneManager : MonoBehaviour
         get
         {
             if(_currentscene == SCENE.GAME)
-                return ((GameScene)_scene).helpData;
+                return ((PlatformGameScene)_scene).helpData;
             return string.Empty;
         }
     }
@@ -124,7 +126,7 @@ public class SceneManager : MonoBehaviour
         {
             if (_currentscene == SCENE.GAME)
             {
-                _maxTutorialStep = ((GameScene)_scene).maxHelpStep;
+                _maxTutorialStep = ((PlatformGameScene)_scene).maxHelpStep;
             }
             else
             {
@@ -154,6 +156,9 @@ public class SceneManager : MonoBehaviour
 
     public bool isShowChallenge { get { return _isShowChallenge; } }
     public bool isShowTutBar { get { return _isShowTutBar; } set { _isShowTutBar = value; } }
+
+    // Set by a mini-game when its round has ended; cleared when a round starts again.
+    public bool GameIsAlreadyOver { get; set; }
 
     public bool IsSlot
     {
@@ -397,7 +402,7 @@ public class SceneManager : MonoBehaviour
             // units: 7.5% of the width and 5% of the height.
             position.x += 0.075f;
             position.y -= 0.05f;
-            ((GameScene)_scene).ShowTutorialAtLocation(position, _tutorialStep);
+            ((PlatformGameScene)_scene).ShowTutorialAtLocation(position, _tutorialStep);
         }
     }
 
@@ -415,7 +420,7 @@ public class SceneManager : MonoBehaviour
                 }
             }else
             {
-                ((GameScene)_scene).ShowTutorial(_tutorialStep);
+                ((PlatformGameScene)_scene).ShowTutorial(_tutorialStep);
             }
         }
     }
@@ -430,7 +435,7 @@ public class SceneManager : MonoBehaviour
         {
             yield return new WaitForEndOfFrame();
         }
-        ((GameScene)_scene).ShowTutorial(_tutorialStep);
+        ((PlatformGameScene)_scene).ShowTutorial(_tutorialStep);
     }
 
     public void ShowInGameChallenge()
@@ -440,7 +445,7 @@ public class SceneManager : MonoBehaviour
             _isShowChallenge = true;
             _tutorialStep = 0;
             Pause(false);
-            ((GameScene)_scene).ShowChallenge();
+            ((PlatformGameScene)_scene).ShowChallenge();
         }
     }
 
@@ -461,7 +466,7 @@ public class SceneManager : MonoBehaviour
             _isShowTutBar = true;
             _isShowChallenge = true;
             Pause(false);
-            ((GameScene)_scene).ShowTutorialBar();
+            ((PlatformGameScene)_scene).ShowTutorialBar();
         }
     }
 
@@ -484,7 +489,7 @@ public class SceneManager : MonoBehaviour
     {
         if(_currentscene == SCENE.GAME)
         {
-            return ((GameScene)_scene).IsTutorialReady;
+            return ((PlatformGameScene)_scene).IsTutorialReady;
         }
         return false;
     }
@@ -603,6 +608,7 @@ public class SceneManager : MonoBehaviour
     public void Restart()
     {
 		_tutorialStep = 0;
+        GameIsAlreadyOver = false;
         _scene.CallRestartGame();
     }
 
@@ -632,6 +638,12 @@ public class SceneManager : MonoBehaviour
             ForegroundManager.Instance.ingameUI.gameObject.SetActive(true);
         }
         _scene.ResumeGame();
+    }
+
+    // The mini-games pass their score too; it is read back from the queue like any other.
+    public void GameOver(EncryptedGameVariable score, string scoreEvent)
+    {
+        GameOver(scoreEvent);
     }
 
     public void GameOver(string scoreEvent)
@@ -752,7 +764,7 @@ public class SceneManager : MonoBehaviour
                 // removes this handler first, so it runs once per game over.
                 ShowEndGamePopup.onPopupClosed += CallLeaderboard;
 
-                Gameover gameover = ((GameScene)_scene).gameoverPanel;
+                Gameover gameover = ((PlatformGameScene)_scene).gameoverPanel;
                 if (gameover != null)
                 {
                     int challengeNumNextLevel = GetChallengeNum();
@@ -801,12 +813,12 @@ public class SceneManager : MonoBehaviour
     {
         if (PlayerProfile.Name != null && PlayerProfile.Name != string.Empty)
         {
-            ((GameScene)_scene).gameoverPanel.CallLeaderBoard();
-            ((GameScene)_scene).gameoverPanel.UpdateBestScore();
+            ((PlatformGameScene)_scene).gameoverPanel.CallLeaderBoard();
+            ((PlatformGameScene)_scene).gameoverPanel.UpdateBestScore();
         }
         else
         {
-            ((GameScene)_scene).gameoverPanel.OnLeaderFailed();
+            ((PlatformGameScene)_scene).gameoverPanel.OnLeaderFailed();
         }
     }
 
@@ -1091,6 +1103,7 @@ public class SceneManager : MonoBehaviour
             }
         }
         _tutorialStep = 0;
+        GameIsAlreadyOver = false;
         SwitchScene(toScene);
     }
 
@@ -1478,7 +1491,7 @@ public class SceneManager : MonoBehaviour
                 // Reaching full progress switches to the second stage and creates the GameScene;
                 // from here the bar starts at 0.91 and moves only by the counted steps below.
                 _percent = 0.91f;
-                _scene = gameObject.AddComponent<GameScene>();
+                _scene = gameObject.AddComponent<PlatformGameScene>();
             }
             else if (AssetBundleManager.LoaderProgress > 0f)
             {
@@ -1597,4 +1610,5 @@ public class SceneManager : MonoBehaviour
     }
 
 
+}
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using TALNETRO;
 
 [RequireComponent(typeof(Animator))]
 public class ScoreBoard : MonoBehaviour

@@ -27,8 +27,8 @@ public class SquishSquash : MonoBehaviour {
 
 		_animationTime += Time.deltaTime;
 
-		float newScaleX = _scaleFrames[_animframe-1].x + ((_animationTime-_timeFrames[_animframe-1])/_timeFrames[_animframe])*(_scaleFrames[_animframe].x-_scaleFrames[_animframe-1].x);
-		float newScaleY = _scaleFrames[_animframe-1].y + ((_animationTime-_timeFrames[_animframe-1])/_timeFrames[_animframe])*(_scaleFrames[_animframe].y-_scaleFrames[_animframe-1].y);
+		float newScaleX = _scaleFrames[_animframe-1].x + ((_animationTime-_timeFrames[_animframe-1])/(_timeFrames[_animframe]-_timeFrames[_animframe-1]))*(_scaleFrames[_animframe].x-_scaleFrames[_animframe-1].x);
+		float newScaleY = _scaleFrames[_animframe-1].y + ((_animationTime-_timeFrames[_animframe-1])/(_timeFrames[_animframe]-_timeFrames[_animframe-1]))*(_scaleFrames[_animframe].y-_scaleFrames[_animframe-1].y);
 
 		if(_animationTime > _timeFrames[_animframe])
 		{

@@ -1029,7 +1029,7 @@ public class StripBtnOnline : MonoBehaviour
 
 	public void RetryDraw()
 	{
-		NetworkCommunication.Instance.GetWinners();
+		NetworkCommunication.Instance.GetWinners(1);
 	}
 
 	public void ReduceTicket(float percent)

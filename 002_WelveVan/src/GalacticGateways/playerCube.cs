@@ -1,6 +1,5 @@
 using UnityEngine;
 using TALNETRO;
-using DG.Tweening;
 
 namespace GalacticGateways {
 /// <summary>

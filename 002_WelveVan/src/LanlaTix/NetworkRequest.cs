@@ -450,7 +450,7 @@ namespace LanlaTix
 			{
 				NetworkCommunication.Instance.isSessionExpired = true;
 
-                if (ExclusiveConstants.SINGLE_GAME_PLATFORM)
+                if (Constants.SINGLE_GAME_PLATFORM)
                 {
                     if (PlatformPanelManager.Instance.currentScene == SCENE.LOGIN)
                     {

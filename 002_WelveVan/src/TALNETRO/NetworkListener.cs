@@ -115,7 +115,7 @@ namespace TALNETRO
         private void UpdateStatus(bool isConnect)
 		{
 			var onCorrectPanel = false;
-			if (ExclusiveConstants.SINGLE_GAME_PLATFORM)
+			if (Constants.SINGLE_GAME_PLATFORM)
 			{
 				// Indicators change only on the main or world scene or in a game. Elsewhere the
 				// status is stored but nothing is shown.

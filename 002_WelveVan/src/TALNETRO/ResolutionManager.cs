@@ -190,7 +190,7 @@ namespace TALNETRO {
             }
 
             // If the minigame uses vertical bars and we're on a large screen, we'll need vertical bars to support them.
-            if (ExclusiveConstants.SINGLE_GAME_PLATFORM && 
+            if (Constants.SINGLE_GAME_PLATFORM && 
                 MiniGameProperties.Instance.UseVerticalBars() && 
                 LongerThanReference()) {
                 return true;

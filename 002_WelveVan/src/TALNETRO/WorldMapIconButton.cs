@@ -90,8 +90,8 @@ namespace TALNETRO
 			{
 				// Polls every frame. The flag it waits on depends on single-game platform mode,
 				// and the loop never ends if that flag stays false.
-				while ((ExclusiveConstants.SINGLE_GAME_PLATFORM && PlatformPanelManager.Instance.isSetChallenge == false) 
-				       || ( !ExclusiveConstants.SINGLE_GAME_PLATFORM && SceneManager.Instance.isSetChallenge == false))
+				while ((Constants.SINGLE_GAME_PLATFORM && PlatformPanelManager.Instance.isSetChallenge == false) 
+				       || ( !Constants.SINGLE_GAME_PLATFORM && SceneManager.Instance.isSetChallenge == false))
 				{
 					yield return new WaitForEndOfFrame();
 				}

@@ -1,10 +1,5 @@
 using UnityEngine;
 using TALNETRO;
-using TALNETRO.Scoring;
-using TALNETRO.UI;
-using TALNETRO.Audio;
-using TALNETRO.Analytics;
-using TALNETRO.Localization;
 using DB;
 
 

@@ -1,0 +1,51 @@
+// Stands in for the Kiip rewards SDK: no moment is ever saved, so saveMoment answers at once with onSaveMomentFinishedEvent(false).
+using System;
+
+public static class Kiip
+{
+	public static event Action<string> sessionFailedToStartEvent;
+	public static event Action sessionStartedEvent;
+	public static event Action<string> onSaveMomentFailedEvent;
+	public static event Action<bool> onSaveMomentFinishedEvent;
+	public static event Action<Content> onContentEvent;
+	public static event Action onShowNotificationEvent;
+	public static event Action onClickNotificationEvent;
+	public static event Action onDismissNotificationEvent;
+	public static event Action onShowModalEvent;
+	public static event Action onDismissModalEvent;
+	public static event Action onShowPoptartEvent;
+	public static event Action onDismissPoptartEvent;
+	public static event Action onVideoShowEvent;
+	public static event Action onVideoDismissEvent;
+
+	/// <summary>
+	/// Saves no moment: tells the listeners at once that no reward came, so every caller takes its no-reward path.
+	/// </summary>
+	public static void saveMoment(string momentId)
+	{
+		if (onSaveMomentFinishedEvent != null)
+		{
+			onSaveMomentFinishedEvent(false);
+		}
+	}
+
+	/// <summary>
+	/// There is never a poptart to show.
+	/// </summary>
+	public static void showPoptart()
+	{
+	}
+
+	public class Content
+	{
+		public string momentId;
+		public int quantity;
+		public string transactionId;
+		public string signature;
+
+		public override string ToString()
+		{
+			return string.Format("momentId: {0}, quantity: {1}, transactionId: {2}, signature: {3}", momentId, quantity, transactionId, signature);
+		}
+	}
+}

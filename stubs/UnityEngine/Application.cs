@@ -1,0 +1,96 @@
+// Stand-in for the Unity engine: Application, Screen, SystemInfo, Handheld, Network and their enums.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+	public enum DeviceType { Unknown = 0, Handheld = 1, Console = 2, Desktop = 3 }
+	public enum AndroidActivityIndicatorStyle { DontShow = -1, Large = 0, InversedLarge = 1, Small = 2, InversedSmall = 3 }
+
+	public static class Application
+	{
+		static string s_persistentDataPath;
+
+		/// <summary>A temp folder unless the host/tests set one.</summary>
+		public static string persistentDataPath
+		{
+			get
+			{
+				if (s_persistentDataPath == null)
+				{
+					s_persistentDataPath = Path.Combine(Path.GetTempPath(), "standin-unity-" + Environment.ProcessId);
+					Directory.CreateDirectory(s_persistentDataPath);
+				}
+				return s_persistentDataPath;
+			}
+			set { s_persistentDataPath = value; }
+		}
+		public static bool isPlaying => true;
+		public static bool isEditor => false;
+		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
+		public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
+		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+		public static string version { get; set; } = "1.0";
+		public static int targetFrameRate { get; set; } = -1;
+		public static bool runInBackground { get; set; }
+		public static string loadedLevelName { get; internal set; } = "";
+
+		public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
+		public static void Quit()
+		{
+			StandInPlayer.QuitRequested = true;
+			StandInPlayer.Quit();
+		}
+		public static AsyncOperation LoadLevelAsync(string levelName)
+		{
+			StandInPlayer.UnloadScene();
+			loadedLevelName = levelName;
+			return new AsyncOperation();
+		}
+
+		internal static void ResetAll()
+		{
+			platform = RuntimePlatform.Android;
+			internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			targetFrameRate = -1;
+			runInBackground = false;
+			loadedLevelName = "";
+		}
+	}
+
+	public static class Screen
+	{
+		public static int width { get; set; } = 1080;
+		public static int height { get; set; } = 1920;
+		public static float dpi { get; set; } = 440;
+		public static int sleepTimeout { get; set; }
+		public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; }
+		internal static void ResetAll() { width = 1080; height = 1920; dpi = 440; }
+	}
+
+	public static class SystemInfo
+	{
+		public static string deviceUniqueIdentifier { get; set; } = "standin-device-0001";
+		public static DeviceType deviceType { get; set; } = DeviceType.Handheld;
+		public static int systemMemorySize { get; set; } = 2048;
+	}
+
+	public static class Handheld
+	{
+		public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { }
+		public static void StartActivityIndicator() { }
+		public static void StopActivityIndicator() { }
+	}
+
+	public struct NetworkPlayer
+	{
+		public string ipAddress => "127.0.0.1";
+	}
+
+	public static class Network
+	{
+		public static NetworkPlayer player => new NetworkPlayer();
+	}
+}

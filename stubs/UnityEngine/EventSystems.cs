@@ -1,0 +1,20 @@
+// Stand-in for the Unity engine: pointer event data and handler interfaces (UnityEngine.EventSystems).
+namespace UnityEngine.EventSystems
+{
+	public interface IEventSystemHandler { }
+
+	public interface IPointerClickHandler : IEventSystemHandler
+	{
+		void OnPointerClick(PointerEventData eventData);
+	}
+
+	public class BaseEventData { }
+
+	public class PointerEventData : BaseEventData { }
+
+	// Base of the uGUI components; Awake is called by the player loop like any message.
+	public abstract class UIBehaviour : MonoBehaviour
+	{
+		protected virtual void Awake() { }
+	}
+}
