@@ -53,7 +53,7 @@ public class ForegroundManager : MonoBehaviour {
                 _instance = FindObjectOfType(typeof(ForegroundManager)) as ForegroundManager;
                 if (_instance == null) {
                     var instanceObj = Resources.Load<GameObject>("TALNETRO/UI/Foreground");
-                    _instance = Instantiate(instanceObj).GetComponent<ForegroundManager>();
+                    _instance = instanceObj != null ? Instantiate(instanceObj).GetComponent<ForegroundManager>() : new GameObject().AddComponent<ForegroundManager>();
                     _instance.name = "Foreground";
                     _instance.Init();
                 }
@@ -120,6 +120,7 @@ public class ForegroundManager : MonoBehaviour {
     void CreateTouchParticle() {
         if (_particleCamera == null) {
             var instanceObj = Resources.Load<GameObject>("TALNETRO/UI/ParticleCamera");
+            if (instanceObj == null) return;
             _particleCamera = Instantiate(instanceObj);
             _particleCamera.name = "ParticleCamera";
             // Puts the particle camera at z -100. Children at local z 50 then sit in front of it.
@@ -172,7 +173,7 @@ public class ForegroundManager : MonoBehaviour {
         if (_canvasTransform == null) {
             // Takes the first Canvas found, including inactive ones. If the prefab has no Canvas,
             // indexing [0] throws.
-            Canvas canvasComponent = GetComponentsInChildren<Canvas>(true)[0];
+            Canvas canvasComponent = GetComponentInChildren<Canvas>(true);
             if (canvasComponent != null) {
                 if (_canvasCamera == null) {
                     _canvasCamera = canvasComponent.worldCamera;
@@ -182,22 +183,33 @@ public class ForegroundManager : MonoBehaviour {
         }
 
         if (_ingameUI == null) {
-            _ingameUI = GetComponentsInChildren<InGameUI>(true)[0];
+            _ingameUI = FindOrAddPart<InGameUI>();
         }
 
         if (_stripPanel == null) {
-            _stripPanel = GetComponentsInChildren<StripPanel>(true)[0];
+            _stripPanel = FindOrAddPart<StripPanel>();
         }
 
         if (_loading == null) {
-            _loading = GetComponentsInChildren<Loading>(true)[0];
+            _loading = GetComponentInChildren<Loading>(true);
         }
 
         if (_popup == null) {
-            _popup = GetComponentsInChildren<Popup>(true)[0];
+            _popup = GetComponentInChildren<Popup>(true);
         }
 
         CreateTouchParticle();
+    }
+
+    // Callers use the strip and the in-game bar without a null check, so an overlay without them
+    // gets bare ones.
+    T FindOrAddPart<T>() where T : Component {
+        T part = GetComponentInChildren<T>(true);
+        if (part == null) {
+            part = new GameObject(typeof(T).Name).AddComponent<T>();
+            part.transform.SetParent(transform);
+        }
+        return part;
     }
 
     /// <summary>
@@ -372,7 +384,7 @@ public class ForegroundManager : MonoBehaviour {
     /// Callers must handle null. A ticket counts as free again only once it deactivates itself.
     /// </summary>
     private FlyingTicket GetFlyingTicket() {
-        for (int i = 0; i < MAX_FLY; i++) {
+        for (int i = 0; _flyingTickets != null && i < MAX_FLY; i++) {
             if (!_flyingTickets[i].gameObject.activeSelf) {
                 return _flyingTickets[i];
             }
@@ -385,7 +397,7 @@ public class ForegroundManager : MonoBehaviour {
     /// playing, and then the touch effect is just skipped.
     /// </summary>
     private AutoActiveParticle GetParticle() {
-        for (int i = 0; i < MAX_TOUCH; i++) {
+        for (int i = 0; _touchParticlesPool != null && i < MAX_TOUCH; i++) {
             if (!_touchParticlesPool[i].gameObject.activeSelf) {
                 return _touchParticlesPool[i];
             }
@@ -424,7 +436,7 @@ public class ForegroundManager : MonoBehaviour {
     }
 
     public void StopAllTouchEffect() {
-        for (int i = 0; i < MAX_TOUCH; i++) {
+        for (int i = 0; _touchParticlesPool != null && i < MAX_TOUCH; i++) {
             if (_touchParticlesPool[i].gameObject.activeSelf) {
                 _touchParticlesPool[i].CleanupParticle();
             }
@@ -963,7 +975,7 @@ public class ForegroundManager : MonoBehaviour {
                 _stripPanel = GetComponentsInChildren<StripPanel>(true)[0];
             }
 
-            if (_stripPanel.Online.gameObject.activeSelf) {
+            if (_stripPanel.Online != null && _stripPanel.Online.gameObject.activeSelf) {
                 // Clears any earlier mask at once. The requested mask is applied later by
                 // WaitForPanelReady.
                 _stripPanel.ShowMasking(TUTORIAL_MASK.NONE);
@@ -1121,6 +1133,7 @@ public class ForegroundManager : MonoBehaviour {
                 _isShow = false;
                 return;
         }
+        if (popup == null) { _isShow = false; return; }
         GameObject newPopup = Instantiate(popup);
         newPopup.transform.SetParent(_canvasTransform);
         newPopup.transform.localPosition = Vector3.zero;
@@ -1150,6 +1163,7 @@ public class ForegroundManager : MonoBehaviour {
                 _isShow = false;
                 return;
         }
+        if (popup == null) { _isShow = false; return; }
         GameObject newPopup = Instantiate(popup);
         newPopup.transform.SetParent(_canvasTransform);
         newPopup.transform.localPosition = Vector3.zero;

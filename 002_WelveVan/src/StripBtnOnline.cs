@@ -41,6 +41,9 @@ public class StripBtnOnline : MonoBehaviour
 	public GameObject infoIcon;
 
 	public GameObject glow;
+	public GameObject noConnectionAlert1;
+	public GameObject noConnectionAlert2;
+	public GameObject ticketLock;
 
 	public Text potSize;
 	public Text charityPotSize;

@@ -13,14 +13,14 @@ namespace UnityEngine
 	{
 		static string s_persistentDataPath;
 
-		/// <summary>A temp folder unless the host/tests set one.</summary>
+		/// <summary>A fixed folder under the temp folder (kept between runs, as on a device) unless the host/tests set one.</summary>
 		public static string persistentDataPath
 		{
 			get
 			{
 				if (s_persistentDataPath == null)
 				{
-					s_persistentDataPath = Path.Combine(Path.GetTempPath(), "standin-unity-" + Environment.ProcessId);
+					s_persistentDataPath = Path.Combine(Path.GetTempPath(), "unity-standin-persistent");
 					Directory.CreateDirectory(s_persistentDataPath);
 				}
 				return s_persistentDataPath;

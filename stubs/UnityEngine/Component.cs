@@ -57,8 +57,10 @@ namespace UnityEngine
 			{
 				if (m_enabled == value) return;
 				m_enabled = value;
-				if (this is MonoBehaviour mb && Alive(this) && m_gameObject != null && m_gameObject.activeInHierarchy && mb.m_awoken)
-					Engine.CallMessage(mb, value ? "OnEnable" : "OnDisable");
+				if (!(this is MonoBehaviour mb) || !Alive(this) || m_gameObject == null || !m_gameObject.activeInHierarchy || !mb.m_awoken) return;
+				if (value == mb.m_onEnableCalled) return;
+				mb.m_onEnableCalled = value;
+				Engine.CallMessage(mb, value ? "OnEnable" : "OnDisable");
 			}
 		}
 		public bool isActiveAndEnabled => m_enabled && m_gameObject != null && m_gameObject.activeInHierarchy;

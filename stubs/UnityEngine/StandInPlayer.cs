@@ -20,6 +20,7 @@ namespace UnityEngine
 		/// <summary>Advances one frame: input, Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate, end of frame, Destroy.</summary>
 		public static void Step()
 		{
+			WWW.WaitForRequestsInFlight();
 			Time.Advance(FrameStep);
 			Input.NextFrame();
 			Engine.RunStarts();
@@ -80,7 +81,12 @@ namespace UnityEngine
 
 		// ---- application events ----
 		public static void Pause(bool paused) => Engine.SendToAll("OnApplicationPause", paused);
-		public static void Quit() => Engine.SendToAll("OnApplicationQuit", null);
+		/// <summary>Application quit: OnApplicationQuit to every behaviour, then PlayerPrefs.Save().</summary>
+		public static void Quit()
+		{
+			Engine.SendToAll("OnApplicationQuit", null);
+			PlayerPrefs.Save();
+		}
 
 		/// <summary>Destroys every root GameObject not kept by DontDestroyOnLoad (scene change).</summary>
 		public static void UnloadScene()
@@ -93,6 +99,11 @@ namespace UnityEngine
 		/// <summary>Clears all engine state: objects, coroutines, invokes, time, input, PlayerPrefs (memory), Random seed, screen, application flags.</summary>
 		public static void Reset()
 		{
+			foreach (GameObject go in Engine.gameObjects)
+			{
+				foreach (Component c in go.m_components) c.m_destroyed = true;
+				go.m_destroyed = true;
+			}
 			Engine.gameObjects.Clear();
 			Engine.behaviours.Clear();
 			Engine.coroutines.Clear();
@@ -240,7 +251,7 @@ namespace UnityEngine
 			if (mb.m_onEnableCalled)
 			{
 				mb.m_onEnableCalled = false;
-				if (mb.m_enabled) CallMessage(mb, "OnDisable");
+				CallMessage(mb, "OnDisable");
 			}
 		}
 

@@ -27,6 +27,7 @@ namespace UnityEngine.UI
 	public class Text : MaskableGraphic
 	{
 		public string text = "";
+		public int fontSize = 14;
 	}
 
 	public struct SpriteState

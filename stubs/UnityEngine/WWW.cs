@@ -9,11 +9,14 @@ using System.Threading.Tasks;
 namespace UnityEngine
 {
 	// The request starts on construction and completes in the background; a coroutine that yields
-	// it resumes once isDone is true. error is null on success, "<code> <reason>" on an HTTP error
-	// and the exception message when the connection fails.
+	// it resumes once isDone is true. Each frame of the player loop first waits for the requests in
+	// flight, so an answer arrives within the frame and runs repeat exactly. error is the exception
+	// message when no answer came; an answer of any HTTP status comes with its STATUS header and
+	// no error, for the caller routes the status itself.
 	public class WWW : IDisposable
 	{
 		private static readonly HttpClient _client = new HttpClient();
+		private static readonly List<Task> _inFlight = new List<Task>();
 
 		private readonly CancellationTokenSource _cancel = new CancellationTokenSource();
 		private volatile bool _isDone;
@@ -62,7 +65,20 @@ namespace UnityEngine
 					}
 				}
 			}
-			Task.Run(() => Send(request));
+			lock (_inFlight)
+				_inFlight.Add(Task.Run(() => Send(request)));
+		}
+
+		// Called by the player loop before each frame.
+		internal static void WaitForRequestsInFlight()
+		{
+			Task[] tasks;
+			lock (_inFlight)
+			{
+				tasks = _inFlight.ToArray();
+				_inFlight.Clear();
+			}
+			Task.WaitAll(tasks, TimeSpan.FromSeconds(30));
 		}
 
 		private async Task Send(HttpRequestMessage request)
@@ -81,8 +97,6 @@ namespace UnityEngine
 					foreach (var header in response.Content.Headers)
 						headers[header.Key.ToUpperInvariant()] = string.Join(", ", header.Value);
 					_responseHeaders = headers;
-					if (!response.IsSuccessStatusCode)
-						_error = code + " " + reason;
 				}
 			}
 			catch (Exception e)

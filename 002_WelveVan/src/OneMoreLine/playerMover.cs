@@ -63,12 +63,12 @@ namespace OneMoreLine
 			Material[] ms = model.GetComponent<Renderer>().materials;
 			// currentCharacter indexes both material arrays, so both need an entry for every
 			// character index.
-			ms[0] = shipMats[PlayerProfile.currentCharacter];
+			ms[0] = shipMats[(int)PlayerProfile.currentCharacter];
 			model.GetComponent<Renderer>().materials = ms;
 
 			for (int i = 0; i < 3; i++)
 			{
-				trailParticles[i].GetComponent<Renderer>().material = trailMats[PlayerProfile.currentCharacter];
+				trailParticles[i].GetComponent<Renderer>().material = trailMats[(int)PlayerProfile.currentCharacter];
 			}
 		}
 

@@ -901,7 +901,7 @@ namespace Slot001
             var baseticket = won + bonus;
             _totalWon = Encryption.Encrypt("ENCRYPTION_KEY", "ENCRYPTION_SALT", baseticket); 
             WinTicket.text = GetWinTicket(baseticket);
-            int credit = _slot.refs.credits.credits + bonus;
+            long credit = _slot.refs.credits.credits + bonus;
             _slot.refs.credits.setCredits(credit);
             _winTxtAni.Play("Scale");
             TimeManager.Instance.AnimatorDelayed(_winTxtAni, "Default", callback);
@@ -1018,7 +1018,7 @@ namespace Slot001
         void Awake ()
         {
             _slot = FindObjectOfType<Slot>();
-            int credit = Encryption.DecryptInt("ENCRYPTION_KEY", "ENCRYPTION_SALT", PlayerProfile.DrawPoints);
+            long credit = Encryption.DecryptLong("ENCRYPTION_KEY", "ENCRYPTION_SALT", PlayerProfile.DrawPoints);
 
             _currentWon = Encryption.Encrypt("ENCRYPTION_KEY", "ENCRYPTION_SALT", 0);
             _slot.refs.credits.setCredits (credit);

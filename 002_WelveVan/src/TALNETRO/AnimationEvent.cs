@@ -169,7 +169,7 @@ namespace TALNETRO
 
 		public void SwitchScene()
 		{
-			ForegroundManager.Instance.ShowLoader(true, false, false);
+			ForegroundManager.Instance.ShowLoader(true);
 			// Clear any ticket left from an earlier offer before saving a new moment.
 			_ticket = string.Empty;
 

@@ -1,0 +1,30 @@
+/// <summary>
+/// The panels PanelManager opens. NONE means no panel is open (a game is being played).
+/// </summary>
+public enum PANEL
+{
+	NONE = 0,
+	DEFAULT,
+	LOGIN_CHOICE,
+	LOGIN_EMAIL,
+	LOGIN_GUEST,
+	REGISTER_CHOICE,
+	REGISTER_EMAIL,
+	GUEST_REGISTER_EMAIL,
+	FORGOT,
+	AGREEMENT,
+	FIRST_TUTORIAL,
+	TUTORIAL,
+	GAME_SELECTION,
+	GAME_TITLE,
+	PLAY,
+	PAUSE,
+	GAMEOVER,
+	HIGHSCORE,
+	LEADERBOARD,
+	TALNETRO_VORTEX,
+	FREE_STUFF,
+	INVITE_FRIENDS,
+	INVITE_STATUS,
+	ACCOUNT
+}

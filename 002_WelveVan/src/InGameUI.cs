@@ -1,0 +1,46 @@
+using UnityEngine;
+
+/// <summary>
+/// The in-game bar of the foreground: tickets won this round and the booster glow.
+/// </summary>
+public class InGameUI : MonoBehaviour
+{
+	public AutoActiveParticle boosterParticle;
+
+	private long _inGameTicket;
+	private bool _isBoosterParticle;
+
+	public long inGameTicket
+	{
+		get { return _inGameTicket; }
+	}
+
+	public bool isBoosterParticle
+	{
+		get { return _isBoosterParticle; }
+	}
+
+	/// <summary>
+	/// Clears the round's tickets, for a restart or on the way home.
+	/// </summary>
+	public void ResetTicket(bool isRestart)
+	{
+		_inGameTicket = 0;
+	}
+
+	public void ToggleBoosterParticle(bool isOn)
+	{
+		_isBoosterParticle = isOn;
+		if (boosterParticle != null)
+			boosterParticle.ToggleParticle(isOn);
+	}
+
+	public void RemoveBooseterParticle()
+	{
+		_isBoosterParticle = false;
+		if (boosterParticle != null)
+		{
+			boosterParticle.CleanupParticle();
+		}
+	}
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// One character of the character list: its data and its icon and its unlocked icon.
+/// </summary>
+public class PlayerButton : MonoBehaviour
+{
+	public Image icon;
+
+	private CharacterData _data;
+	private Sprite _icon;
+	private Sprite _unlockedIcon;
+
+	public CharacterData data
+	{
+		get { return _data; }
+	}
+
+	public void Initialize(CharacterData data, Sprite iconSprite, Sprite unlockedIcon)
+	{
+		_data = data;
+		_icon = iconSprite;
+		_unlockedIcon = unlockedIcon;
+		if (icon != null)
+			icon.sprite = _icon;
+	}
+}

@@ -1,0 +1,17 @@
+using System;
+
+/// <summary>
+/// One win of a spin: a paying line, or the bonus (lineNumber -1, nothing paid).
+/// </summary>
+[Serializable]
+public class SlotWinData
+{
+	/// <summary>Index of the won line in Slot.lines; -1 for the bonus.</summary>
+	public int lineNumber;
+	/// <summary>Index of the paying set in Slot.symbolSets; -1 for the bonus.</summary>
+	public int setIndex;
+	/// <summary>Matching symbols in a row from the first reel.</summary>
+	public int matches;
+	/// <summary>Credits paid: the set's pay for matches times the bet per line.</summary>
+	public int paid;
+}
