@@ -21,9 +21,10 @@ public class MapCharacter : Singleton<MapCharacter>
         // Map button number for the current game. It falls back to 1 when gameInfo is null or the
         // game id has no case below.
         int buttonNum = 1;
-        if (TALNETRO.SceneManager.Instance.gameInfo != null)
+        GameInfo gameInfo = Constants.SINGLE_GAME_PLATFORM ? PlatformPanelManager.Instance.gameInfo : TALNETRO.SceneManager.Instance.gameInfo;
+        if (gameInfo != null)
         {
-            switch (TALNETRO.SceneManager.Instance.gameInfo.Id)
+            switch (gameInfo.Id)
             {
                 case GameId.BeamingBoxes:
                     buttonNum = 1;

@@ -31,7 +31,9 @@ public class TalnetroMiniGameManager : MonoBehaviour
 	protected TalnetroGameConnector _talnetroGameConnector;
 
 	protected bool failed;
-	protected string score;
+	protected EncryptedGameVariable _score = new EncryptedGameVariable(ENCRYPTTYPE.INT);
+	protected EncryptedGameVariable _scoreEventFactor = new EncryptedGameVariable(ENCRYPTTYPE.FLOAT);
+	protected string _backgroundMusicPath = string.Empty;
 	protected float _delta = 0.0f;
 	protected string _pureScoreTicketEvent = string.Empty;
 	protected bool _gameOver = false;
@@ -55,7 +57,7 @@ public class TalnetroMiniGameManager : MonoBehaviour
 	{
 		get
 		{
-			return Encryption.DecryptInt (_KEY_1, _KEY_2, score);
+			return _score.GetDecryptedInt;
 		} 
 	}
 
@@ -93,7 +95,7 @@ public class TalnetroMiniGameManager : MonoBehaviour
 			}
 		}
 
-		score = Encryption.Encrypt (_KEY_1, _KEY_2, 0);
+		_score.EncryptedVariable = "0";
 
 		if (ScoreText != null) 
 		{
@@ -117,7 +119,7 @@ public class TalnetroMiniGameManager : MonoBehaviour
 			_talnetroGameConnector.RemoveDelegates();
 		}
 		
-		score = Encryption.Encrypt (_KEY_1, _KEY_2, 0);
+		_score.EncryptedVariable = "0";
 		
 		if (ScoreText != null) 
 		{
@@ -309,7 +311,7 @@ public class TalnetroMiniGameManager : MonoBehaviour
 			_TutorialComplete = PlayerPrefs.GetInt("BigTimeInGameTutorial" + PlatformPanelManager.Instance.gameInfo.Id.ToString(), 0) == 1;
 		}
 
-		score = Encryption.Encrypt (_KEY_1, _KEY_2, 0);
+		_score.EncryptedVariable = "0";
 		
 		if (ScoreText != null) 
 		{
@@ -318,6 +320,12 @@ public class TalnetroMiniGameManager : MonoBehaviour
 		}
 		
 		AudioManager.StopSoundOfType (SoundType.MUSIC);
+		if (_backgroundMusicPath != string.Empty)
+		{
+			AudioManager.PlayLoop (_backgroundMusicPath, SoundType.MUSIC, 0.5f);
+		}
+		// A new round for the credit events, as the old-style games start one.
+		GamePlayTracker.Instance.StartTrackinNewGame();
 		_currentCharacterIndex = -1;
 
 		if (_inGameTutorialBar == null)
@@ -343,7 +351,7 @@ public class TalnetroMiniGameManager : MonoBehaviour
 			_TutorialComplete = PlayerPrefs.GetInt("BigTimeInGameTutorial" + PlatformPanelManager.Instance.gameInfo.Id.ToString(), 0) == 1;
 		}
 
-		score = Encryption.Encrypt (_KEY_1, _KEY_2, 0);
+		_score.EncryptedVariable = "0";
 		
 		if (ScoreText != null) 
 		{
@@ -352,6 +360,12 @@ public class TalnetroMiniGameManager : MonoBehaviour
 		
 		_talnetroGameConnector.Paused = false;
 		AudioManager.StopSoundOfType (SoundType.MUSIC);
+		if (_backgroundMusicPath != string.Empty)
+		{
+			AudioManager.PlayLoop (_backgroundMusicPath, SoundType.MUSIC, 0.5f);
+		}
+		// A new round for the credit events, as the old-style games start one.
+		GamePlayTracker.Instance.StartTrackinNewGame();
 		_currentCharacterIndex = -1;
 
 		_showingGameBannerAd = false;
@@ -379,9 +393,10 @@ public class TalnetroMiniGameManager : MonoBehaviour
 	
 	/// <summary>
 	/// Waits GameOverDelay seconds, stops updates and hides the score. It then cleans up and passes
-	/// the ticket event and highestNumber to the platform game-over screen.
+	/// the ticket event (scoreEvent, or _pureScoreTicketEvent when empty) and highestNumber to the
+	/// platform game-over screen.
 	/// </summary>
-	protected IEnumerator End(int highestNumber = 0)
+	protected IEnumerator End(int highestNumber = 0, string scoreEvent = "")
 	{
 		yield return new WaitForSeconds(GameOverDelay);
 		
@@ -399,8 +414,59 @@ public class TalnetroMiniGameManager : MonoBehaviour
 		
 		if (_talnetroGameConnector != null) 
 		{
-			_talnetroGameConnector.TransitionToGameOver(_pureScoreTicketEvent, highestNumber);
+			_talnetroGameConnector.TransitionToGameOver(scoreEvent != string.Empty ? scoreEvent : _pureScoreTicketEvent, highestNumber);
 		}
+	}
+
+	/// <summary>
+	/// Queues _pureScoreTicketEvent with the final score ticketAmount times, as the old-style games
+	/// do at their end; -1 means floor(score * score event factor * ScoreManager.ScoreEventFactor).
+	/// </summary>
+	protected void AwardScoreTickets(int finalScore, int ticketAmount = -1)
+	{
+		if (ticketAmount < 0)
+		{
+			ticketAmount = Mathf.FloorToInt(finalScore * _scoreEventFactor.GetDecryptedFloat * ScoreManager.Instance.ScoreEventFactor);
+		}
+
+		GamePlayTracker tracker = GamePlayTracker.Instance;
+
+		for (int i = 0; i < ticketAmount; i++)
+		{
+			ScoreManager.Instance.QueueGameTickets(_pureScoreTicketEvent, finalScore, tracker.GamePlayID, tracker.GamePlayTime, tracker.CharacterID);
+		}
+
+		tracker.GameScore = finalScore;
+	}
+
+	/// <summary>
+	/// Queues one ticket event that flies from position. With no connector nothing is queued.
+	/// </summary>
+	protected void AwardTicketEvent(string eventId, Vector3 position, bool addFakeTickets = false)
+	{
+		if (_talnetroGameConnector != null)
+		{
+			_talnetroGameConnector.AddEventToScoreWithPosition(eventId, position, addFakeTickets);
+		}
+	}
+
+	// Level hooks for level-based games; the base has no levels, so the first two do nothing.
+	public virtual void ShowLevelMenu()
+	{
+	}
+
+	public virtual void NextLevel()
+	{
+	}
+
+	public virtual void RetryLevel()
+	{
+		PlatformPanelManager.Instance.Restart();
+	}
+
+	public virtual void ForceGameSelectionScene()
+	{
+		PlatformPanelManager.Instance.SwitchScene(SCENE.MAIN, PANEL.GAME_SELECTION);
 	}
 
 	public virtual bool GameHasPriority()
@@ -466,11 +532,11 @@ public class TalnetroMiniGameManager : MonoBehaviour
 			}
 		
 			// Decrypt, increment, re-encrypt: a stored 4 becomes 5, and the text then shows "5".
-			int tempScore = Encryption.DecryptInt (_KEY_1, _KEY_2, score);
+			int tempScore = _score.GetDecryptedInt;
 		
 			tempScore++;
 		
-			score = Encryption.Encrypt (_KEY_1, _KEY_2, tempScore);
+			_score.EncryptedVariable = tempScore.ToString();
 		
 			_talnetroGameConnector.AddEventToScore (_pureScoreTicketEvent);
 		

@@ -12,10 +12,10 @@ namespace GameServer
 	/// Users, app registrations, tickets, bank, cash, boosters, leaderboards, daily bonus, the pot
 	/// with its draw countdown, winners and charities, kept in memory. Every answer is the JSON
 	/// array [{"code":N}, data, timestamp] the client's NetworkRequest reads. A wrong app token is
-	/// answered 200 with code -20 and a wrong or logged-out user token 200 with code -10: the
-	/// client turns a negative code into its 412 handling, where 10 and 20 are session expiry (an
-	/// HTTP error status would only reach its retry path, since WWW reports it as an error).
-	/// Request signatures are not checked.
+	/// answered 412 with code 20 and a wrong or logged-out user token 412 with code 10, the codes
+	/// the client's 412 handling takes for session expiry. A Facebook token already used by another
+	/// Facebook id is refused with 401, the client's Facebook token expiry. Request signatures are
+	/// not checked.
 	/// </summary>
 	public class ServerState
 	{
@@ -94,6 +94,7 @@ namespace GameServer
 		private readonly Dictionary<string, Dictionary<string, long>> _boards = new Dictionary<string, Dictionary<string, long>>();
 		private readonly List<WinnerRec> _winners = new List<WinnerRec>();
 		private readonly List<string> _traces = new List<string>();
+		private readonly Dictionary<string, string> _fbTokens = new Dictionary<string, string>();
 		private readonly List<object> _cashClaims = new List<object>();
 		private readonly string[][] _charities =
 		{
@@ -128,7 +129,7 @@ namespace GameServer
 				return RegisterApp(arg);
 			AppRec app;
 			if (string.IsNullOrEmpty(f["appId"]) || !_apps.TryGetValue(f["appId"], out app) || app.Token != f["appToken"])
-				return Code(200, -20);
+				return Code(412, 20);
 
 			switch (route)
 			{
@@ -182,7 +183,7 @@ namespace GameServer
 			else if (!_users.TryGetValue(arg, out user) || user.Token == null || user.Token != token)
 				user = null;
 			if (user == null)
-				return Code(200, -10);
+				return Code(412, 10);
 
 			switch (route)
 			{
@@ -365,9 +366,14 @@ namespace GameServer
 
 		private Reply LoginFacebook(string fbId, NameValueCollection f)
 		{
-			// No Facebook token: the login is refused.
+			// No Facebook token: the login is refused. A token that came with another Facebook id
+			// is not valid for this one: 401.
 			if (string.IsNullOrEmpty(fbId) || string.IsNullOrEmpty(f["fbToken"]))
 				return Code(200, 1);
+			string tokenOwner;
+			if (_fbTokens.TryGetValue(f["fbToken"], out tokenOwner) && tokenOwner != fbId)
+				return Code(401, 401);
+			_fbTokens[f["fbToken"]] = fbId;
 			UserRec user = _users.Values.FirstOrDefault(u => u.FbId == fbId);
 			if (user == null)
 			{

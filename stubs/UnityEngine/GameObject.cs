@@ -54,7 +54,7 @@ namespace UnityEngine
 			}
 			foreach (RequireComponentAttribute req in componentType.GetCustomAttributes(typeof(RequireComponentAttribute), true))
 				foreach (Type rt in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-					if (rt != null && !rt.IsAbstract && GetComponent(rt) == null) AddComponent(rt);
+					if (rt != null && !rt.IsAbstract && !rt.IsAssignableFrom(componentType) && GetComponent(rt) == null) AddComponent(rt);
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			c.m_gameObject = this;
 			m_components.Add(c);

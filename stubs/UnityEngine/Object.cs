@@ -141,6 +141,7 @@ namespace UnityEngine
 				cc.m_gameObject = go;
 				cc.ResetEngineState();
 				go.m_components.Add(cc);
+				if (cc is MonoBehaviour mb) behaviours.Add(mb);
 				if (cc is Transform t) go.m_transform = t;
 				map[c] = cc;
 			}

@@ -99,6 +99,9 @@ namespace UnityEngine
 		/// <summary>Clears all engine state: objects, coroutines, invokes, time, input, PlayerPrefs (memory), Random seed, screen, application flags.</summary>
 		public static void Reset()
 		{
+			// Destroyed as at quit (OnDisable, OnDestroy), so behaviours drop their static event handlers.
+			foreach (GameObject go in Engine.gameObjects.ToArray())
+				if (Object.Alive(go) && go.transform.m_parent == null) Engine.DestroyNow(go);
 			foreach (GameObject go in Engine.gameObjects)
 			{
 				foreach (Component c in go.m_components) c.m_destroyed = true;

@@ -44,6 +44,13 @@ namespace UnityEngine
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			this.url = url;
+			// A device with no network gets no answer.
+			if (Application.internetReachability == NetworkReachability.NotReachable)
+			{
+				_error = "Cannot resolve destination host";
+				_isDone = true;
+				return;
+			}
 			var request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
 			if (postData != null)
 			{

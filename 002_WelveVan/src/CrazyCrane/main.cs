@@ -247,12 +247,12 @@ namespace CrazyCrane {
             }
 
             // The stored best is taken from the crate count, and the saved height goes with it.
-            // The count is saved only here as a float height, not as the int key read in Start.
             int decryptedInt = numberStacked.GetDecryptedInt;
             if (decryptedInt > bestInt) {
                 bestInt = decryptedInt;
                 bestFloat = currentFloat;
                 PlayerPrefs.SetFloat("CrazyCraneHighScoreFloat", bestFloat);
+                PlayerPrefs.SetInt("CrazyCraneHighScoreInt", bestInt);
             }
 
             //How many blocks stacked

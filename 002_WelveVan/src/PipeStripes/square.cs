@@ -38,11 +38,11 @@ namespace PipeStripes
 			Vertical	= 14,
 		}
 
-		[SerializeField] private List<Sprite> _energySphereList;
-		[SerializeField] private List<Sprite> _energyTerminus;
-		[SerializeField] private List<Sprite> _beamCornerList;
-		[SerializeField] private List<Sprite> _beamCutoffList;
-		[SerializeField] private List<Sprite> _beamStraightList;
+		[SerializeField] private List<Sprite> _energySphereList = new List<Sprite>();
+		[SerializeField] private List<Sprite> _energyTerminus = new List<Sprite>();
+		[SerializeField] private List<Sprite> _beamCornerList = new List<Sprite>();
+		[SerializeField] private List<Sprite> _beamCutoffList = new List<Sprite>();
+		[SerializeField] private List<Sprite> _beamStraightList = new List<Sprite>();
 
 
 		/// <summary>

@@ -75,7 +75,14 @@ namespace TALNETRO
 
 					// Stop WaitForReady before leaving the scene.
 					StopAllCoroutines();
-					SceneManager.Instance.SwitchScene(SCENE.GAME, GameName);
+					if (Constants.SINGLE_GAME_PLATFORM)
+					{
+						PlatformPanelManager.Instance.SwitchScene(SCENE.GAME, GameName);
+					}
+					else
+					{
+						SceneManager.Instance.SwitchScene(SCENE.GAME, GameName);
+					}
 				}
 
 				return true;

@@ -1,0 +1,205 @@
+using System;
+using System.Collections.Generic;
+using Facebook.Unity;
+using Newtonsoft.Json;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The client's server calls (NetworkCommunication and the LanlaTix requests) against the running
+/// game server stand-in, stepped frame by frame on the engine stand-in.
+/// </summary>
+public class NetworkTests : EngineTest
+{
+	private const int FRAMES = 120;
+
+	/// <summary>No exception may escape the client code on the way.</summary>
+	public override void Dispose()
+	{
+		List<Exception> errors = new List<Exception>(StandInPlayer.Errors);
+		base.Dispose();
+		Assert.Empty(errors);
+	}
+
+	/// <summary>Runs start with handler on a client event, stepping frames until done.</summary>
+	internal static void Await<T>(Action<T> attach, Action<T> detach, T handler, Action start, Func<bool> done)
+	{
+		attach(handler);
+		try
+		{
+			start();
+			Assert.True(StandInPlayer.RunUntil(done, FRAMES), "the call did not finish");
+		}
+		finally
+		{
+			detach(handler);
+		}
+	}
+
+	/// <summary>The foreground overlay with its dialog, as the Foreground prefab holds them.</summary>
+	internal static Popup MakeForeground()
+	{
+		GameObject foreground = new GameObject("Foreground");
+		GameObject popup = new GameObject("Popup");
+		popup.transform.SetParent(foreground.transform);
+		popup.SetActive(false);
+		Popup dialog = popup.AddComponent<Popup>();
+		foreground.AddComponent<ForegroundManager>();
+		return dialog;
+	}
+
+	/// <summary>Registers the app and logs a new guest in, as LoginManager does at boot.</summary>
+	internal static void LoginGuest()
+	{
+		Assert.NotNull(ServerUrl);
+		SystemInfo.deviceUniqueIdentifier = "nettest-" + Guid.NewGuid().ToString("N");
+		// The shell stays idle: its boot is not part of these calls.
+		if (UnityEngine.Object.FindObjectOfType<TALNETRO.SceneManager>() == null)
+		{
+			TALNETRO.SceneManager shell = new GameObject("SceneManager").AddComponent<TALNETRO.SceneManager>();
+			shell.enabled = false;
+			shell.gamesToLoad = new GameInfo[0];
+			shell.extraAssets = new AssetInfo[0];
+		}
+		NetworkCommunication.Instance.ResetAllData(true);
+		bool finished = false;
+		Await<Action>(h => NetworkCommunication.OnLoginGameFinished += h, h => NetworkCommunication.OnLoginGameFinished -= h, () => finished = true,
+			() => LoginManager.Instance.LoginApp(() => LoginManager.Instance.LoginUser(LOGIN_TYPE.GUEST, null, false)), () => finished);
+	}
+
+	/// <summary>The user's data as the server reports it (GET_USER_INFO).</summary>
+	internal static LanlaTix.UserInfo UserInfo()
+	{
+		LanlaTix.UserInfo info = null;
+		Await<Action<LanlaTix.UserInfo, LanlaTix.UserRefInfo, LanlaTix.UserDailyInfo>>(h => NetworkCommunication.OnUserInfoSucceed += h,
+			h => NetworkCommunication.OnUserInfoSucceed -= h, (user, refInfo, daily) => info = user, NetworkCommunication.Instance.GetUserInfo, () => info != null);
+		return info;
+	}
+
+	[Fact]
+	public void GuestLoginStoresUserIdAndToken()
+	{
+		LoginGuest();
+		Assert.NotEqual("", PlayerPrefs.GetString("BigTimeUserID", ""));
+		Assert.NotEqual("", PlayerPrefs.GetString("BigTimeUserAccessToken", ""));
+		Assert.Equal(1, PlayerPrefs.GetInt("BigTimeGuestUser", 0));
+		Assert.True(NetworkCommunication.Instance.registered);
+	}
+
+	[Fact]
+	public void StaleUserTokenExpiresTheSession()
+	{
+		Popup popup = MakeForeground();
+		LoginGuest();
+		PlayerPrefs.SetString("BigTimeUserAccessToken", "stale");
+		NetworkCommunication.Instance.GetUserInfo();
+		Assert.True(StandInPlayer.RunUntil(() => popup.gameObject.activeSelf, FRAMES), "no session popup");
+		Assert.Equal(POPUP.SESSION_EXPIRED, popup.type);
+		Assert.True(NetworkCommunication.Instance.isSessionExpired);
+
+		popup.ClickButton1();
+		Assert.Equal("", PlayerPrefs.GetString("BigTimeUserID", ""));
+		Assert.Equal("", PlayerPrefs.GetString("BigTimeUserAccessToken", ""));
+		Assert.False(NetworkCommunication.Instance.registered);
+	}
+
+	[Fact]
+	public void RefusedFacebookTokenLogsOut()
+	{
+		Popup popup = MakeForeground();
+		LoginGuest();
+		string token = "fbtoken-" + Guid.NewGuid().ToString("N");
+		bool loggedIn = false;
+		AccessToken.CurrentAccessToken = new AccessToken(token, "fb-a-" + token);
+		Await<Action>(h => NetworkCommunication.OnLoginGameFinished += h, h => NetworkCommunication.OnLoginGameFinished -= h, () => loggedIn = true,
+			() => LoginManager.Instance.LoginUser(LOGIN_TYPE.FACEBOOK, null, false), () => loggedIn);
+		Assert.Equal(1, PlayerPrefs.GetInt("BigTimeFacebookUser", 0));
+
+		// The same token for another Facebook id: the server answers 401.
+		AccessToken.CurrentAccessToken = new AccessToken(token, "fb-b-" + token);
+		LoginManager.Instance.LoginUser(LOGIN_TYPE.FACEBOOK, null, false);
+		Assert.True(StandInPlayer.RunUntil(() => popup.gameObject.activeSelf, FRAMES), "no facebook popup");
+		Assert.Equal(POPUP.FB_FAILED, popup.type);
+		Assert.Null(AccessToken.CurrentAccessToken);
+
+		popup.ClickButton1();
+		Assert.Equal("", PlayerPrefs.GetString("BigTimeUserAccessToken", ""));
+		Assert.Equal(0, PlayerPrefs.GetInt("BigTimeFacebookUser", 0));
+	}
+
+	[Fact]
+	public void NoServerShowsNoInternetAndFailsTheCall()
+	{
+		Popup popup = MakeForeground();
+		LoginGuest();
+		bool failed = false;
+		Application.internetReachability = NetworkReachability.NotReachable;
+		Await<Action>(h => NetworkCommunication.OnAddedCreditFailed += h, h => NetworkCommunication.OnAddedCreditFailed -= h, () => failed = true, () =>
+		{
+			NetworkCommunication.Instance.AddCredit("Bonus", "user_bonus", 1);
+			Assert.True(StandInPlayer.RunUntil(() => popup.gameObject.activeSelf, FRAMES), "no popup");
+			Assert.Equal(POPUP.NO_INTERNET, popup.type);
+			Assert.False(failed);
+			popup.ClickButton1();
+		}, () => failed);
+		Assert.False(NetworkCommunication.Instance.isOnline);
+	}
+
+	[Fact]
+	public void CreditedTicketsAreReadBack()
+	{
+		LoginGuest();
+		bool added = false;
+		Await<Action<string>>(h => NetworkCommunication.OnAddedCreditSucceed += h, h => NetworkCommunication.OnAddedCreditSucceed -= h, game => added = true,
+			() => NetworkCommunication.Instance.AddCredit("DailyDeal", "user_daily_deal", 2), () => added);
+		Assert.Equal(2 * TicketEvent.Events["user_daily_deal"], UserInfo().currentCredit);
+	}
+
+	[Fact]
+	public void LeaderboardRanksSubmittedScores()
+	{
+		string game = "nettest-" + Guid.NewGuid().ToString("N");
+		List<LanlaTix.LeaderboardScore> board = null;
+		foreach (long score in new long[] { 50, 80 })
+		{
+			LoginGuest();
+			board = null;
+			Await<Action<string>>(h => NetworkCommunication.OnLeaderSucceed += h, h => NetworkCommunication.OnLeaderSucceed -= h,
+				data => board = JsonConvert.DeserializeObject<List<LanlaTix.LeaderboardScore>>(data), () => NetworkCommunication.Instance.AddUserScoreLB(game, score), () => board != null);
+		}
+		Assert.Equal(2, board.Count);
+		Assert.Equal(new long[] { 80, 50 }, new[] { board[0].score, board[1].score });
+		Assert.Equal(new[] { 1, 2 }, new[] { board[0].rank, board[1].rank });
+	}
+
+	[Fact]
+	public void DailyBonusIsGrantedOncePerDay()
+	{
+		LoginGuest();
+		List<string> answers = new List<string>();
+		Await<Action<string>>(h => NetworkCommunication.OnDaily += h, h => NetworkCommunication.OnDaily -= h, answers.Add, () =>
+		{
+			NetworkCommunication.Instance.GetDailyBonus();
+			Assert.True(StandInPlayer.RunUntil(() => answers.Count == 1, FRAMES), "no daily answer");
+			NetworkCommunication.Instance.GetDailyBonus();
+		}, () => answers.Count == 2);
+		LanlaTix.DailyInfo daily = JsonConvert.DeserializeObject<LanlaTix.DailyInfo>(answers[0]);
+		Assert.True(daily.amount > 0 && daily.multiplier > 0);
+		Assert.Equal("DAILY_USED", answers[1]);
+		Assert.True(UserInfo().dailyDealViewed);
+	}
+
+	[Fact]
+	public void ActivatedBoosterIsReportedBack()
+	{
+		LoginGuest();
+		BoosterManager.Instance.ActiveBooster = null;
+		NetworkCommunication.Instance.AddAndActivateBooster(BoosterType.MEGA2X);
+		Assert.True(StandInPlayer.RunUntil(() => BoosterManager.Instance.ActiveBooster != null, FRAMES), "booster not activated");
+		Booster booster = BoosterManager.Instance.ActiveBooster;
+		Assert.Equal(BoosterType.MEGA, booster.Type);
+		Assert.Equal(3, booster.Influence);
+		Assert.True(booster.ExpirationTime > DateTime.UtcNow.AddMinutes(9));
+		Assert.Equal((int)BoosterType.MEGA2X, UserInfo().currentBooster);
+	}
+}
