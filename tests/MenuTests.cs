@@ -2,6 +2,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using TALNETRO;
 using Xunit;
 
@@ -19,6 +20,7 @@ public class MenuTests : EngineTest
 	static SceneManager Menu(bool sawTutorial)
 	{
 		Assert.NotNull(ServerUrl);
+		SystemInfo.deviceUniqueIdentifier = "menutest-" + System.Guid.NewGuid().ToString("N");
 		PlayerPrefs.SetInt("BigTimeFirstTimeTutorial", sawTutorial ? 1 : 0);
 		SceneManager shell = SceneManager.Instance;
 		shell.gamesToLoad = new GameInfo[] { Info(GameId.GustyGrove), Info(GameId.OuterOrbit) };
@@ -57,31 +59,181 @@ public class MenuTests : EngineTest
 		StandInPlayer.Click(camera.WorldToScreenPoint(icon.Sprite.transform.position));
 	}
 
-	[Fact]
-	public void TapOnAnUnlockedPlanetIconSwitchesToItsGameAndALockedOneIsRefused()
+	/// <summary>The planet carousel: the PlanetCamera and the ring of icons, each unlocked from its level.</summary>
+	static GameIconButton[] Planet(out Camera camera, params (GameId id, long level)[] games)
 	{
-		SceneManager shell = Menu(true);
-		Camera camera = new GameObject("PlanetCamera").AddComponent<Camera>();
+		camera = new GameObject("PlanetCamera").AddComponent<Camera>();
 		camera.orthographic = true;
 		camera.transform.position = new Vector3(0f, 0f, -10f);
 		GameObject ring = new GameObject("Planet");
 		ring.SetActive(false);
-		GameIconButton open = Icon(ring, GameId.GustyGrove, 0, -2f);
-		GameIconButton locked = Icon(ring, GameId.OuterOrbit, 50, 2f);
+		GameIconButton[] icons = new GameIconButton[games.Length];
+		for (int i = 0; i < games.Length; i++)
+			icons[i] = Icon(ring, games[i].id, games[i].level, 2f * i - 2f);
 		ring.AddComponent<IconRotation>().IsMoving = false;
 		ring.SetActive(true);
-		Assert.True(StandInPlayer.RunUntil(() => open.IsLoaded, 60));
+		return icons;
+	}
 
-		Tap(camera, locked);
+	[Fact]
+	public void TapOnAnUnlockedPlanetIconSwitchesToItsGameAndALockedOneIsRefused()
+	{
+		SceneManager shell = Menu(true);
+		Camera camera;
+		GameIconButton[] icons = Planet(out camera, (GameId.GustyGrove, 0), (GameId.OuterOrbit, 50));
+		Assert.True(StandInPlayer.RunUntil(() => icons[0].IsLoaded, 60));
+
+		Tap(camera, icons[1]);
 		StandInPlayer.Run(5);
-		Assert.True(locked.IsLocked);
+		Assert.True(icons[1].IsLocked);
 		Assert.Equal(SCENE.MAIN, shell.toScene);
 
-		Tap(camera, open);
+		Tap(camera, icons[0]);
 		Assert.Equal(SCENE.GAME, shell.toScene);
 		Assert.True(StandInPlayer.RunUntil(() => shell.currentScene == SCENE.GAME, 60));
 		Assert.Same(shell.gamesToLoad[0], shell.gameInfo);
-		StandInPlayer.Run(300); System.Console.WriteLine("POPUP " + ForegroundManager.Instance.isPopupShow + " errs " + string.Join("|", StandInPlayer.Errors));
+		Assert.Empty(StandInPlayer.Errors);
+	}
+
+	[Fact]
+	public void MapLevelClickSwitchesToItsGameUnlessItEndsADrag()
+	{
+		SceneManager shell = Menu(true);
+		MapCamera mapCamera = new GameObject("MapCamera").AddComponent<MapCamera>();
+		GameObject level = new GameObject("Level13");
+		level.SetActive(false);
+		MapLevel mapLevel = level.AddComponent<MapLevel>();
+		typeof(MapLevel).GetField("_mapCamera", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(mapLevel, mapCamera);
+		level.AddComponent<WorldMapIconButton>().GameName = GameId.GustyGrove;
+		level.SetActive(true);
+
+		// A press dragged across the map pans it: the click it ends opens nothing.
+		StandInPlayer.SetMousePosition(new Vector3(100f, 100f, 0f));
+		StandInPlayer.SetMouseButton(0, true);
+		StandInPlayer.Step();
+		StandInPlayer.SetMousePosition(new Vector3(300f, 100f, 0f));
+		StandInPlayer.Step();
+		StandInPlayer.SetMouseButton(0, false);
+		StandInPlayer.Step();
+		mapLevel.OnPointerClick(new PointerEventData());
+		Assert.Equal(SCENE.MAIN, shell.toScene);
+
+		StandInPlayer.Click(new Vector3(300f, 100f, 0f));
+		mapLevel.OnPointerClick(new PointerEventData());
+		Assert.Equal(SCENE.GAME, shell.toScene);
+		Assert.True(StandInPlayer.RunUntil(() => shell.currentScene == SCENE.GAME, 60));
+		Assert.Same(shell.gamesToLoad[0], shell.gameInfo);
+		Assert.Empty(StandInPlayer.Errors);
+	}
+
+	[Fact]
+	public void FirstTimeTutorialOffersOnlyStarterGamesAndOnceSeenIsKeptByTheServer()
+	{
+		Menu(false);
+		Assert.True(Constants.IS_FIRST_TIME_TUTORIAL);
+		Camera camera;
+		GameIconButton[] icons = Planet(out camera, (GameId.GustyGrove, 0), (GameId.OuterOrbit, 0));
+		Assert.True(StandInPlayer.RunUntil(() => icons[0].IsLoaded, 60));
+		Assert.True(icons[1].IsLocked);
+
+		// The tutorial has been shown: the next login tells the server and leaves the tutorial.
+		PlayerPrefs.SetInt("BigTimeShowedTutorials", 1);
+		LoginManager.Instance.LoginUser(LOGIN_TYPE.GUEST, null, false);
+		Assert.True(StandInPlayer.RunUntil(() => PanelManager.Instance.type == PANEL.GAME_SELECTION, 600));
+		Assert.Equal(1, PlayerPrefs.GetInt("BigTimeFirstTimeTutorial", 0));
+		Assert.False(Constants.IS_FIRST_TIME_TUTORIAL);
+
+		// With the local flags lost, the server's record alone ends the tutorial at the next login.
+		PlayerPrefs.SetInt("BigTimeShowedTutorials", 0);
+		PlayerPrefs.SetInt("BigTimeFirstTimeTutorial", 0);
+		LoginManager.Instance.LoginUser(LOGIN_TYPE.GUEST, null, false);
+		Assert.True(StandInPlayer.RunUntil(() => PlayerPrefs.GetInt("BigTimeFirstTimeTutorial", 0) == 1, 600));
+		Assert.Equal(1, PlayerPrefs.GetInt("BigTimeShowedTutorials", 0));
+		Assert.Empty(StandInPlayer.Errors);
+	}
+
+	[Fact]
+	public void InGameTutorialStepRaisesTheStepThenTheEndAndIsStoredDone()
+	{
+		// The shell in a game (bundles don't load here): its GameScene over the MidgroundCanvas, and
+		// the finger overlay as its prefab holds it, which StartPlaying gives the scene.
+		SceneManager shell = SceneManager.Instance;
+		shell.enabled = false;
+		const BindingFlags priv = BindingFlags.Instance | BindingFlags.NonPublic;
+		typeof(SceneManager).GetField("_currentscene", priv).SetValue(shell, SCENE.GAME);
+		typeof(SceneManager).GetField("_currentGameInfo", priv).SetValue(shell, Info(GameId.GustyGrove));
+		GameObject gameover = new GameObject("Gameover");
+		gameover.SetActive(false);
+		gameover.AddComponent<Gameover>();
+		gameover.transform.SetParent(new GameObject("MidgroundCanvas").transform);
+		PlatformGameScene scene = new GameObject("GameScene").AddComponent<PlatformGameScene>();
+		typeof(SceneManager).GetField("_scene", priv).SetValue(shell, scene);
+		StandInPlayer.Step();
+		GameObject overlay = new GameObject("FingerTutorial");
+		overlay.SetActive(false);
+		FingerTutorial finger = overlay.AddComponent<FingerTutorial>();
+		finger.FingerPrefab = new GameObject("Finger", typeof(FingerContainer));
+		new GameObject("Text", typeof(LocalizedTextUI)).transform.SetParent(overlay.transform);
+		overlay.SetActive(true);
+		typeof(PlatformGameScene).GetField("_fingerTutorial", priv).SetValue(scene, finger);
+
+		int steps = 0, ends = 0;
+		System.Action<bool> step = show => steps++, end = show => ends++;
+		SceneManager.onFinishedStepTutorial += step;
+		SceneManager.onFinishedTutorial += end;
+		try
+		{
+			Assert.True(shell.CheckTutorial());
+			Assert.Equal(1, shell.maxTutorialStep);
+			finger.FadeIn(0);
+			Assert.True(StandInPlayer.RunUntil(shell.IsTutorialReady, 30));
+
+			// The game: the player did the step.
+			shell.FinishedStepTutorial(false);
+			Assert.Equal(1, steps);
+			Assert.Equal(0, ends);
+			Assert.False(shell.CheckTutorial());
+
+			// The overlay fades out and reports the last step done: the tutorial ends.
+			Assert.True(StandInPlayer.RunUntil(() => overlay == null, 60));
+			Assert.Equal(1, ends);
+			Assert.Empty(StandInPlayer.Errors);
+		}
+		finally
+		{
+			SceneManager.onFinishedStepTutorial -= step;
+			SceneManager.onFinishedTutorial -= end;
+		}
+	}
+
+	[Fact]
+	public void CharacterListShowsEachCharacterWithItsIconAndMarksItsInfoShownOnTheFirstVisit()
+	{
+		PlayerProfile.characterData = null;
+		GameObject panel = new GameObject("Characters");
+		panel.SetActive(false);
+		LoadCharacterData list = panel.AddComponent<LoadCharacterData>();
+		list.Content = new GameObject("Content").AddComponent<ToggleGroup>();
+		list.Content.transform.SetParent(panel.transform);
+		PlayerButton[] buttons = new PlayerButton[2];
+		for (int i = 0; i < buttons.Length; i++)
+		{
+			buttons[i] = new GameObject("Player" + i).AddComponent<PlayerButton>();
+			buttons[i].icon = new GameObject("Icon").AddComponent<Image>();
+			buttons[i].transform.SetParent(list.Content.transform);
+		}
+		list.CharacterIcons = new[] { new Sprite { name = "Flora" }, new Sprite { name = "Frendal" } };
+		list.CharacterUnlockedIcons = new Sprite[0];
+		list.playerInfoButton = new GameObject("Info").AddComponent<Button>();
+		panel.SetActive(true);
+		StandInPlayer.Step();
+
+		Assert.Equal(CHARACTER.Frendal.ToString(), buttons[0].data.icon);
+		Assert.Same(list.CharacterIcons[1], buttons[0].icon.sprite);
+		Assert.Same(list.CharacterIcons[0], buttons[1].icon.sprite);
+		Assert.Equal(0, PlayerPrefs.GetInt("BigTimeShowedPlayerInfo", 0));
+		StandInPlayer.RunSeconds(0.6f);
+		Assert.Equal(1, PlayerPrefs.GetInt("BigTimeShowedPlayerInfo", 0));
 		Assert.Empty(StandInPlayer.Errors);
 	}
 }

@@ -70,10 +70,10 @@ public class NetworkTests : EngineTest
 	/// <summary>The user's data as the server reports it (GET_USER_INFO).</summary>
 	internal static LanlaTix.UserInfo UserInfo()
 	{
-		LanlaTix.UserInfo info = null;
+		LanlaTix.UserInfo? info = null;
 		Await<Action<LanlaTix.UserInfo, LanlaTix.UserRefInfo, LanlaTix.UserDailyInfo>>(h => NetworkCommunication.OnUserInfoSucceed += h,
-			h => NetworkCommunication.OnUserInfoSucceed -= h, (user, refInfo, daily) => info = user, NetworkCommunication.Instance.GetUserInfo, () => info != null);
-		return info;
+			h => NetworkCommunication.OnUserInfoSucceed -= h, (user, refInfo, daily) => info = user, NetworkCommunication.Instance.GetUserInfo, () => info.HasValue);
+		return info.Value;
 	}
 
 	[Fact]

@@ -37,12 +37,12 @@ public class OfflineCache
 
 	public Pot CurrentPot
 	{
-		get { return _data.PotManager != null ? _data.PotManager.CurrentPot : new Pot(); }
+		get { return Pots.Instance.CurrentPot; }
 	}
 
 	public Pot ChairtyPot
 	{
-		get { return _data.PotManager != null ? _data.PotManager.CharityPot : new Pot(); }
+		get { return Pots.Instance.CharityPot; }
 	}
 
 	/// <summary>

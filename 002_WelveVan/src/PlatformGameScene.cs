@@ -137,6 +137,9 @@ public class PlatformGameScene : Scene
 	}
 	void OnDisable ()
 	{
+		// This OnDisable hides Scene's, which drops the handlers Scene.OnEnable added.
+		NetworkCommunication.OnConnection -= CheckConnection;
+		NetworkCommunication.OnLoginGameFinished -= OnLoginGameFinished;
 		this.ShowForegroundFade(_foregroundDefaultAlpha);
 	}
 

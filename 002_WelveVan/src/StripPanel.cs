@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using LanlaTix;
+using TALNETRO;
 
 /// <summary>
 /// The strip across the top of the shell (tickets, pots, level bar, icons). It forwards to its
@@ -14,10 +15,13 @@ public class StripPanel : MonoBehaviour
 	public StripBtnOnline Online;
 	public StripBtnOffline Offline;
 
+	private const string KEY = "<encryption-key>";
+	private const string SALT = "<encryption-salt>";
+
 	private bool _isReady;
 	private bool _isShow;
 	private bool _isConnect = true;
-	private UserInfo _userInfo;
+	private UserInfo? _userInfo;
 	private UserRefInfo _userRefInfo;
 	private UserDailyInfo _userDailyInfo;
 
@@ -39,11 +43,6 @@ public class StripPanel : MonoBehaviour
 		get { return _isConnect; }
 	}
 
-	public UserInfo userInfo
-	{
-		get { return _userInfo; }
-	}
-
 	public UserRefInfo userRefInfo
 	{
 		get { return _userRefInfo; }
@@ -52,6 +51,27 @@ public class StripPanel : MonoBehaviour
 	public UserDailyInfo userDailyInfo
 	{
 		get { return _userDailyInfo; }
+	}
+
+	void OnEnable()
+	{
+		NetworkCommunication.OnUserInfoSucceed += OnUserInfo;
+	}
+
+	void OnDisable()
+	{
+		NetworkCommunication.OnUserInfoSucceed -= OnUserInfo;
+	}
+
+	/// <summary>
+	/// The server's user data (login and each refresh) goes into the profile and the strip.
+	/// </summary>
+	private void OnUserInfo(UserInfo userInfo, UserRefInfo userRefInfo, UserDailyInfo userDailyInfo)
+	{
+		SetUserData(userInfo, userRefInfo, userDailyInfo);
+		SetPlayerData(userInfo);
+		if (Online != null && Online.gameObject.activeInHierarchy)
+			Online.UpdateStripPanel();
 	}
 
 	/// <summary>
@@ -86,7 +106,7 @@ public class StripPanel : MonoBehaviour
 	/// </summary>
 	public bool CheckTicketSync(long drawPoints)
 	{
-		return _userInfo != null && _userInfo.currentCredit == drawPoints;
+		return _userInfo.HasValue && _userInfo.Value.currentCredit == drawPoints;
 	}
 
 	public void ResetValue()
@@ -103,6 +123,7 @@ public class StripPanel : MonoBehaviour
 		_userInfo = userInfo;
 		_userRefInfo = userRefInfo;
 		_userDailyInfo = userDailyInfo;
+		PlayerProfile.IsDailyViewed = userInfo.dailyDealViewed;
 		if (onUpdateDailyBonus != null)
 			onUpdateDailyBonus();
 		if (onUpdateDailyButton != null)
@@ -112,7 +133,21 @@ public class StripPanel : MonoBehaviour
 	public void SetPlayerData(UserInfo userInfo)
 	{
 		_userInfo = userInfo;
-		if (Online != null && Online.nameText != null && userInfo != null)
+		// The profile takes the server's name, tickets and level; the strip shows them.
+		long level;
+		long.TryParse(userInfo.level, out level);
+		LevelInfo levelInfo = new LevelInfo();
+		levelInfo.Number = Encryption.Encrypt(KEY, SALT, level);
+		levelInfo.StartXp = Encryption.Encrypt(KEY, SALT, userInfo.minLevel);
+		levelInfo.EndXp = Encryption.Encrypt(KEY, SALT, userInfo.maxLevel);
+		PlayerProfile.Level = levelInfo;
+		PlayerProfile.LevelName = userInfo.level;
+		PlayerProfile.FirstName = userInfo.name;
+		PlayerProfile.LastName = userInfo.lastName;
+		PlayerProfile.Name = (userInfo.name + " " + userInfo.lastName).Trim();
+		PlayerProfile.DrawPoints = Encryption.Encrypt(KEY, SALT, userInfo.currentCredit);
+		PlayerProfile.LifeTimePoints = Encryption.Encrypt(KEY, SALT, userInfo.lifetimeCredit);
+		if (Online != null && Online.nameText != null)
 			Online.nameText.text = userInfo.name;
 	}
 

@@ -68,6 +68,7 @@ namespace GameServer
 			public int BoosterTimes;
 			public DateTime LastUpdate = DateTime.UtcNow;
 			public Dictionary<string, int> Challenges = new Dictionary<string, int>();
+			public HashSet<string> AppBonuses = new HashSet<string>();
 			public List<object> Earned = new List<object>();
 			public List<object> RefEarned = new List<object>();
 			public List<object> PendingRefs = new List<object>();
@@ -509,6 +510,9 @@ namespace GameServer
 			long value;
 			if (!EventTable.Credits.TryGetValue(eventId, out value))
 				value = 1;
+			// An app bonus (user_bonus_spNN) is granted once per user.
+			if (eventId.StartsWith("user_bonus_") && !user.AppBonuses.Add(eventId))
+				value = 0;
 			long credit = value * num;
 			if (user.Tickets + credit < 0)
 				credit = -user.Tickets;

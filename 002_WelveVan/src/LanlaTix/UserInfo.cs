@@ -7,7 +7,7 @@ namespace LanlaTix
 	/// "yyyy-MM-dd HH:mm:ss".
 	/// </summary>
 	[Serializable]
-	public class UserInfo
+	public struct UserInfo
 	{
 		public string name;
 		public string lastName;

@@ -1,0 +1,144 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using TALNETRO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The free-stuff panel's app reward (OffersPanelContent, PlatformOfferRewardsManager) through the
+/// server stand-in, and the cross-app shared store (PlatformSharedDataManager, SharedAppData).
+/// </summary>
+public class FreeStuffTests : EngineTest
+{
+	private const int FRAMES = 120;
+
+	public override void Dispose()
+	{
+		List<Exception> errors = new List<Exception>(StandInPlayer.Errors);
+		base.Dispose();
+		Assert.Empty(errors);
+	}
+
+	static void Set(object target, string field, object value)
+	{
+		for (Type t = target.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			if (f != null)
+			{
+				f.SetValue(target, value);
+				return;
+			}
+		}
+		throw new MissingFieldException(field);
+	}
+
+	/// <summary>The scene's free-stuff panel: the offers list with a Double Double offer button.</summary>
+	static NewGameRewardButton FreeStuffPanel()
+	{
+		GameObject canvas = new GameObject("Canvas");
+		GameObject panel = new GameObject("FreeStuff");
+		panel.transform.SetParent(canvas.transform);
+		panel.SetActive(false);
+		Set(panel.AddComponent<Panel>(), "_panelType", PANEL.FREE_STUFF);
+		GameObject list = new GameObject("Offers");
+		list.AddComponent<RectTransform>();
+		list.transform.SetParent(panel.transform);
+		GameObject button = new GameObject("DoubleDouble");
+		button.transform.SetParent(list.transform);
+		NewGameRewardButton offer = button.AddComponent<NewGameRewardButton>();
+		offer.ButtonType = FreeButton.TYPE.GAME_REWARD;
+		offer.RewardType = PlatformOfferRewardsManager.REWARDTYPE.OPEN_DOUBLEDOUBLE;
+		list.AddComponent<OffersPanelContent>().freeButtons = new FreeButton[] { offer };
+		return offer;
+	}
+
+	static long DrawPoints()
+	{
+		return Encryption.DecryptLong("k", "s", PlayerProfile.DrawPoints);
+	}
+
+	/// <summary>Opens the free-stuff panel from another panel; true when it offers the app reward.</summary>
+	static bool OpenFreeStuff(Popup popup)
+	{
+		PanelManager.Instance.OpenPanel(PANEL.GAME_SELECTION);
+		StandInPlayer.Run(2);
+		PanelManager.Instance.OpenPanel(PANEL.FREE_STUFF);
+		StandInPlayer.Run(30);
+		return popup.gameObject.activeSelf && popup.type == POPUP.TICKET_EARNED;
+	}
+
+	/// <summary>Takes the reward popup and steps until the credit has been judged.</summary>
+	static void TakeReward(Popup popup)
+	{
+		popup.ClickButton1();
+		Assert.True(StandInPlayer.RunUntil(() => !PlatformSharedDataManager.Instance.PlayerAttemptingToGetBonusReward, FRAMES), "reward not judged");
+	}
+
+	[Fact]
+	public void AppRewardIsGrantedOnceThroughTheServer()
+	{
+		Popup popup = NetworkTests.MakeForeground();
+		NetworkTests.LoginGuest();
+		NetworkCommunication.Instance.GetUserStart();
+		// The free-stuff panel is reached after a round; its tickets are on the server first (the
+		// reward check reads 0 credits as "not yet read").
+		ScoreManager.Instance.ResetQueueCredit();
+		ScoreManager.Instance.QueueCredit("RoverRanger", "RoverRanger-TicketEvent", true);
+		bool sent = false;
+		NetworkTests.Await<Action<bool>>(h => ScoreManager.OnAddCreditDone += h, h => ScoreManager.OnAddCreditDone -= h, ok => sent = ok, ScoreManager.Instance.SubmitQueue, () => sent);
+		NewGameRewardButton offer = FreeStuffPanel();
+		long before = NetworkTests.UserInfo().currentCredit;
+		long drawBefore = DrawPoints();
+		Assert.Equal(500, Constants.APP_BONUS_CREDIT);
+
+		// First time: user_bonus_sp01 is credited and the client adds the same to its tickets.
+		Assert.True(OpenFreeStuff(popup), "no reward popup");
+		Assert.True(offer.gameObject.activeSelf);
+		TakeReward(popup);
+		Assert.Equal(new List<int> { 1 }, PlatformOfferRewardsManager.Instance.getReceivedTicketList());
+		Assert.Equal(before + 500, NetworkTests.UserInfo().currentCredit);
+		Assert.Equal(drawBefore + 500, DrawPoints());
+
+		// Not offered again.
+		Assert.False(OpenFreeStuff(popup));
+
+		// A client that lost its list asks again: the server adds nothing, the client only records it.
+		UnityEngine.Object.Destroy(PlatformOfferRewardsManager.Instance.gameObject);
+		PlayerPrefs.DeleteKey("BT_RGTickets");
+		StandInPlayer.Step();
+		Assert.True(OpenFreeStuff(popup), "no reward popup on the fresh client");
+		TakeReward(popup);
+		Assert.Equal(new List<int> { 1 }, PlatformOfferRewardsManager.Instance.getReceivedTicketList());
+		Assert.Equal(before + 500, NetworkTests.UserInfo().currentCredit);
+		Assert.Equal(drawBefore + 500, DrawPoints());
+	}
+
+	[Fact]
+	public void SharedStoreCarriesChallengesToTheNextLaunch()
+	{
+		// MainScene.Start makes the store before any login.
+		Assert.False(PlatformSharedDataManager.Instance.AutomaticallyLogInCurrentUser());
+		StandInPlayer.Step();
+		NetworkTests.LoginGuest();
+		NetworkTests.UserInfo();
+		SceneManager.Instance.SetChallenge(new Dictionary<string, int> { { "DynamicDash-Challenge", 2 }, { "GustyGrove-Challenge", 1 } });
+		StandInPlayer.Step();
+		StandInPlayer.Pause(true);
+		Assert.Empty(StandInPlayer.Errors);
+
+		// The next launch (this app or another of the maker's) reads the shared file before the
+		// server's challenge table arrives; a shared count only raises the server's.
+		string dataPath = Application.persistentDataPath;
+		StandInPlayer.Reset();
+		Application.persistentDataPath = dataPath;
+		SceneManager shell = new GameObject("SceneManager").AddComponent<SceneManager>();
+		shell.enabled = false;
+		Assert.NotNull(PlatformSharedDataManager.Instance);
+		StandInPlayer.Step(); // Start loads the shared file
+		shell.SetChallenge(new Dictionary<string, int> { { "DynamicDash-Challenge", 0 }, { "GustyGrove-Challenge", 4 } });
+		Assert.Equal(2, shell.Challenges["DynamicDash-Challenge"]);
+		Assert.Equal(4, shell.Challenges["GustyGrove-Challenge"]);
+	}
+}

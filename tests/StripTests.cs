@@ -1,0 +1,263 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using TALNETRO;
+using Xunit;
+
+/// <summary>
+/// The top strip and the daily bonus against the server stand-in: the bonus claimed through the
+/// daily button and the DailyBonus scene's machine, the draw countdown and pots read into the
+/// strip, and the offline strip's reconnect button logging in again.
+/// </summary>
+public class StripTests : EngineTest
+{
+	public override void Dispose()
+	{
+		List<Exception> errors = new List<Exception>(StandInPlayer.Errors);
+		base.Dispose();
+		Assert.Empty(errors);
+	}
+
+	/// <summary>The shell booted to game selection with a new guest logged in.</summary>
+	static SceneManager Menu()
+	{
+		Assert.NotNull(ServerUrl);
+		SystemInfo.deviceUniqueIdentifier = "striptest-" + Guid.NewGuid().ToString("N");
+		PlayerPrefs.SetInt("BigTimeFirstTimeTutorial", 1);
+		// A fresh launch: the first visit to the menu fetches the user, pots and countdown.
+		Constants.IS_FIRST_PLAY = true;
+		Constants.IS_SEND_CACHE_DATA = false;
+		PlayerProfile.ResetParams();
+		SceneManager shell = SceneManager.Instance;
+		shell.gamesToLoad = new GameInfo[0];
+		shell.extraAssets = new AssetInfo[0];
+		Assert.True(StandInPlayer.RunUntil(() => PanelManager.Instance.type == PANEL.LOGIN_CHOICE, 600));
+		LoginManager.Instance.LoginUser(LOGIN_TYPE.GUEST, null, false);
+		Assert.True(StandInPlayer.RunUntil(() => PanelManager.Instance.type == PANEL.GAME_SELECTION, 600));
+		return shell;
+	}
+
+	static Camera MakeCamera(string name)
+	{
+		Camera camera = new GameObject(name).AddComponent<Camera>();
+		camera.orthographic = true;
+		camera.transform.position = new Vector3(0f, 0f, -10f);
+		return camera;
+	}
+
+	static GameObject Place(string name, float x, float y, bool collider = false)
+	{
+		GameObject go = collider ? new GameObject(name, typeof(BoxCollider)) : new GameObject(name);
+		go.transform.position = new Vector3(x, y, 0f);
+		return go;
+	}
+
+	static void Tap(Camera camera, GameObject target)
+	{
+		StandInPlayer.Click(camera.WorldToScreenPoint(target.transform.position));
+	}
+
+	/// <summary>The 3D daily button on the main menu, as the Main scene holds it.</summary>
+	static DailyButton MakeDailyButton(Camera camera)
+	{
+		GameObject go = Place("DailyButton", 0f, 0f, true);
+		go.SetActive(false);
+		DailyButton button = go.AddComponent<DailyButton>();
+		button.myCamera = camera;
+		button.animator = go.AddComponent<Animator>();
+		button.particle = new GameObject("Particle").AddComponent<ParticleSystem>();
+		go.SetActive(true);
+		return button;
+	}
+
+	/// <summary>The DailyBonus scene's objects that its control finds by name; the lid's object.</summary>
+	static GameObject MakeDailyScene()
+	{
+		MakeCamera("Main Camera");
+		new GameObject("unofficial_winner_burst_of_rays").AddComponent<Animator>();
+		Place("PrizeAwardedPos", 0f, 1f);
+		for (int n = 1; n <= 6; n++)
+		{
+			GameObject pod = Place("Pod_" + n + "_Base", n * 2f - 7f, -3f, true);
+			new GameObject("Lid").transform.SetParent(pod.transform, false);
+			Place("Light_Beam_0" + n, 0f, 0f);
+			Place("Point_Pod_" + n, n * 2f - 7f, -2f);
+		}
+		foreach (string prize in new[] { "Booster_2X", "Booster_3X", "Booster_4X", "Ticket_250", "Ticket_500", "Ticket_1000" })
+			Place(prize, 0f, -6f);
+		DailyBonusInfo info = new GameObject("DailyBonusInfo").AddComponent<DailyBonusInfo>();
+		info.animator = info.gameObject.AddComponent<Animator>();
+		info.bonusImages = new SpriteRenderer[0];
+		info.bonusText = new GameObject("Bonus").AddComponent<TextMesh>();
+		info.multiplyText = new GameObject("Multiply").AddComponent<TextMesh>();
+		info.prizeText = new GameObject("Prize").AddComponent<TextMesh>();
+		GameObject top = Place("Daily_Bonus_Machine_Top", 0f, 3f, true);
+		new GameObject("Daily_Bonus_Machine", typeof(Animation)).AddComponent<dailyBonusControl>();
+		return top;
+	}
+
+	static Transform Child(string name, Transform parent)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.SetParent(parent, false);
+		return go.transform;
+	}
+
+	static T Part<T>(string name, Transform parent) where T : Component
+	{
+		return Child(name, parent).gameObject.AddComponent<T>();
+	}
+
+	/// <summary>
+	/// The strip's online view as the Foreground prefab holds it under the StripPanel: pot, charity
+	/// and ticket sections with their animators, backgrounds and particle points, the texts, icons
+	/// and buttons.
+	/// </summary>
+	static StripBtnOnline MakeStrip()
+	{
+		StripPanel panel = ForegroundManager.Instance.stripPanel;
+		GameObject go = new GameObject("Online", typeof(Button));
+		go.SetActive(false);
+		go.transform.SetParent(panel.transform, false);
+		Transform t = go.transform;
+		StripBtnOnline strip = go.AddComponent<StripBtnOnline>();
+		strip.bigtimeAnimator = Part<Animator>("BigTime", Child("PotSection", t));
+		strip.bigtimeAnimator.gameObject.AddComponent<Image>();
+		Child("particlePot", strip.bigtimeAnimator.transform);
+		strip.charityAnimator = Part<Animator>("Charity", Child("CharitySection", t));
+		strip.charityAnimator.gameObject.AddComponent<Image>();
+		Child("particleCharity", strip.charityAnimator.transform);
+		Image ticketBg = Part<Image>("TicketBg", Child("TicketSection", t));
+		strip.ticketAnimator = Part<Animator>("TicketIcon", ticketBg.transform);
+		Child("particleTicket", ticketBg.transform);
+		strip.potSize = Part<Text>("PotSize", t);
+		strip.charityPotSize = Part<Text>("CharityPotSize", t);
+		strip.ticketSize = Part<Text>("TicketSize", t);
+		strip.nameText = Part<Text>("Name", t);
+		strip.drawText = Part<Text>("DrawText", t);
+		strip.CountDownLocalText = strip.drawText.gameObject.AddComponent<LocalizedTextUI>();
+		strip.drawTextAnimator = strip.drawText.gameObject.AddComponent<Animator>();
+		strip.levelSlider = Part<LevelSlider>("LevelSlider", t);
+		strip.levelSlider.levelText = Part<Text>("Level", strip.levelSlider.transform);
+		strip.pauseIcon = Child("Pause", t).gameObject;
+		strip.homeIcon = Child("Home", t).gameObject;
+		strip.infoIcon = Child("Info", t).gameObject;
+		strip.glow = Child("Glow", t).gameObject;
+		strip.exclamation = Child("Exclamation", t).gameObject;
+		strip.noConnectionAlert1 = Child("NoConnection1", t).gameObject;
+		strip.noConnectionAlert2 = Child("NoConnection2", t).gameObject;
+		strip.ticketLock = Child("TicketLock", t).gameObject;
+		strip.homeButton = Child("HomeButton", t);
+		strip.talnetroButton = Child("TalnetroButton", t);
+		strip.charityButton = Child("CharityButton", t);
+		strip.bankButton = Child("BankButton", t);
+		strip.freeButton = Child("FreeButton", t);
+		strip.settingButton = Child("SettingButton", t);
+		strip.overlay = Child("Overlay", t);
+		strip.particleName = "TicketParticleTop";
+		panel.Online = strip;
+		go.SetActive(true);
+		strip.InitStripPanel();
+		return strip;
+	}
+
+	[Fact]
+	public void StripShowsTheServersCountdownPotsAndTickets()
+	{
+		Menu();
+		bool added = false;
+		NetworkTests.Await<Action<string>>(h => NetworkCommunication.OnAddedCreditSucceed += h, h => NetworkCommunication.OnAddedCreditSucceed -= h, game => added = true,
+			() => NetworkCommunication.Instance.AddCredit("DailyDeal", "user_daily_deal", 1), () => added);
+		long tickets = NetworkTests.UserInfo().currentCredit;
+		Assert.True(tickets > 0);
+		StripBtnOnline strip = MakeStrip();
+		Assert.True(StandInPlayer.RunUntil(() => strip.drawText.text.StartsWith("Draw in"), 600), "no countdown: " + strip.drawText.text);
+
+		// The server's draw is at the next UTC midnight, its pot the one the countdown names.
+		LanlaTix.TimeToDraw draw = Constants.TIME_TO_DRAW;
+		Assert.InRange(draw.timeLeftInSeconds, (DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow).TotalSeconds - 5, 86400);
+		TimeSpan left = TimeSpan.FromSeconds(draw.timeLeftInSeconds);
+		Assert.Equal(string.Format("Draw in {0:00}h {1:00}m {2:00}s", left.Hours, left.Minutes, left.Seconds), strip.drawText.text);
+		Pot pot = Pots.Instance.CurrentPot;
+		Assert.Equal(draw.potName, pot.PotId);
+		Assert.True(pot.EndSize >= 1000);
+		Assert.Equal("$" + pot.EndSize.AddCommas(), strip.potSize.text);
+		Assert.Equal("$0", strip.charityPotSize.text);
+		Assert.Equal(tickets.AddCommas(), strip.ticketSize.text);
+	}
+
+	[Fact]
+	public void DailyBonusIsClaimedOnceThroughTheMachineAndRefusedTheSecondTime()
+	{
+		SceneManager shell = Menu();
+		long before = NetworkTests.UserInfo().currentCredit;
+		DailyButton button = MakeDailyButton(MakeCamera("MainCamera"));
+		StandInPlayer.Run(2);
+		Tap(button.myCamera, button.gameObject);
+		Assert.True(StandInPlayer.RunUntil(() => shell.currentScene == SCENE.DAILY && UnityEngine.Object.FindObjectOfType<DailyScene>() != null, 120), "no daily scene");
+		Assert.True(PlayerProfile.IsDailyViewed);
+		LanlaTix.DailyInfo daily = Constants.DAILY_INFO.Value;
+
+		// The machine: open the lid, pick the first pod, tap when the prize shows.
+		GameObject top = MakeDailyScene();
+		Camera camera = GameObject.Find("Main Camera").GetComponent<Camera>();
+		StandInPlayer.Run(2);
+		Tap(camera, top);
+		Tap(camera, GameObject.Find("Pod_1_Base"));
+		StandInPlayer.RunSeconds(1.2f);
+		BoosterManager.Instance.ActiveBooster = null;
+		Tap(camera, top);
+		Assert.True(StandInPlayer.RunUntil(() => shell.currentScene == SCENE.MAIN && PanelManager.Instance.type == PANEL.GAME_SELECTION, 600), "did not leave the daily scene");
+
+		if (daily.type == LanlaTix.DailyInfo.TYPE.CREDIT)
+		{
+			long tiers = daily.amount == 50 ? 1 : daily.amount == 100 ? 2 : 20;
+			Assert.Equal(before + tiers * daily.multiplier * TicketEvent.Events["user_daily_deal"], NetworkTests.UserInfo().currentCredit);
+		}
+		else
+		{
+			Assert.True(StandInPlayer.RunUntil(() => BoosterManager.Instance.ActiveBooster != null, 120), "no booster");
+			Assert.Equal(new[] { BoosterType.SUPER, BoosterType.MEGA, BoosterType.EPIC }[daily.amount - 2], BoosterManager.Instance.ActiveBooster.Type);
+		}
+
+		// A stale client (the flag not yet synced) asks again the same day: the server refuses.
+		long after = NetworkTests.UserInfo().currentCredit;
+		button = MakeDailyButton(MakeCamera("MainCamera"));
+		PlayerProfile.IsDailyViewed = false;
+		StandInPlayer.Run(2);
+		Tap(button.myCamera, button.gameObject);
+		Assert.True(StandInPlayer.RunUntil(() => PlayerProfile.IsDailyViewed, 120), "no refusal");
+		StandInPlayer.Run(10);
+		Assert.Equal(SCENE.MAIN, shell.currentScene);
+		Assert.Null(Constants.DAILY_INFO);
+		Assert.Equal(after, NetworkTests.UserInfo().currentCredit);
+	}
+	[Fact]
+	public void OfflineStripsReconnectButtonLogsTheGuestInAgainOnceTheServerIsBack()
+	{
+		Menu();
+		string user = PlayerPrefs.GetString("BigTimeUserID", "");
+		GameObject go = new GameObject("Offline", typeof(Button));
+		go.transform.SetParent(ForegroundManager.Instance.stripPanel.transform, false);
+		StripBtnOffline offline = go.AddComponent<StripBtnOffline>();
+		ForegroundManager.Instance.stripPanel.Offline = offline;
+
+		// Offline, the session is dropped (logout keeps the app and the guest); a tap finds no network.
+		Application.internetReachability = NetworkReachability.NotReachable;
+		NetworkCommunication.Instance.ResetAllData();
+		ForegroundManager.Instance.UpdateConnection(false);
+		Assert.True(offline.gameObject.activeSelf);
+		offline.Button.onClick.Invoke();
+		StandInPlayer.Run(30);
+		Assert.False(NetworkCommunication.Instance.registered);
+		Assert.False(NetworkCommunication.Instance.isOnline);
+
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		offline.Button.onClick.Invoke();
+		Assert.True(StandInPlayer.RunUntil(() => NetworkCommunication.Instance.registered && PlayerProfile.Name != "", 600), "not logged in again");
+		Assert.True(NetworkCommunication.Instance.isOnline);
+		Assert.Equal(user, PlayerPrefs.GetString("BigTimeUserID", ""));
+		Assert.False(ForegroundManager.Instance.isLoading);
+	}
+}
