@@ -1,9 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using Facebook.Unity;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -11,30 +9,12 @@ using Xunit;
 /// </summary>
 public class AdsTests : EngineTest
 {
-	private const int FRAMES = 120;
-
-	public override void Dispose()
-	{
-		List<Exception> errors = new List<Exception>(StandInPlayer.Errors);
-		base.Dispose();
-		Assert.Empty(errors);
-	}
-
-	/// <summary>The foreground's dialog with its first button, as the prefab holds it.</summary>
-	static Popup MakeDialog()
-	{
-		Popup popup = NetworkTests.MakeForeground();
-		popup.button1 = new GameObject("Button1").AddComponent<Button>();
-		popup.button1.transform.SetParent(popup.transform);
-		return popup;
-	}
-
 	[Fact]
 	public void ServerMediationPicksSupersonicAndAnAdWithNothingReadyFallsBack()
 	{
 		// IntroScene makes the mediator before login so it hears the mediation list.
 		AdMediator mediator = AdMediator.Instance;
-		NetworkTests.LoginGuest();
+		LoginGuest();
 		NetworkCommunication.Instance.GetUserStart();
 		Assert.True(StandInPlayer.RunUntil(() => mediator.IsAdsLoaded, FRAMES), "no mediation list");
 		// The list names AdMob (not in the platform) and Supersonic (videos).
@@ -68,7 +48,7 @@ public class AdsTests : EngineTest
 	[Fact]
 	public void FacebookLoginTakesOverTheGuestAndFindsItOnAnotherDevice()
 	{
-		NetworkTests.LoginGuest();
+		LoginGuest();
 		string guestId = PlayerPrefs.GetString("BigTimeUserID", "");
 		string fbId = "fb-" + Guid.NewGuid().ToString("N");
 		try
@@ -77,12 +57,12 @@ public class AdsTests : EngineTest
 			{
 				if (otherDevice)
 				{
-					NetworkTests.LoginGuest();
+					LoginGuest();
 					Assert.NotEqual(guestId, PlayerPrefs.GetString("BigTimeUserID", ""));
 				}
 				AccessToken.CurrentAccessToken = new AccessToken("token-" + fbId, fbId);
 				bool loggedIn = false;
-				NetworkTests.Await<Action>(h => NetworkCommunication.OnLoginGameFinished += h, h => NetworkCommunication.OnLoginGameFinished -= h, () => loggedIn = true,
+				Await<Action>(h => NetworkCommunication.OnLoginGameFinished += h, h => NetworkCommunication.OnLoginGameFinished -= h, () => loggedIn = true,
 					() => LoginManager.Instance.LoginUser(LOGIN_TYPE.FACEBOOK, null, false), () => loggedIn);
 				Assert.Equal(guestId, PlayerPrefs.GetString("BigTimeUserID", ""));
 				Assert.Equal(1, PlayerPrefs.GetInt("BigTimeFacebookUser", 0));
@@ -98,8 +78,8 @@ public class AdsTests : EngineTest
 	[Fact]
 	public void PushTokenIsSubmittedOnceThePlayerAgrees()
 	{
-		Popup popup = MakeDialog();
-		NetworkTests.LoginGuest();
+		Popup popup = Foreground();
+		LoginGuest();
 		new GameObject("PushManager").AddComponent<PushManager>();
 		Assert.True(StandInPlayer.RunUntil(() => popup.gameObject.activeSelf, FRAMES), "no permission popup");
 		popup.button1.onClick.Invoke();
@@ -125,7 +105,7 @@ public class AdsTests : EngineTest
 	[Fact]
 	public void KiipMomentWithoutRewardEndsTheDrawOffer()
 	{
-		NetworkTests.MakeForeground();
+		Foreground();
 		Constants.IS_DRAWING = true;
 		PlayerPrefs.SetString("BigTimeWinnerFirstName", "Ann");
 		GameObject offer = new GameObject("KiipOffer");

@@ -4,22 +4,6 @@ using Xunit;
 
 public class BootTests : EngineTest
 {
-	/// <summary>The first scene's object, with the intro bundles set in its inspector.</summary>
-	static SceneManager FirstScene()
-	{
-		SceneManager shell = new GameObject("SceneManager").AddComponent<SceneManager>();
-		shell.gamesToLoad = new GameInfo[0];
-		shell.extraAssets = new AssetInfo[] { Asset(ASSET.DIALOG), Asset(ASSET.DAILY) };
-		return shell;
-	}
-
-	static AssetInfo Asset(ASSET id)
-	{
-		AssetInfo info = (AssetInfo)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(AssetInfo));
-		info.Id = id;
-		return info;
-	}
-
 	static bool FirstPanel()
 	{
 		return PanelManager.Instance.type == PANEL.FIRST_TUTORIAL || PanelManager.Instance.type == PANEL.GAME_SELECTION;
@@ -30,7 +14,7 @@ public class BootTests : EngineTest
 	{
 		Assert.NotNull(ServerUrl);
 		Assert.False(NetworkCommunication.Instance.registered);
-		SceneManager shell = FirstScene();
+		SceneManager shell = FirstScene(new GameInfo[0], Asset(ASSET.DIALOG), Asset(ASSET.DAILY));
 
 		Assert.True(StandInPlayer.RunUntil(() => shell.currentScene == SCENE.MAIN && PanelManager.Instance.type != PANEL.NONE, 600));
 		Assert.Equal(PANEL.LOGIN_CHOICE, PanelManager.Instance.type);
@@ -44,7 +28,6 @@ public class BootTests : EngineTest
 		Assert.NotEqual(string.Empty, PlayerPrefs.GetString("BigTimeUserID", string.Empty));
 		Assert.NotEqual(string.Empty, PlayerPrefs.GetString("BigTimeUserAccessToken", string.Empty));
 		Assert.Equal(1, PlayerPrefs.GetInt("BigTimeGuestUser", 0));
-		Assert.Empty(StandInPlayer.Errors);
 	}
 
 	[Fact]
@@ -52,13 +35,12 @@ public class BootTests : EngineTest
 	{
 		Application.internetReachability = NetworkReachability.NotReachable;
 		Assert.False(NetworkCommunication.Instance.registered);
-		SceneManager shell = FirstScene();
+		SceneManager shell = FirstScene(new GameInfo[0], Asset(ASSET.DIALOG), Asset(ASSET.DAILY));
 
 		Assert.True(StandInPlayer.RunUntil(() => shell.currentScene == SCENE.MAIN && PanelManager.Instance.type != PANEL.NONE, 600));
 		Assert.Equal(PANEL.LOGIN_CHOICE, PanelManager.Instance.type);
 		Assert.False(NetworkCommunication.Instance.isOnline);
 		Assert.Equal(13, PlayerPrefs.GetInt("BigTimeBundleVersion", -1));
 		Assert.Equal(string.Empty, PlayerPrefs.GetString("BigTimeAppID", string.Empty));
-		Assert.Empty(StandInPlayer.Errors);
 	}
 }

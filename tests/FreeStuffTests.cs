@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using TALNETRO;
 using UnityEngine;
 using Xunit;
@@ -11,29 +10,6 @@ using Xunit;
 /// </summary>
 public class FreeStuffTests : EngineTest
 {
-	private const int FRAMES = 120;
-
-	public override void Dispose()
-	{
-		List<Exception> errors = new List<Exception>(StandInPlayer.Errors);
-		base.Dispose();
-		Assert.Empty(errors);
-	}
-
-	static void Set(object target, string field, object value)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			if (f != null)
-			{
-				f.SetValue(target, value);
-				return;
-			}
-		}
-		throw new MissingFieldException(field);
-	}
-
 	/// <summary>The scene's free-stuff panel: the offers list with a Double Double offer button.</summary>
 	static NewGameRewardButton FreeStuffPanel()
 	{
@@ -79,17 +55,17 @@ public class FreeStuffTests : EngineTest
 	[Fact]
 	public void AppRewardIsGrantedOnceThroughTheServer()
 	{
-		Popup popup = NetworkTests.MakeForeground();
-		NetworkTests.LoginGuest();
+		Popup popup = Foreground();
+		LoginGuest();
 		NetworkCommunication.Instance.GetUserStart();
 		// The free-stuff panel is reached after a round; its tickets are on the server first (the
 		// reward check reads 0 credits as "not yet read").
 		ScoreManager.Instance.ResetQueueCredit();
 		ScoreManager.Instance.QueueCredit("RoverRanger", "RoverRanger-TicketEvent", true);
 		bool sent = false;
-		NetworkTests.Await<Action<bool>>(h => ScoreManager.OnAddCreditDone += h, h => ScoreManager.OnAddCreditDone -= h, ok => sent = ok, ScoreManager.Instance.SubmitQueue, () => sent);
+		Await<Action<bool>>(h => ScoreManager.OnAddCreditDone += h, h => ScoreManager.OnAddCreditDone -= h, ok => sent = ok, ScoreManager.Instance.SubmitQueue, () => sent);
 		NewGameRewardButton offer = FreeStuffPanel();
-		long before = NetworkTests.UserInfo().currentCredit;
+		long before = UserInfo().currentCredit;
 		long drawBefore = DrawPoints();
 		Assert.Equal(500, Constants.APP_BONUS_CREDIT);
 
@@ -98,7 +74,7 @@ public class FreeStuffTests : EngineTest
 		Assert.True(offer.gameObject.activeSelf);
 		TakeReward(popup);
 		Assert.Equal(new List<int> { 1 }, PlatformOfferRewardsManager.Instance.getReceivedTicketList());
-		Assert.Equal(before + 500, NetworkTests.UserInfo().currentCredit);
+		Assert.Equal(before + 500, UserInfo().currentCredit);
 		Assert.Equal(drawBefore + 500, DrawPoints());
 
 		// Not offered again.
@@ -111,7 +87,7 @@ public class FreeStuffTests : EngineTest
 		Assert.True(OpenFreeStuff(popup), "no reward popup on the fresh client");
 		TakeReward(popup);
 		Assert.Equal(new List<int> { 1 }, PlatformOfferRewardsManager.Instance.getReceivedTicketList());
-		Assert.Equal(before + 500, NetworkTests.UserInfo().currentCredit);
+		Assert.Equal(before + 500, UserInfo().currentCredit);
 		Assert.Equal(drawBefore + 500, DrawPoints());
 	}
 
@@ -121,8 +97,8 @@ public class FreeStuffTests : EngineTest
 		// MainScene.Start makes the store before any login.
 		Assert.False(PlatformSharedDataManager.Instance.AutomaticallyLogInCurrentUser());
 		StandInPlayer.Step();
-		NetworkTests.LoginGuest();
-		NetworkTests.UserInfo();
+		LoginGuest();
+		UserInfo();
 		SceneManager.Instance.SetChallenge(new Dictionary<string, int> { { "DynamicDash-Challenge", 2 }, { "GustyGrove-Challenge", 1 } });
 		StandInPlayer.Step();
 		StandInPlayer.Pause(true);
@@ -133,8 +109,7 @@ public class FreeStuffTests : EngineTest
 		string dataPath = Application.persistentDataPath;
 		StandInPlayer.Reset();
 		Application.persistentDataPath = dataPath;
-		SceneManager shell = new GameObject("SceneManager").AddComponent<SceneManager>();
-		shell.enabled = false;
+		SceneManager shell = Idle();
 		Assert.NotNull(PlatformSharedDataManager.Instance);
 		StandInPlayer.Step(); // Start loads the shared file
 		shell.SetChallenge(new Dictionary<string, int> { { "DynamicDash-Challenge", 0 }, { "GustyGrove-Challenge", 4 } });

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using TALNETRO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -18,79 +16,46 @@ public class GameOverTests : EngineTest
 	private const string SCORE_EVENT = "RoverRanger-ScoreEvent";
 	private const string CHALLENGE = "RoverRanger-Challenge";
 
-	public override void Dispose()
-	{
-		List<Exception> errors = new List<Exception>(StandInPlayer.Errors);
-		base.Dispose();
-		Assert.Empty(errors);
-	}
-
-	static T Part<T>(Transform parent, string name) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent, false);
-		return go.AddComponent<T>();
-	}
-
 	/// <summary>
-	/// The game scene as the shell holds it once the game's bundle is loaded: MidgroundCanvas with the
-	/// inactive Gameover and the parts its inspector holds, the game's GameInfo and the
-	/// PlatformGameScene that SceneManager adds (both set by the bundle flow).
+	/// The game scene as the shell holds it once the game's bundle is loaded: the Gameover panel with
+	/// all the parts its inspector holds, and the shell joined to the game.
 	/// </summary>
-	static Gameover GameScene(SceneManager shell)
+	static Gameover GameScene()
 	{
-		Transform canvas = new GameObject("MidgroundCanvas").transform;
-		GameObject root = new GameObject("Gameover");
-		root.transform.SetParent(canvas, false);
-		root.SetActive(false);
-		Gameover panel = root.AddComponent<Gameover>();
-		Transform t = root.transform;
-		panel.overlay = Part<Animator>(t, "Overlay");
-		panel.header = new GameObject("Header").transform;
-		panel.header.SetParent(t, false);
-		panel.bestScoreText = Part<Text>(t, "BestScore");
-		panel.homeButton = Part<Button>(t, "Home");
-		panel.restartButton = Part<Button>(t, "Restart");
-		panel.freeStuffButton = Part<Button>(t, "FreeStuff");
-		panel.freeButton = Part<Button>(t, "Free");
-		panel.shareButton = Part<Button>(t, "Share");
-		panel.loading = new GameObject("Loading");
-		panel.noConnection = new GameObject("NoConnection");
-		panel.proTip = Part<ProTip>(t, "ProTip").gameObject;
-		panel.challenge = Part<ShowEndGamePopup>(t, "Challenge");
-		panel.levelup = Part<ShowEndGamePopup>(t, "LevelUp");
+		Gameover panel = GameoverPanel();
+		Transform t = panel.transform;
+		panel.overlay = Add<Animator>("Overlay", t);
+		panel.header = Child(t, "Header").transform;
+		panel.homeButton = Add<Button>("Home", t);
+		panel.restartButton = Add<Button>("Restart", t);
+		panel.freeStuffButton = Add<Button>("FreeStuff", t);
+		panel.freeButton = Add<Button>("Free", t);
+		panel.shareButton = Add<Button>("Share", t);
+		panel.challenge = Add<ShowEndGamePopup>("Challenge", t);
+		panel.levelup = Add<ShowEndGamePopup>("LevelUp", t);
 
-		ScoreBoard board = Part<ScoreBoard>(t, "ScoreBoard");
+		ScoreBoard board = Add<ScoreBoard>("ScoreBoard", t);
 		board.myAnimator = board.GetComponent<Animator>();
-		board.scoreParticle = Part<AutoActiveParticle>(board.transform, "Particle");
-		board.autoUpdateText = Part<AutoUpdateTextField>(board.transform, "Tickets");
-		board.levelSlider = Part<LevelSlider>(board.transform, "Level");
-		board.totalScore = Part<TotalScore>(board.transform, "Total");
-		board.totalScore.totalTicket = Part<Text>(board.totalScore.transform, "TotalTicket");
+		board.scoreParticle = Add<AutoActiveParticle>("Particle", board.transform);
+		board.autoUpdateText = Add<AutoUpdateTextField>("Tickets", board.transform);
+		board.levelSlider = Add<LevelSlider>("Level", board.transform);
+		board.totalScore = Add<TotalScore>("Total", board.transform);
+		board.totalScore.totalTicket = Add<Text>("TotalTicket", board.totalScore.transform);
 		panel.scoreBoard = board;
 
-		Transform leaders = Part<CanvasRenderer>(t, "Leaders").transform;
-		LeaderboardContent content = Part<LeaderboardContent>(leaders, "Content");
-		content.scrollRect = leaders.gameObject.AddComponent<ScrollRect>();
+		LeaderboardContent content = panel.leaderContent;
+		GameObject leaders = content.transform.parent.gameObject;
+		leaders.AddComponent<CanvasRenderer>();
+		content.scrollRect = leaders.AddComponent<ScrollRect>();
 		content.layout = content.GetComponent<VerticalLayoutGroup>();
 		content.myRectTransform = content.gameObject.AddComponent<RectTransform>();
-		content.loader = new GameObject("Loader");
+		content.loader = Obj("Loader");
 		content.leaderInfoPools = new GameObject[0];
-		content.leaderInfoPrefab = new GameObject("LeaderInfo");
-		content.leaderInfoPrefab.AddComponent<LeaderInfo>().userImage = Part<Image>(content.leaderInfoPrefab.transform, "Photo");
-		content.leaderInfoPrefab.GetComponent<LeaderInfo>().imageDefault = new GameObject("Default");
-		panel.leaderContent = content;
-
-		GameInfo info = (GameInfo)RuntimeHelpers.GetUninitializedObject(typeof(GameInfo));
-		info.Id = GameId.RoverRanger;
-		Set(shell, "_currentGameInfo", info);
-		Set(shell, "_scene", shell.gameObject.AddComponent<PlatformGameScene>());
+		content.leaderInfoPrefab = Obj("LeaderInfo");
+		content.leaderInfoPrefab.AddComponent<LeaderInfo>().userImage = Add<Image>("Photo", content.leaderInfoPrefab.transform);
+		content.leaderInfoPrefab.GetComponent<LeaderInfo>().imageDefault = Obj("Default");
+		Join(GameId.RoverRanger);
 		return panel;
-	}
-
-	static void Set(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
 	}
 
 	/// <summary>The game's end of a round: its score queued as the score event, then GameOver.</summary>
@@ -104,24 +69,21 @@ public class GameOverTests : EngineTest
 	[Fact]
 	public void RoundEndCreditsThePassedChallengeRaisesTheBestScoreShowsTheLeaderboardAndRestarts()
 	{
-		SceneManager shell = new GameObject("SceneManager").AddComponent<SceneManager>();
-		shell.enabled = false;
-		shell.gamesToLoad = new GameInfo[0];
-		shell.extraAssets = new AssetInfo[0];
-		NetworkTests.LoginGuest();
+		SceneManager shell = Idle();
+		LoginGuest();
 		// The user's start data brings the challenge counts (its "specialE" part).
 		NetworkCommunication.Instance.GetUserStart();
 		Assert.True(StandInPlayer.RunUntil(() => shell.Challenges != null, 120));
 		// No code of the repo fills the profile's name from the user info (the missing strip did), so
 		// the test puts the server's name there.
-		LanlaTix.UserInfo user = NetworkTests.UserInfo();
+		LanlaTix.UserInfo user = UserInfo();
 		PlayerProfile.FirstName = user.name;
 		PlayerProfile.LastName = user.lastName;
 		PlayerProfile.Name = user.name + " " + user.lastName;
 		ScoreManager.Instance.ResetQueueCredit();
 		Constants.IS_FIRST_TIME_TUTORIAL = false;
 		BoosterManager.Instance.ActiveBooster = null;
-		Gameover panel = GameScene(shell);
+		Gameover panel = GameScene();
 		Assert.Equal(25, shell.GetChallengeNum());
 		OfflineCache.Instance.Data.HiScores = new Dictionary<string, long> { { GAME, 10 } };
 

@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using TALNETRO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -13,72 +11,10 @@ using Xunit;
 /// </summary>
 public class GamesATests : EngineTest
 {
-	/// <summary>
-	/// The shell once it has loaded the game: the SceneManager with the game's GameInfo and its
-	/// PlatformGameScene, over a MidgroundCanvas with the bare Gameover panel (put away once the
-	/// scene has found it, so PanelManager opens a blank GAMEOVER panel). Its Start would boot the
-	/// intro and log in, so it stays disabled. The player is a guest who has seen the tutorial.
-	/// </summary>
-	static SceneManager EnterGame(GameId id)
-	{
-		ScoreManager.Instance.ResetQueueCredit();
-		PlayerProfile.Name = string.Empty;
-		PlayerProfile.currentCharacter = 0;
-		PlayerPrefs.SetInt("BigTimeInGameTutorial" + id, 1);
-		GameObject canvas = Obj("MidgroundCanvas");
-		GameObject gameover = Child(canvas, "Gameover");
-		gameover.SetActive(false);
-		Gameover panel = gameover.AddComponent<Gameover>();
-		panel.loading = Child(gameover, "Loading");
-		panel.noConnection = Child(gameover, "NoConnection");
-		panel.proTip = Child(gameover, "ProTip", typeof(ProTip));
-		panel.leaderContent = Child(Child(gameover, "Leaders"), "Content", typeof(LeaderboardContent)).GetComponent<LeaderboardContent>();
-		panel.bestScoreText = Child(gameover, "Best", typeof(Text)).GetComponent<Text>();
-
-		SceneManager shell = Obj("SceneManager", typeof(SceneManager)).GetComponent<SceneManager>();
-		shell.enabled = false;
-		GameInfo info = (GameInfo)RuntimeHelpers.GetUninitializedObject(typeof(GameInfo));
-		info.Id = id;
-		Set(shell, "_currentGameInfo", info);
-		Set(shell, "_scene", shell.gameObject.AddComponent<PlatformGameScene>());
-		canvas.SetActive(false);
-		return shell;
-	}
-
-	static void Set(SceneManager manager, string field, object value)
-	{
-		typeof(SceneManager).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, value);
-	}
-
-	static GameObject Obj(string name, params Type[] components)
-	{
-		GameObject go = new GameObject(name);
-		foreach (Type type in components)
-			go.AddComponent(type);
-		return go;
-	}
-
-	static GameObject Child(GameObject parent, string name, params Type[] components)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		foreach (Type type in components)
-			go.AddComponent(type);
-		return go;
-	}
-
-	static void AssertGameOver(SceneManager shell, string gameId, string scoreEvent, long score)
-	{
-		Assert.True(shell.GameIsAlreadyOver);
-		Assert.Equal(PANEL.GAMEOVER, PanelManager.Instance.type);
-		Assert.Equal(score, ScoreManager.Instance.GetQueuedScore(gameId, scoreEvent));
-		Assert.Equal(score, Encryption.DecryptLong("YOUR_ENCRYPTION_KEY", "YOUR_ENCRYPTION_SALT", shell.EndScore));
-	}
-
 	[Fact]
 	public void ThrustVectorScoresTimeAliveTurnsOnATapAndEndsOnAWall()
 	{
-		SceneManager shell = EnterGame(GameId.ThrustVector);
+		SceneManager shell = InGame(GameId.ThrustVector);
 		GameObject cam = Obj("Main Camera", typeof(Camera), typeof(ZigZag.gameMain));
 		GameObject player = Obj("Player", typeof(BoxCollider), typeof(ZigZag.playerMover));
 		Child(player, "Explosion Particles");
@@ -136,15 +72,16 @@ public class GamesATests : EngineTest
 		player.SendMessage("OnTriggerEnter", Obj("Wall piece", typeof(BoxCollider)).GetComponent<Collider>());
 		StandInPlayer.RunSeconds(1.1f);
 		Assert.Equal("" + score, scoreDisp.text);
-		AssertGameOver(shell, "ThrustVector", "ThrustVector-ScoreEvent", score);
+		AssertGameOver("ThrustVector", "ThrustVector-ScoreEvent", score);
 		// The corridor fill ray-casts against the walls' colliders, which the blank prefabs lack.
 		Assert.All(StandInPlayer.Errors, e => Assert.Contains("pathGenerator.UpdateCorridors", e.StackTrace));
+		StandInPlayer.Errors.Clear();
 	}
 
 	[Fact]
 	public void GustyGroveScoresEachWallBounceAndEndsOnASpike()
 	{
-		SceneManager shell = EnterGame(GameId.GustyGrove);
+		SceneManager shell = InGame(GameId.GustyGrove);
 		Obj("TicketParticles", typeof(AutoActiveParticle));
 		GameObject cam = Obj("Main Camera", typeof(Camera), typeof(GustyGrove.main));
 		cam.tag = "MainCamera";
@@ -199,8 +136,7 @@ public class GamesATests : EngineTest
 
 		bird.SendMessage("OnTriggerEnter2D", spike);
 		StandInPlayer.RunSeconds(1.1f);
-		AssertGameOver(shell, "GustyGrove", "GustyGrove-HitWall", 2);
-		Assert.Empty(StandInPlayer.Errors);
+		AssertGameOver("GustyGrove", "GustyGrove-HitWall", 2);
 	}
 
 	/// <summary>
@@ -257,7 +193,7 @@ public class GamesATests : EngineTest
 	[Fact]
 	public void BeamingBoxesCountsSettledCratesRewindsOneCollapseAndEndsOnTheNext()
 	{
-		SceneManager shell = EnterGame(GameId.BeamingBoxes);
+		SceneManager shell = InGame(GameId.BeamingBoxes);
 		CrazyCrane.main game = CraneScene();
 		TextMesh stack = GameObject.Find("Stack Text").GetComponent<TextMesh>();
 		DropCrate(-4f);
@@ -275,14 +211,13 @@ public class GamesATests : EngineTest
 		DropCrate(-50f);
 		StandInPlayer.RunSeconds(5f);
 		Assert.Equal("2", stack.text);
-		AssertGameOver(shell, "BeamingBoxes", "CrazyCrane-StackedBlock", 2);
-		Assert.Empty(StandInPlayer.Errors);
+		AssertGameOver("BeamingBoxes", "CrazyCrane-StackedBlock", 2);
 	}
 
 	[Fact]
 	public void BeamingBoxesKeepsTheSavedBestHeightWhenALaterSessionStacksFewer()
 	{
-		EnterGame(GameId.BeamingBoxes);
+		InGame(GameId.BeamingBoxes);
 		CraneScene();
 		DropCrate(-4f);
 		StandInPlayer.RunSeconds(3f);
@@ -298,6 +233,5 @@ public class GamesATests : EngineTest
 		StandInPlayer.RunSeconds(3f);
 		SceneManager.Instance.Restart();
 		Assert.Equal(-3f, PlayerPrefs.GetFloat("CrazyCraneHighScoreFloat", 0f));
-		Assert.Empty(StandInPlayer.Errors);
 	}
 }

@@ -1,6 +1,3 @@
-using System;
-using System.Reflection;
-using System.Runtime.Serialization;
 using TALNETRO;
 using UnityEngine;
 using Xunit;
@@ -11,64 +8,6 @@ using Xunit;
 /// </summary>
 public class GamesBTests : EngineTest
 {
-	/// <summary>
-	/// The shell as a mini-game meets it: the SceneManager (its boot not run) with the game loaded
-	/// and its tutorial done, and a game scene that raises the rounds and pauses.
-	/// </summary>
-	static SceneManager Shell(GameId id)
-	{
-		PlayerPrefs.SetInt("BigTimeInGameTutorial" + id, 1);
-		SceneManager sm = SceneManager.Instance;
-		sm.enabled = false;
-#pragma warning disable SYSLIB0050 // GameInfo is built through its serialization constructor, its only one
-		SerializationInfo si = new SerializationInfo(typeof(GameInfo), new FormatterConverter());
-		si.AddValue("id", id);
-#pragma warning restore SYSLIB0050
-		Set(sm, "_currentGameInfo", new GameInfo(si, new StreamingContext()));
-		Set(sm, "_scene", sm.gameObject.AddComponent<HostScene>());
-		ScoreManager.Instance.ResetQueueCredit();
-		return sm;
-	}
-
-	/// <summary>The game scene's part that the games use: the round and pause events.</summary>
-	class HostScene : Scene
-	{
-		protected override void CheckConnection(bool isConnect, REST rest) { }
-		protected override void OnLoginGameFinished() { }
-	}
-
-	static void Set(object o, string field, object value)
-	{
-		o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, value);
-	}
-
-	/// <summary>
-	/// The end reached the platform: the score event is queued with the round's score and the
-	/// game-over panel is up. GameOver then fills the panel's leaderboard, which belongs to
-	/// PlatformGameScene and is not in these scenes: that cast is the only fault allowed.
-	/// </summary>
-	static void AssertGameOver(SceneManager sm, string scoreEvent, long score)
-	{
-		Assert.True(sm.GameIsAlreadyOver);
-		Assert.Equal(score, ScoreManager.Instance.GetQueuedScore(sm.gameInfo.IdAsString, scoreEvent));
-		Assert.Equal(PANEL.GAMEOVER, PanelManager.Instance.type);
-		Exception e = Assert.Single(StandInPlayer.Errors);
-		Assert.IsType<InvalidCastException>(e);
-		Assert.Contains("CallGameOver", e.StackTrace);
-	}
-
-	static GameObject Obj(string name, Transform parent = null)
-	{
-		GameObject g = new GameObject(name);
-		if (parent != null) g.transform.parent = parent;
-		return g;
-	}
-
-	static T Add<T>(string name, Transform parent = null) where T : Component
-	{
-		return Obj(name, parent).AddComponent<T>();
-	}
-
 	static void Children<T>(Transform parent, int count, string prefix = "") where T : Component
 	{
 		for (int i = 0; i < count; i++) Add<T>(prefix + i, parent);
@@ -77,13 +16,13 @@ public class GamesBTests : EngineTest
 	[Fact]
 	public void DepthDodgeScoresEachSecondAliveAndEndsWhenARockCrushesTheCraft()
 	{
-		SceneManager sm = Shell(GameId.DepthDodge);
+		SceneManager sm = InGame(GameId.DepthDodge);
 		Transform player = Obj("Player").transform;
 		player.position = new Vector3(0, -4.8f, 0);
 		foreach (string n in new[] { "Explosion", "Left Bubbles", "Right Bubbles", "Left Sparks", "Right Sparks" })
 			Add<ParticleSystem>(n, player);
-		Obj("Body", Add<Animator>("TankSprite", player).transform);
-		Obj("Hitbox", player).AddComponent<DepthDodge.colPass>();
+		Child(Add<Animator>("TankSprite", player).transform, "Body");
+		Child(player, "Hitbox").AddComponent<DepthDodge.colPass>();
 		player.gameObject.AddComponent<DepthDodge.playerMover>();
 		Add<TextMesh>("ScoreDisplay");
 		Children<Transform>(Obj("Sunbeams").transform, 8, "Sunbeam");
@@ -122,19 +61,19 @@ public class GamesBTests : EngineTest
 		rock.transform.position = player.position + Vector3.up * 0.5f;
 		player.Find("Hitbox").SendMessage("OnTriggerStay2D", rock);
 		StandInPlayer.RunSeconds(1.1f);
-		AssertGameOver(sm, "DepthDodge-ScoreEvent", 2);
+		AssertGameOver("DepthDodge", "DepthDodge-ScoreEvent", 2);
 	}
 
 	[Fact]
 	public void DynamicDashScoresACheckpointPer75UnitsAndEndsOnABarrier()
 	{
-		SceneManager sm = Shell(GameId.DynamicDash);
+		SceneManager sm = InGame(GameId.DynamicDash);
 		GameObject piece = Obj("Tunnel");
 		for (int v = 0; v < 2; v++)
 		{
-			Transform variant = Obj("Variant" + v, piece.transform).transform;
-			Transform nav = Obj("Navigation", variant).transform;
-			for (int i = 0; i < 3; i++) Obj("Point " + (i + 1), nav).transform.localPosition = new Vector3(0, 0, 50 * i);
+			Transform variant = Child(piece.transform, "Variant" + v).transform;
+			Transform nav = Child(variant, "Navigation").transform;
+			for (int i = 0; i < 3; i++) Child(nav, "Point " + (i + 1)).transform.localPosition = new Vector3(0, 0, 50 * i);
 			Add<MeshRenderer>("Model", variant);
 			variant.gameObject.AddComponent<DynamicDash.tunnel>();
 		}
@@ -152,7 +91,7 @@ public class GamesBTests : EngineTest
 		coll.explosionPrefab = Obj("Explosion");
 		coll.particles = new[] { Add<ParticleSystem>("Trail0"), Add<ParticleSystem>("Trail1"), Add<ParticleSystem>("Trail2") };
 		GameObject pickup = Obj("Ticket");
-		Obj("Model", pickup.transform); Add<AutoActiveParticle>("Particle System", pickup.transform);
+		Child(pickup.transform, "Model"); Add<AutoActiveParticle>("Particle System", pickup.transform);
 		pickup.AddComponent<DynamicDash.ticket>();
 		StandInPlayer.Step();
 
@@ -171,21 +110,21 @@ public class GamesBTests : EngineTest
 
 		ship.SendMessage("OnTriggerEnter", Add<Collider>("Barrier"));
 		StandInPlayer.RunSeconds(1.6f);
-		AssertGameOver(sm, "DynamicDash-Checkpoint", 2);
+		AssertGameOver("DynamicDash", "DynamicDash-Checkpoint", 2);
 	}
 
 	static void ShipParts(Transform ship, bool withEffects)
 	{
-		Children<Transform>(Obj("Sprite", ship).transform, 11);
+		Children<Transform>(Child(ship, "Sprite").transform, 11);
 		if (!withEffects) return;
-		Children<ParticleSystem>(Obj("Particle Trail", ship).transform, 11);
-		Children<ParticleSystem>(Obj("Explosion Particles", ship).transform, 5);
+		Children<ParticleSystem>(Child(ship, "Particle Trail").transform, 11);
+		Children<ParticleSystem>(Child(ship, "Explosion Particles").transform, 5);
 	}
 
 	[Fact]
 	public void GalacticGatewaysScoresEachObstaclePassedAndEndsOnAnAsteroid()
 	{
-		SceneManager sm = Shell(GameId.GalacticGateways);
+		SceneManager sm = InGame(GameId.GalacticGateways);
 		GameObject cam = Obj("Main Camera");
 		cam.AddComponent<Camera>();
 		GalacticGateways.gameMain game = cam.AddComponent<GalacticGateways.gameMain>();
@@ -196,9 +135,9 @@ public class GamesBTests : EngineTest
 		Add<ParticleSystem>("TicketExplosion1").gameObject.AddComponent<AutoActiveParticle>();
 		Add<ParticleSystem>("TicketExplosion2").gameObject.AddComponent<AutoActiveParticle>();
 		Add<ParticleSystem>("Left Side Sparks", player.transform); Add<ParticleSystem>("Right Side Sparks", player.transform);
-		Children<ParticleSystem>(Obj("Particles", Obj("Combo Beam", player.transform).transform).transform, 4);
-		Transform left = Obj("Left Ship", player.transform).transform, right = Obj("Right Ship", player.transform).transform;
-		Transform combo = Obj("Combination Cube", player.transform).transform;
+		Children<ParticleSystem>(Child(Child(player.transform, "Combo Beam").transform, "Particles").transform, 4);
+		Transform left = Child(player.transform, "Left Ship").transform, right = Child(player.transform, "Right Ship").transform;
+		Transform combo = Child(player.transform, "Combination Cube").transform;
 		ShipParts(left, true); ShipParts(right, true); ShipParts(combo, false);
 		GalacticGateways.playerCube leftCube = left.gameObject.AddComponent<GalacticGateways.playerCube>();
 		right.gameObject.AddComponent<GalacticGateways.playerCube>();
@@ -207,12 +146,12 @@ public class GamesBTests : EngineTest
 		Transform obstacles = Obj("Obstacles").transform;
 		for (int i = 0; i < 5; i++)
 		{
-			Transform row = Obj("Row" + i, obstacles).transform;
-			for (int c = 0; c < 3; c++) Children<Transform>(Obj("Lights", Obj("Layout" + c, row).transform).transform, 5);
+			Transform row = Child(obstacles, "Row" + i).transform;
+			for (int c = 0; c < 3; c++) Children<Transform>(Child(Child(row, "Layout" + c).transform, "Lights").transform, 5);
 			row.gameObject.AddComponent<GalacticGateways.obstacle>();
 		}
 		Transform gate = Obj("Gate").transform;
-		Add<ParticleSystem>("GateParticles", gate); Obj("Gate_Beam", gate);
+		Add<ParticleSystem>("GateParticles", gate); Child(gate, "Gate_Beam");
 		Add<GalacticGateways.sideScroller>("Scroll Control");
 		StandInPlayer.Step();
 
@@ -235,7 +174,7 @@ public class GamesBTests : EngineTest
 		left.SendMessage("OnTriggerEnter", Add<Collider>("Asteroid_Middle_Large"));
 		Assert.Equal(0, game.speed);
 		StandInPlayer.RunSeconds(1.1f);
-		AssertGameOver(sm, "GalacticGateways-ScoreEvent", 2);
+		AssertGameOver("GalacticGateways", "GalacticGateways-ScoreEvent", 2);
 		Assert.True(mover.leftAlive == false && mover.rightAlive == false);
 	}
 }

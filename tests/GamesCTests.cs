@@ -1,5 +1,3 @@
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using TALNETRO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,45 +9,6 @@ using Xunit;
 /// </summary>
 public class GamesCTests : EngineTest
 {
-	/// <summary>
-	/// The shell as it stands once a game is loaded: the SceneManager object holding the game's
-	/// GameInfo and its PlatformGameScene, over a MidgroundCanvas with the inactive Gameover panel.
-	/// Its own Start would boot the intro and log in, so it stays disabled. The in-game tutorial is done.
-	/// The game-over screen is the shell's part: its canvas is put away once the scene has found the
-	/// panel, so PanelManager opens a blank GAMEOVER panel and GameOver reports to the bare Gameover.
-	/// </summary>
-	static SceneManager Shell(GameId id)
-	{
-		ScoreManager.Instance.ResetQueueCredit();
-		PlayerProfile.Name = string.Empty;
-		PlayerProfile.currentCharacter = 0;
-		PlayerPrefs.SetInt("BigTimeInGameTutorial" + id, 1);
-		GameObject canvas = Make("MidgroundCanvas", null);
-		GameObject gameover = Make("Gameover", canvas.transform, "Loading", "NoConnection", "ProTip", "Leaders/Content", "Best");
-		gameover.SetActive(false);
-		Gameover panel = gameover.AddComponent<Gameover>();
-		panel.loading = Find(gameover, "Loading");
-		panel.noConnection = Find(gameover, "NoConnection");
-		panel.proTip = Find(gameover, "ProTip");
-		panel.proTip.AddComponent<ProTip>();
-		panel.leaderContent = Find(gameover, "Leaders/Content").AddComponent<LeaderboardContent>();
-		panel.bestScoreText = Find(gameover, "Best").AddComponent<Text>();
-
-		SceneManager shell = new GameObject("SceneManager").AddComponent<SceneManager>();
-		shell.enabled = false;
-		GameInfo info = (GameInfo)RuntimeHelpers.GetUninitializedObject(typeof(GameInfo));
-		info.Id = id;
-		Set(shell, "_currentGameInfo", info);
-		Set(shell, "_scene", shell.gameObject.AddComponent<PlatformGameScene>());
-		canvas.SetActive(false);
-		return shell;
-	}
-
-	static void Set(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
-	}
-
 	/// <summary>A scene object by path under parent ("A/B" is B under A; parts that exist are reused), with empty children by path.</summary>
 	static GameObject Make(string path, Transform parent, params string[] children)
 	{
@@ -82,13 +41,6 @@ public class GamesCTests : EngineTest
 	static T Add<T>(GameObject root, string path) where T : Component
 	{
 		return Find(root, path).AddComponent<T>();
-	}
-
-	static void AssertRoundEnded(string gameId, string scoreEvent, long score)
-	{
-		Assert.Equal(score, ScoreManager.Instance.GetQueuedScore(gameId, scoreEvent));
-		Assert.Equal(PANEL.GAMEOVER, PanelManager.Instance.type);
-		Assert.Empty(StandInPlayer.Errors);
 	}
 
 	// ---- OuterOrbit (OneMoreLine) ----
@@ -147,7 +99,7 @@ public class GamesCTests : EngineTest
 	[Fact]
 	public void OuterOrbitScoresHeightAndEndsAtTheEdge()
 	{
-		SceneManager shell = Shell(GameId.OuterOrbit);
+		SceneManager shell = InGame(GameId.OuterOrbit);
 		GameObject player = OuterOrbitScene();
 		OneMoreLine.playerMover mover = player.GetComponent<OneMoreLine.playerMover>();
 		StandInPlayer.Step();
@@ -169,13 +121,13 @@ public class GamesCTests : EngineTest
 		long final = long.Parse(score.text);
 		Assert.True(final > 3);
 		StandInPlayer.RunSeconds(1.1f);
-		AssertRoundEnded("OuterOrbit", "OuterOrbit-ScoreEvent", final);
+		AssertGameOver("OuterOrbit", "OuterOrbit-ScoreEvent", final);
 	}
 
 	[Fact]
 	public void OuterOrbitTicketPaysOnceAndAnyOtherContactEndsTheRound()
 	{
-		SceneManager shell = Shell(GameId.OuterOrbit);
+		SceneManager shell = InGame(GameId.OuterOrbit);
 		GameObject player = OuterOrbitScene();
 		StandInPlayer.Step();
 		shell.Restart();
@@ -192,7 +144,7 @@ public class GamesCTests : EngineTest
 		StandInPlayer.Step();
 		Assert.True(shell.GameIsAlreadyOver);
 		StandInPlayer.RunSeconds(1.1f);
-		AssertRoundEnded("OuterOrbit", "OuterOrbit-ScoreEvent", 0);
+		AssertGameOver("OuterOrbit", "OuterOrbit-ScoreEvent", 0);
 	}
 
 	// ---- TerraRova (Radical) ----
@@ -260,7 +212,7 @@ public class GamesCTests : EngineTest
 	[Fact]
 	public void TerraRovaCountsClearedSegmentsAndEndsOnAWall()
 	{
-		SceneManager shell = Shell(GameId.TerraRova);
+		SceneManager shell = InGame(GameId.TerraRova);
 		GameObject rover = TerraRovaScene();
 		StandInPlayer.Step();
 		shell.Restart();
@@ -287,7 +239,7 @@ public class GamesCTests : EngineTest
 		Assert.True(final >= 3);
 		StandInPlayer.RunSeconds(1.1f);
 		Assert.Equal("" + final, score.text);
-		AssertRoundEnded("TerraRova", "TerraRova-ScoreEvent", final);
+		AssertGameOver("TerraRova", "TerraRova-ScoreEvent", final);
 	}
 
 	// ---- RoverRanger ----
@@ -356,7 +308,7 @@ public class GamesCTests : EngineTest
 	[Fact]
 	public void RoverRangerScoresTheDrumTurnAndEndsOnACrash()
 	{
-		SceneManager shell = Shell(GameId.RoverRanger);
+		SceneManager shell = InGame(GameId.RoverRanger);
 		RoverRanger.movementController mover = RoverRangerScene();
 		StandInPlayer.Step();
 		shell.Restart();
@@ -392,6 +344,6 @@ public class GamesCTests : EngineTest
 		long final = long.Parse(score.text);
 		StandInPlayer.RunSeconds(1.1f);
 		Assert.Equal("" + final, score.text);
-		AssertRoundEnded("RoverRanger", "RoverRanger-ScoreEvent", final);
+		AssertGameOver("RoverRanger", "RoverRanger-ScoreEvent", final);
 	}
 }

@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using TALNETRO;
 using UnityEngine;
 using Xunit;
@@ -13,40 +11,9 @@ using Xunit;
 /// </summary>
 public class GamesDTests : EngineTest
 {
-	/// <summary>
-	/// The shell as a loaded game finds it: SceneManager with the game's GameInfo and its game scene.
-	/// Its boot (Start: intro scene, login) is not run; the game-over screen's UI is not built, so
-	/// CallGameOver (the leaderboard on that screen) fails after the panel is open.
-	/// </summary>
-	static void JoinShell(GameId id)
-	{
-		SceneManager shell = SceneManager.Instance;
-		shell.enabled = false;
-		GameInfo info = (GameInfo)RuntimeHelpers.GetUninitializedObject(typeof(GameInfo));
-		info.Id = id;
-		GameObject host = new GameObject("GameScene");
-		host.SetActive(false);
-		const BindingFlags priv = BindingFlags.Instance | BindingFlags.NonPublic;
-		typeof(SceneManager).GetField("_currentGameInfo", priv).SetValue(shell, info);
-		typeof(SceneManager).GetField("_scene", priv).SetValue(shell, host.AddComponent<PlatformGameScene>());
-		PlayerPrefs.SetInt("BigTimeInGameTutorial" + id, 1);
-		ScoreManager.Instance.ResetQueueCredit();
-	}
-
-	static GameObject Add(Transform parent, string name, params Type[] components)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent, false);
-		foreach (Type t in components) go.AddComponent(t);
-		return go;
-	}
-
 	static bool RunToGameOver(int maxFrames)
 	{
-		bool over = StandInPlayer.RunUntil(() => PanelManager.Instance.type == PANEL.GAMEOVER, maxFrames);
-		Assert.All(StandInPlayer.Errors, e => Assert.Contains("CallGameOver", e.StackTrace));
-		StandInPlayer.Errors.Clear();
-		return over;
+		return StandInPlayer.RunUntil(() => PanelManager.Instance.type == PANEL.GAMEOVER, maxFrames);
 	}
 
 	/// <summary>The game-over screen's Restart: drop the round's queue, close the panel, restart.</summary>
@@ -60,17 +27,17 @@ public class GamesDTests : EngineTest
 	[Fact]
 	public void BubblingAbyssScoresEveryTenUnitsOfDescentAndEndsOnFuelOrCrash()
 	{
-		JoinShell(GameId.BubblingAbyss);
+		InGame(GameId.BubblingAbyss);
 		Transform scene = new GameObject("Game").transform;
 		scene.gameObject.SetActive(false);
-		Add(scene, "Main Camera", typeof(Camera), typeof(n1969.gameManager), typeof(n1969.scrollManager));
-		TextMesh score = Add(scene, "Score Number", typeof(TextMesh)).GetComponent<TextMesh>();
+		Child(scene, "Main Camera", typeof(Camera), typeof(n1969.gameManager), typeof(n1969.scrollManager));
+		TextMesh score = Child(scene, "Score Number", typeof(TextMesh)).GetComponent<TextMesh>();
 		foreach (string name in new[] { "Backgrounds", "Walls", "Misc", "Obstacles", "BG Terrain", "PickupPool", "BarFill", "BarFillLeft", "BarFillRight" })
-			Add(scene, name);
-		Add(scene, "FancyExplosion", typeof(ParticleSystem));
-		GameObject ship = Add(scene, "PlayerShip", typeof(Rigidbody2D), typeof(SpriteRenderer));
-		Add(ship.transform, "Left Bubbles", typeof(ParticleSystem));
-		Add(ship.transform, "Right Bubbles", typeof(ParticleSystem));
+			Child(scene, name);
+		Child(scene, "FancyExplosion", typeof(ParticleSystem));
+		GameObject ship = Child(scene, "PlayerShip", typeof(Rigidbody2D), typeof(SpriteRenderer));
+		Child(ship.transform, "Left Bubbles", typeof(ParticleSystem));
+		Child(ship.transform, "Right Bubbles", typeof(ParticleSystem));
 		ship.AddComponent<n1969.shipController>();
 		scene.gameObject.SetActive(true);
 		StandInPlayer.Step();
@@ -86,7 +53,7 @@ public class GamesDTests : EngineTest
 		StandInPlayer.TouchBegin(1, new Vector2(1000, 500));
 		Assert.False(RunToGameOver(1990));
 		Assert.True(RunToGameOver(60));
-		Assert.Equal(3, ScoreManager.Instance.GetQueuedScore("BubblingAbyss", "eid_1969_v1_2"));
+		AssertGameOver("BubblingAbyss", "eid_1969_v1_2", 3);
 		StandInPlayer.TouchEnd(0);
 		StandInPlayer.TouchEnd(1);
 
@@ -99,7 +66,7 @@ public class GamesDTests : EngineTest
 		Assert.Equal("2", score.text);
 		ship.SendMessage("OnCollisionEnter2D", new Collision2D());
 		Assert.True(RunToGameOver(31));
-		Assert.Equal(2, ScoreManager.Instance.GetQueuedScore("BubblingAbyss", "eid_1969_v1_2"));
+		AssertGameOver("BubblingAbyss", "eid_1969_v1_2", 2);
 	}
 	/// <summary>A tap throws a ball; the ball flies to the tile (as physics would) and both get the hit.</summary>
 	static void Smash(GameObject tile)
@@ -119,51 +86,51 @@ public class GamesDTests : EngineTest
 	[Fact]
 	public void WelveVanScoresABrokenPanelAndEndsWhenTheQuotaIsMissed()
 	{
-		JoinShell(GameId.WelveVan);
+		InGame(GameId.WelveVan);
 		Material baseMat = Resources.Load<Material>("Base"), ticketMat = Resources.Load<Material>("Ticket"), hostileMat = Resources.Load<Material>("Hostile");
 		Transform prefabs = new GameObject("Prefabs").transform;
 		prefabs.gameObject.SetActive(false);
-		GameObject ball = Add(prefabs, "Ball", typeof(BoxCollider), typeof(MeshRenderer), typeof(Rigidbody), typeof(sphereSparker));
+		GameObject ball = Child(prefabs, "Ball", typeof(BoxCollider), typeof(MeshRenderer), typeof(Rigidbody), typeof(sphereSparker));
 		ball.layer = LayerMask.NameToLayer("Special");
 
 		Transform scene = new GameObject("Game").transform;
 		scene.gameObject.SetActive(false);
-		GameObject cam = Add(scene, "Main Camera", typeof(Camera));
+		GameObject cam = Child(scene, "Main Camera", typeof(Camera));
 		cam.transform.position = new Vector3(0, 0, 246.9f);
 		WelveVan.newThrowControl thrower = cam.AddComponent<WelveVan.newThrowControl>();
 		thrower.throwSphere = ball;
 		cam.AddComponent<WelveVan.newGameControl>();
-		Add(scene, "Track");
-		Transform stations = Add(scene, "Stations").transform;
-		Transform path = Add(Add(stations, "Station_A", typeof(WelveVan.stationA)).transform, "Path", typeof(WelveVan.track)).transform;
-		Add(path, "P0");
-		Add(path, "P1").transform.localPosition = new Vector3(0, 0, 10);
+		Child(scene, "Track");
+		Transform stations = Child(scene, "Stations").transform;
+		Transform path = Child(Child(stations, "Station_A", typeof(WelveVan.stationA)).transform, "Path", typeof(WelveVan.track)).transform;
+		Child(path, "P0");
+		Child(path, "P1").transform.localPosition = new Vector3(0, 0, 10);
 		foreach (Type t in new[] { typeof(WelveVan.stationB), typeof(WelveVan.stationC), typeof(WelveVan.stationD), typeof(WelveVan.stationE) })
-			Add(stations, "Station_" + t.Name.Substring(7).ToUpper(), t).SetActive(false);
+			Child(stations, "Station_" + t.Name.Substring(7).ToUpper(), t).SetActive(false);
 		foreach (string name in new[] { "Station Door", "Wall_With_Door" })
 		{
-			Transform door = Add(scene, name).transform;
-			Add(door, "Doorway_Left", typeof(MeshRenderer));
-			Add(door, "Doorway_Right", typeof(MeshRenderer));
+			Transform door = Child(scene, name).transform;
+			Child(door, "Doorway_Left", typeof(MeshRenderer));
+			Child(door, "Doorway_Right", typeof(MeshRenderer));
 		}
-		Transform pool = Add(scene, "PanelPool").transform;
+		Transform pool = Child(scene, "PanelPool").transform;
 		for (int i = 0; i < 3; i++)
 		{
-			GameObject panel = Add(Add(pool, "Panel", typeof(WelveVan.trackMover)).transform, "Tile", typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider), typeof(WelveVan.newBreakable));
+			GameObject panel = Child(Child(pool, "Panel", typeof(WelveVan.trackMover)).transform, "Tile", typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider), typeof(WelveVan.newBreakable));
 			panel.GetComponent<MeshFilter>().mesh = new Mesh { vertices = new Vector3[28], uv = new Vector2[28], subMeshCount = 2 };
 		}
-		TextMesh score = Add(scene, "ScoreText", typeof(TextMesh)).GetComponent<TextMesh>();
-		WelveVan.materialManager materials = Add(scene, "MaterialManager", typeof(WelveVan.materialManager)).GetComponent<WelveVan.materialManager>();
+		TextMesh score = Child(scene, "ScoreText", typeof(TextMesh)).GetComponent<TextMesh>();
+		WelveVan.materialManager materials = Child(scene, "MaterialManager", typeof(WelveVan.materialManager)).GetComponent<WelveVan.materialManager>();
 		materials.baseMat = baseMat;
 		materials.gustyPanelMats = new[] { Resources.Load<Material>("Gusty") };
 		materials.ticketMats = new[] { ticketMat, baseMat };
 		materials.hostileMats = new[] { hostileMat, baseMat };
-		Add(scene, "Panels_Guage");
-		Add(scene, "Time_Guage", typeof(MeshRenderer));
-		Add(scene, "PanelGaugeText", typeof(TextMesh));
-		Add(scene, "TimeGaugeText", typeof(TextMesh));
-		Animator doors = Add(scene, "EndDoorPanels", typeof(Animator)).GetComponent<Animator>();
-		Add(Add(scene, "SparkPool", typeof(sparkPool)).transform, "Spark", typeof(ParticleSystem));
+		Child(scene, "Panels_Guage");
+		Child(scene, "Time_Guage", typeof(MeshRenderer));
+		Child(scene, "PanelGaugeText", typeof(TextMesh));
+		Child(scene, "TimeGaugeText", typeof(TextMesh));
+		Animator doors = Child(scene, "EndDoorPanels", typeof(Animator)).GetComponent<Animator>();
+		Child(Child(scene, "SparkPool", typeof(sparkPool)).transform, "Spark", typeof(ParticleSystem));
 		scene.gameObject.SetActive(true);
 		StandInPlayer.Step();
 
@@ -194,21 +161,21 @@ public class GamesDTests : EngineTest
 		Assert.True(StandInPlayer.RunUntil(() => doors.GetCurrentAnimatorStateInfo(0).IsName("Closing"), 200));
 		doors.Play("Closed_Idle");
 		Assert.True(RunToGameOver(20));
-		Assert.Equal(4, ScoreManager.Instance.GetQueuedScore("WelveVan", "WelveVan-ScoreEvent"));
+		AssertGameOver("WelveVan", "WelveVan-ScoreEvent", 4);
 	}
 	[Fact]
 	public void SimpleStriderStepsOnTapsAndScoresTheDistanceWalkedWhenItFalls()
 	{
-		JoinShell(GameId.SimpleStrider);
+		InGame(GameId.SimpleStrider);
 		Transform prefabs = new GameObject("Prefabs").transform;
 		prefabs.gameObject.SetActive(false);
-		Transform spider = Add(prefabs, "Spider").transform;
-		Transform head = Add(spider, "Head", typeof(Rigidbody2D), typeof(SimpleStrider.striderParticleSpawn)).transform;
+		Transform spider = Child(prefabs, "Spider").transform;
+		Transform head = Child(spider, "Head", typeof(Rigidbody2D), typeof(SimpleStrider.striderParticleSpawn)).transform;
 		SimpleStrider.striderImageChanger art = spider.gameObject.AddComponent<SimpleStrider.striderImageChanger>();
-		art.jumpBlasts = new[] { "JumpParticles", "JumpParticleBlast" }.Select(n => Add(head, n, typeof(ParticleSystem), typeof(Renderer)).GetComponent<ParticleSystem>()).ToArray();
+		art.jumpBlasts = new[] { "JumpParticles", "JumpParticleBlast" }.Select(n => Child(head, n, typeof(ParticleSystem), typeof(Renderer)).GetComponent<ParticleSystem>()).ToArray();
 		foreach (string leg in new[] { "RightLegTop", "RightLegBottom", "LeftLegTop", "LeftLegBottom", "LeftShoe", "RightShoe" })
-			Add(Add(spider, leg, typeof(Rigidbody2D), typeof(HingeJoint2D), typeof(Collider2D)).transform, "JointSpark", typeof(ParticleSystem));
-		Func<int, GameObject[]> pictures = n => Enumerable.Range(0, n).Select(k => Add(spider, "Picture")).ToArray();
+			Child(Child(spider, leg, typeof(Rigidbody2D), typeof(HingeJoint2D), typeof(Collider2D)).transform, "JointSpark", typeof(ParticleSystem));
+		Func<int, GameObject[]> pictures = n => Enumerable.Range(0, n).Select(k => Child(spider, "Picture")).ToArray();
 		art.characters = pictures(5);
 		art.characterBoosters = pictures(5);
 		art.goodBoosters = pictures(3);
@@ -217,28 +184,28 @@ public class GamesDTests : EngineTest
 
 		Transform scene = new GameObject("Game").transform;
 		scene.gameObject.SetActive(false);
-		GameObject cam = Add(scene, "Main Camera", typeof(Camera), typeof(SimpleStrider.game));
-		Add(cam.transform, "New Text", typeof(TextMesh));
+		GameObject cam = Child(scene, "Main Camera", typeof(Camera), typeof(SimpleStrider.game));
+		Child(cam.transform, "New Text", typeof(TextMesh));
 		SimpleStrider.legSwitcher walker = cam.AddComponent<SimpleStrider.legSwitcher>();
 		walker.loadSpider = spider.gameObject;
-		SimpleStrider.backgroundScroller backgrounds = Add(scene, "Backgrounds", typeof(SimpleStrider.backgroundScroller)).GetComponent<SimpleStrider.backgroundScroller>();
+		SimpleStrider.backgroundScroller backgrounds = Child(scene, "Backgrounds", typeof(SimpleStrider.backgroundScroller)).GetComponent<SimpleStrider.backgroundScroller>();
 		backgrounds.layers = new Transform[0];
-		backgrounds.cloudLayer = Add(backgrounds.transform, "Clouds").transform;
-		Add(Add(backgrounds.transform, "RoadLines").transform, "Line");
-		Transform sign = Add(scene, "TrackerSign").transform;
-		Add(sign, "TrackText", typeof(TextMesh));
-		Add(sign, "Distance_Sign_Light");
-		Transform asteroids = Add(scene, "Asteroid Pool").transform;
+		backgrounds.cloudLayer = Child(backgrounds.transform, "Clouds").transform;
+		Child(Child(backgrounds.transform, "RoadLines").transform, "Line");
+		Transform sign = Child(scene, "TrackerSign").transform;
+		Child(sign, "TrackText", typeof(TextMesh));
+		Child(sign, "Distance_Sign_Light");
+		Transform asteroids = Child(scene, "Asteroid Pool").transform;
 		foreach (string size in new[] { "Small", "Medium", "Large" })
-			Add(asteroids, size);
+			Child(asteroids, size);
 		foreach (string name in new[] { "Star_Streak_Rainbow", "Fireworks", "Distance_Sign" })
-			Add(scene, name);
-		Add(scene, "Sky", typeof(Animator));
-		Add(scene, "EndGameMarker", typeof(Animator));
-		Add(scene, "AnimSignText", typeof(TextMesh));
-		Add(scene, "JumpSphere", typeof(SpriteRenderer));
-		Add(scene, "Bralenix's Modifier", typeof(SimpleStrider.bralenixMod));
-		Add(scene, "DeathParticles1", typeof(ParticleSystem));
+			Child(scene, name);
+		Child(scene, "Sky", typeof(Animator));
+		Child(scene, "EndGameMarker", typeof(Animator));
+		Child(scene, "AnimSignText", typeof(TextMesh));
+		Child(scene, "JumpSphere", typeof(SpriteRenderer));
+		Child(scene, "Bralenix's Modifier", typeof(SimpleStrider.bralenixMod));
+		Child(scene, "DeathParticles1", typeof(ParticleSystem));
 		scene.gameObject.SetActive(true);
 		StandInPlayer.Step();
 
@@ -261,6 +228,6 @@ public class GamesDTests : EngineTest
 		Assert.True(walker.stop);
 		walkingHead.SendMessage("OnCollisionEnter2D", new Collision2D());
 		Assert.True(RunToGameOver(400));
-		Assert.Equal(4, ScoreManager.Instance.GetQueuedScore("SimpleStrider", "SimpleStrider-ScoreEvent"));
+		AssertGameOver("SimpleStrider", "SimpleStrider-ScoreEvent", 4);
 	}
 }

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
-using System.Runtime.Serialization;
 using TALNETRO;
 using UnityEngine;
 using Xunit;
@@ -12,53 +10,6 @@ using Xunit;
 /// </summary>
 public class GamesETests : EngineTest
 {
-	/// <summary>
-	/// The shell once a game is loaded: the SceneManager (its own boot, which logs in, not run) holding
-	/// the game's GameInfo and its PlatformGameScene over a MidgroundCanvas with the inactive Gameover
-	/// panel, put away once found, so PanelManager opens a blank GAMEOVER panel. Tutorial done.
-	/// </summary>
-	static SceneManager Shell(GameId id)
-	{
-		ScoreManager.Instance.ResetQueueCredit();
-		PlayerProfile.Name = string.Empty;
-		PlayerPrefs.SetInt("BigTimeInGameTutorial" + id, 1);
-		GameObject canvas = Obj("MidgroundCanvas");
-		GameObject over = Obj("Gameover", canvas.transform);
-		over.SetActive(false);
-		Gameover panel = over.AddComponent<Gameover>();
-		panel.loading = Obj("Loading", over.transform);
-		panel.noConnection = Obj("NoConnection", over.transform);
-		panel.bestScoreText = Add<UnityEngine.UI.Text>("Best", over.transform);
-		panel.proTip = Obj("ProTip", over.transform);
-		panel.proTip.AddComponent<ProTip>();
-		panel.leaderContent = Add<LeaderboardContent>("Content", Obj("Leaders", over.transform).transform);
-		SceneManager sm = SceneManager.Instance;
-		sm.enabled = false;
-		SerializationInfo si = new SerializationInfo(typeof(GameInfo), new FormatterConverter());
-		si.AddValue("id", id);
-		Set(sm, "_currentGameInfo", new GameInfo(si, new StreamingContext()));
-		Set(sm, "_scene", sm.gameObject.AddComponent<PlatformGameScene>());
-		canvas.SetActive(false);
-		return sm;
-	}
-
-	static void Set(object o, string field, object value)
-	{
-		o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, value);
-	}
-
-	static GameObject Obj(string name, Transform parent = null)
-	{
-		GameObject g = new GameObject(name);
-		if (parent != null) g.transform.parent = parent;
-		return g;
-	}
-
-	static T Add<T>(string name, Transform parent = null) where T : Component
-	{
-		return Obj(name, parent).AddComponent<T>();
-	}
-
 	static Camera MainCamera()
 	{
 		Camera cam = Add<Camera>("Main Camera");
@@ -87,7 +38,7 @@ public class GamesETests : EngineTest
 			b.colourIndex = i;
 			b.transform.position = new Vector3(i - 1.5f, -3, 0);
 			b.gameObject.AddComponent<BoxCollider>();
-			Obj("over", b.transform);
+			Child(b.transform, "over");
 		}
 		cam = MainCamera();
 		cam.gameObject.AddComponent<ChronoCombine.gameControl>();
@@ -97,7 +48,7 @@ public class GamesETests : EngineTest
 	[Fact]
 	public void ChronoCombineCountsAFloodedGridAndEndsWhenMovesRunOut()
 	{
-		SceneManager sm = Shell(GameId.ChronoCombine);
+		SceneManager sm = InGame(GameId.ChronoCombine);
 		Camera cam;
 		ChronoCombine.gridControl grid = ChronoScene(out cam);
 		ChronoCombine.gameControl game = cam.GetComponent<ChronoCombine.gameControl>();
@@ -125,10 +76,7 @@ public class GamesETests : EngineTest
 			StandInPlayer.Step();
 		}
 		StandInPlayer.RunSeconds(2.5f);
-		Assert.Equal(1, Queued("ChronoCombine", "ChronoCombine-ScoreEvent"));
-		Assert.Equal(PANEL.GAMEOVER, PanelManager.Instance.type);
-		Assert.True(sm.GameIsAlreadyOver);
-		Assert.Empty(StandInPlayer.Errors);
+		AssertGameOver("ChronoCombine", "ChronoCombine-ScoreEvent", 1);
 	}
 
 	// ---- KineticConsole (PipeStripes) ----
@@ -146,8 +94,8 @@ public class GamesETests : EngineTest
 		Animator ui = Add<Animator>("UI");
 		GameObject square = Obj("Square");
 		square.transform.position = new Vector3(100, 100, 0);
-		Transform segments = Obj("Segments", square.transform).transform;
-		foreach (string n in Segments) Obj(n, segments);
+		Transform segments = Child(square.transform, "Segments").transform;
+		foreach (string n in Segments) Child(segments, n);
 		Add<MeshRenderer>("Quad", square.transform);
 		square.AddComponent<BoxCollider>();
 		square.AddComponent<PipeStripes.square>();
@@ -213,7 +161,7 @@ public class GamesETests : EngineTest
 	[Fact]
 	public void KineticConsoleCountsADrawnBoardAndEndsWhenTimeRunsOut()
 	{
-		SceneManager sm = Shell(GameId.KineticConsole);
+		SceneManager sm = InGame(GameId.KineticConsole);
 		Camera cam;
 		Animator ui = PipeScene(out cam);
 		StandInPlayer.Step();
@@ -246,23 +194,21 @@ public class GamesETests : EngineTest
 		Assert.Equal("1", GameObject.Find("ScoreDisp").GetComponent<TextMesh>().text);
 
 		StandInPlayer.RunSeconds(66f);
-		Assert.Equal(1, Queued("KineticConsole", "PipeStripes-SolveAnyPuzzle"));
-		Assert.Equal(PANEL.GAMEOVER, PanelManager.Instance.type);
-		Assert.Empty(StandInPlayer.Errors);
+		AssertGameOver("KineticConsole", "PipeStripes-SolveAnyPuzzle", 1);
 	}
 
 	[Fact]
 	public void KineticConsoleSkipDealsNewBoardsEachOneSolvableAndUncounted()
 	{
-		SceneManager sm = Shell(GameId.KineticConsole);
+		SceneManager sm = InGame(GameId.KineticConsole);
 		Camera cam;
 		Animator ui = PipeScene(out cam);
 		PipeStripes.simpleButton skip = Add<PipeStripes.simpleButton>("Skip");
 		skip.transform.position = new Vector3(0, -7, 0);
 		skip.gameObject.AddComponent<BoxCollider>();
 		skip.cam = cam;
-		skip.overObj = Obj("Over", skip.transform);
-		skip.idleObj = Obj("Idle", skip.transform);
+		skip.overObj = Child(skip.transform, "Over");
+		skip.idleObj = Child(skip.transform, "Idle");
 		StandInPlayer.Step();
 
 		sm.Restart();
@@ -281,7 +227,6 @@ public class GamesETests : EngineTest
 			StandInPlayer.Step();
 		}
 		Assert.Equal("0", GameObject.Find("ScoreDisp").GetComponent<TextMesh>().text);
-		Assert.Empty(StandInPlayer.Errors);
 	}
 
 	// ---- TotalRecall (Memory) ----
@@ -333,7 +278,7 @@ public class GamesETests : EngineTest
 	[Fact]
 	public void TotalRecallCountsRememberedTilesAndAWrongTileEndsTheRound()
 	{
-		SceneManager sm = Shell(GameId.TotalRecall);
+		SceneManager sm = InGame(GameId.TotalRecall);
 		Camera cam;
 		Memory.mainControl game = MemoryScene(out cam);
 		StandInPlayer.Step();
@@ -349,8 +294,6 @@ public class GamesETests : EngineTest
 		Tap(cam, shown[0].transform);
 		Tap(cam, Tiles().Find(t => !shown.Contains(t)).transform);
 		StandInPlayer.RunSeconds(2f);
-		Assert.Equal(1, Queued("TotalRecall", "TotalRecall-ScoreEvent"));
-		Assert.Equal(PANEL.GAMEOVER, PanelManager.Instance.type);
-		Assert.Empty(StandInPlayer.Errors);
+		AssertGameOver("TotalRecall", "TotalRecall-ScoreEvent", 1);
 	}
 }

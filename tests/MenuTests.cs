@@ -1,5 +1,3 @@
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -13,31 +11,6 @@ using Xunit;
 /// </summary>
 public class MenuTests : EngineTest
 {
-	/// <summary>
-	/// The shell booted to the main menu with a guest logged in (a guest who has seen the first-time
-	/// tutorial opens game selection, a new one the tutorial).
-	/// </summary>
-	static SceneManager Menu(bool sawTutorial)
-	{
-		Assert.NotNull(ServerUrl);
-		SystemInfo.deviceUniqueIdentifier = "menutest-" + System.Guid.NewGuid().ToString("N");
-		PlayerPrefs.SetInt("BigTimeFirstTimeTutorial", sawTutorial ? 1 : 0);
-		SceneManager shell = SceneManager.Instance;
-		shell.gamesToLoad = new GameInfo[] { Info(GameId.GustyGrove), Info(GameId.OuterOrbit) };
-		shell.extraAssets = new AssetInfo[0];
-		Assert.True(StandInPlayer.RunUntil(() => PanelManager.Instance.type == PANEL.LOGIN_CHOICE, 600));
-		LoginManager.Instance.LoginUser(LOGIN_TYPE.GUEST, null, false);
-		Assert.True(StandInPlayer.RunUntil(() => PanelManager.Instance.type == (sawTutorial ? PANEL.GAME_SELECTION : PANEL.FIRST_TUTORIAL), 600));
-		return shell;
-	}
-
-	static GameInfo Info(GameId id)
-	{
-		GameInfo info = (GameInfo)RuntimeHelpers.GetUninitializedObject(typeof(GameInfo));
-		info.Id = id;
-		return info;
-	}
-
 	/// <summary>A carousel icon as the menu scene holds it: its sprite with a collider, and its lock.</summary>
 	static GameIconButton Icon(GameObject ring, GameId id, long unlockLevel, float x)
 	{
@@ -78,7 +51,7 @@ public class MenuTests : EngineTest
 	[Fact]
 	public void TapOnAnUnlockedPlanetIconSwitchesToItsGameAndALockedOneIsRefused()
 	{
-		SceneManager shell = Menu(true);
+		SceneManager shell = BootToMenu(true, Game(GameId.GustyGrove), Game(GameId.OuterOrbit));
 		Camera camera;
 		GameIconButton[] icons = Planet(out camera, (GameId.GustyGrove, 0), (GameId.OuterOrbit, 50));
 		Assert.True(StandInPlayer.RunUntil(() => icons[0].IsLoaded, 60));
@@ -92,18 +65,17 @@ public class MenuTests : EngineTest
 		Assert.Equal(SCENE.GAME, shell.toScene);
 		Assert.True(StandInPlayer.RunUntil(() => shell.currentScene == SCENE.GAME, 60));
 		Assert.Same(shell.gamesToLoad[0], shell.gameInfo);
-		Assert.Empty(StandInPlayer.Errors);
 	}
 
 	[Fact]
 	public void MapLevelClickSwitchesToItsGameUnlessItEndsADrag()
 	{
-		SceneManager shell = Menu(true);
+		SceneManager shell = BootToMenu(true, Game(GameId.GustyGrove), Game(GameId.OuterOrbit));
 		MapCamera mapCamera = new GameObject("MapCamera").AddComponent<MapCamera>();
 		GameObject level = new GameObject("Level13");
 		level.SetActive(false);
 		MapLevel mapLevel = level.AddComponent<MapLevel>();
-		typeof(MapLevel).GetField("_mapCamera", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(mapLevel, mapCamera);
+		Set(mapLevel, "_mapCamera", mapCamera);
 		level.AddComponent<WorldMapIconButton>().GameName = GameId.GustyGrove;
 		level.SetActive(true);
 
@@ -123,13 +95,12 @@ public class MenuTests : EngineTest
 		Assert.Equal(SCENE.GAME, shell.toScene);
 		Assert.True(StandInPlayer.RunUntil(() => shell.currentScene == SCENE.GAME, 60));
 		Assert.Same(shell.gamesToLoad[0], shell.gameInfo);
-		Assert.Empty(StandInPlayer.Errors);
 	}
 
 	[Fact]
 	public void FirstTimeTutorialOffersOnlyStarterGamesAndOnceSeenIsKeptByTheServer()
 	{
-		Menu(false);
+		BootToMenu(false, Game(GameId.GustyGrove), Game(GameId.OuterOrbit));
 		Assert.True(Constants.IS_FIRST_TIME_TUTORIAL);
 		Camera camera;
 		GameIconButton[] icons = Planet(out camera, (GameId.GustyGrove, 0), (GameId.OuterOrbit, 0));
@@ -149,7 +120,6 @@ public class MenuTests : EngineTest
 		LoginManager.Instance.LoginUser(LOGIN_TYPE.GUEST, null, false);
 		Assert.True(StandInPlayer.RunUntil(() => PlayerPrefs.GetInt("BigTimeFirstTimeTutorial", 0) == 1, 600));
 		Assert.Equal(1, PlayerPrefs.GetInt("BigTimeShowedTutorials", 0));
-		Assert.Empty(StandInPlayer.Errors);
 	}
 
 	[Fact]
@@ -157,17 +127,10 @@ public class MenuTests : EngineTest
 	{
 		// The shell in a game (bundles don't load here): its GameScene over the MidgroundCanvas, and
 		// the finger overlay as its prefab holds it, which StartPlaying gives the scene.
-		SceneManager shell = SceneManager.Instance;
-		shell.enabled = false;
-		const BindingFlags priv = BindingFlags.Instance | BindingFlags.NonPublic;
-		typeof(SceneManager).GetField("_currentscene", priv).SetValue(shell, SCENE.GAME);
-		typeof(SceneManager).GetField("_currentGameInfo", priv).SetValue(shell, Info(GameId.GustyGrove));
-		GameObject gameover = new GameObject("Gameover");
-		gameover.SetActive(false);
-		gameover.AddComponent<Gameover>();
-		gameover.transform.SetParent(new GameObject("MidgroundCanvas").transform);
-		PlatformGameScene scene = new GameObject("GameScene").AddComponent<PlatformGameScene>();
-		typeof(SceneManager).GetField("_scene", priv).SetValue(shell, scene);
+		Set(Idle(), "_currentscene", SCENE.GAME);
+		GameoverPanel();
+		SceneManager shell = Join(GameId.GustyGrove);
+		PlatformGameScene scene = shell.GetComponent<PlatformGameScene>();
 		StandInPlayer.Step();
 		GameObject overlay = new GameObject("FingerTutorial");
 		overlay.SetActive(false);
@@ -175,7 +138,7 @@ public class MenuTests : EngineTest
 		finger.FingerPrefab = new GameObject("Finger", typeof(FingerContainer));
 		new GameObject("Text", typeof(LocalizedTextUI)).transform.SetParent(overlay.transform);
 		overlay.SetActive(true);
-		typeof(PlatformGameScene).GetField("_fingerTutorial", priv).SetValue(scene, finger);
+		Set(scene, "_fingerTutorial", finger);
 
 		int steps = 0, ends = 0;
 		System.Action<bool> step = show => steps++, end = show => ends++;
@@ -234,6 +197,5 @@ public class MenuTests : EngineTest
 		Assert.Equal(0, PlayerPrefs.GetInt("BigTimeShowedPlayerInfo", 0));
 		StandInPlayer.RunSeconds(0.6f);
 		Assert.Equal(1, PlayerPrefs.GetInt("BigTimeShowedPlayerInfo", 0));
-		Assert.Empty(StandInPlayer.Errors);
 	}
 }

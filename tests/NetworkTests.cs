@@ -11,71 +11,6 @@ using Xunit;
 /// </summary>
 public class NetworkTests : EngineTest
 {
-	private const int FRAMES = 120;
-
-	/// <summary>No exception may escape the client code on the way.</summary>
-	public override void Dispose()
-	{
-		List<Exception> errors = new List<Exception>(StandInPlayer.Errors);
-		base.Dispose();
-		Assert.Empty(errors);
-	}
-
-	/// <summary>Runs start with handler on a client event, stepping frames until done.</summary>
-	internal static void Await<T>(Action<T> attach, Action<T> detach, T handler, Action start, Func<bool> done)
-	{
-		attach(handler);
-		try
-		{
-			start();
-			Assert.True(StandInPlayer.RunUntil(done, FRAMES), "the call did not finish");
-		}
-		finally
-		{
-			detach(handler);
-		}
-	}
-
-	/// <summary>The foreground overlay with its dialog, as the Foreground prefab holds them.</summary>
-	internal static Popup MakeForeground()
-	{
-		GameObject foreground = new GameObject("Foreground");
-		GameObject popup = new GameObject("Popup");
-		popup.transform.SetParent(foreground.transform);
-		popup.SetActive(false);
-		Popup dialog = popup.AddComponent<Popup>();
-		foreground.AddComponent<ForegroundManager>();
-		return dialog;
-	}
-
-	/// <summary>Registers the app and logs a new guest in, as LoginManager does at boot.</summary>
-	internal static void LoginGuest()
-	{
-		Assert.NotNull(ServerUrl);
-		SystemInfo.deviceUniqueIdentifier = "nettest-" + Guid.NewGuid().ToString("N");
-		// The shell stays idle: its boot is not part of these calls.
-		if (UnityEngine.Object.FindObjectOfType<TALNETRO.SceneManager>() == null)
-		{
-			TALNETRO.SceneManager shell = new GameObject("SceneManager").AddComponent<TALNETRO.SceneManager>();
-			shell.enabled = false;
-			shell.gamesToLoad = new GameInfo[0];
-			shell.extraAssets = new AssetInfo[0];
-		}
-		NetworkCommunication.Instance.ResetAllData(true);
-		bool finished = false;
-		Await<Action>(h => NetworkCommunication.OnLoginGameFinished += h, h => NetworkCommunication.OnLoginGameFinished -= h, () => finished = true,
-			() => LoginManager.Instance.LoginApp(() => LoginManager.Instance.LoginUser(LOGIN_TYPE.GUEST, null, false)), () => finished);
-	}
-
-	/// <summary>The user's data as the server reports it (GET_USER_INFO).</summary>
-	internal static LanlaTix.UserInfo UserInfo()
-	{
-		LanlaTix.UserInfo? info = null;
-		Await<Action<LanlaTix.UserInfo, LanlaTix.UserRefInfo, LanlaTix.UserDailyInfo>>(h => NetworkCommunication.OnUserInfoSucceed += h,
-			h => NetworkCommunication.OnUserInfoSucceed -= h, (user, refInfo, daily) => info = user, NetworkCommunication.Instance.GetUserInfo, () => info.HasValue);
-		return info.Value;
-	}
-
 	[Fact]
 	public void GuestLoginStoresUserIdAndToken()
 	{
@@ -89,7 +24,7 @@ public class NetworkTests : EngineTest
 	[Fact]
 	public void StaleUserTokenExpiresTheSession()
 	{
-		Popup popup = MakeForeground();
+		Popup popup = Foreground();
 		LoginGuest();
 		PlayerPrefs.SetString("BigTimeUserAccessToken", "stale");
 		NetworkCommunication.Instance.GetUserInfo();
@@ -106,7 +41,7 @@ public class NetworkTests : EngineTest
 	[Fact]
 	public void RefusedFacebookTokenLogsOut()
 	{
-		Popup popup = MakeForeground();
+		Popup popup = Foreground();
 		LoginGuest();
 		string token = "fbtoken-" + Guid.NewGuid().ToString("N");
 		bool loggedIn = false;
@@ -130,7 +65,7 @@ public class NetworkTests : EngineTest
 	[Fact]
 	public void NoServerShowsNoInternetAndFailsTheCall()
 	{
-		Popup popup = MakeForeground();
+		Popup popup = Foreground();
 		LoginGuest();
 		bool failed = false;
 		Application.internetReachability = NetworkReachability.NotReachable;

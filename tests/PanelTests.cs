@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -17,13 +15,6 @@ public class PanelTests : EngineTest
 		public override void FadeIn() { steps.Add("FadeIn"); }
 		public override void OnPanelReady() { base.OnPanelReady(); steps.Add("Ready"); }
 		public override void FadeOut() { steps.Add("FadeOut"); }
-	}
-
-	public override void Dispose()
-	{
-		List<Exception> errors = new List<Exception>(StandInPlayer.Errors);
-		base.Dispose();
-		Assert.Empty(errors);
 	}
 
 	[Fact]
@@ -54,9 +45,7 @@ public class PanelTests : EngineTest
 	[Fact]
 	public void PopupButtonRunsItsCallback()
 	{
-		Popup popup = NetworkTests.MakeForeground();
-		popup.button1 = new GameObject("Button1").AddComponent<Button>();
-		popup.button1.transform.SetParent(popup.transform);
+		Popup popup = Foreground();
 		string pressed = null;
 
 		ForegroundManager.Instance.OpenPopup1Btn(POPUP.SIMPLE_DIALOG, "body", "Info", "Ok", type => pressed = type);

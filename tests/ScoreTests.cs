@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using TALNETRO;
 using UnityEngine;
 using Xunit;
@@ -19,13 +18,6 @@ public class ScoreTests : EngineTest
 		ScoreManager.Instance.ResetQueueCredit();
 	}
 
-	public override void Dispose()
-	{
-		List<Exception> errors = new List<Exception>(StandInPlayer.Errors);
-		base.Dispose();
-		Assert.Empty(errors);
-	}
-
 	/// <summary>A round as a game plays it: a ticket caught, then floor(score * factor) score events.</summary>
 	private static void PlayRound(long score)
 	{
@@ -40,30 +32,30 @@ public class ScoreTests : EngineTest
 	private static bool Submit(Action submit)
 	{
 		bool? sent = null;
-		NetworkTests.Await<Action<bool>>(h => ScoreManager.OnAddCreditDone += h, h => ScoreManager.OnAddCreditDone -= h, isSent => sent = isSent, submit, () => sent.HasValue);
+		Await<Action<bool>>(h => ScoreManager.OnAddCreditDone += h, h => ScoreManager.OnAddCreditDone -= h, isSent => sent = isSent, submit, () => sent.HasValue);
 		return sent.Value;
 	}
 
 	[Fact]
 	public void QueuedRoundIsReadBackAndSentAsOneCredit()
 	{
-		NetworkTests.LoginGuest();
-		long before = NetworkTests.UserInfo().currentCredit;
+		LoginGuest();
+		long before = UserInfo().currentCredit;
 		int requests = 0;
 		PlayRound(7);
 		Assert.Equal(7, ScoreManager.Instance.GetQueuedScore(GAME, SCORE_EVENT));
 		Assert.Equal(TicketEvent.Events[TICKET_EVENT], ScoreManager.Instance.InGameTickets);
-		NetworkTests.Await<Action<string>>(h => NetworkCommunication.OnAddedCreditSucceed += h, h => NetworkCommunication.OnAddedCreditSucceed -= h, game => requests++,
+		Await<Action<string>>(h => NetworkCommunication.OnAddedCreditSucceed += h, h => NetworkCommunication.OnAddedCreditSucceed -= h, game => requests++,
 			() => Assert.True(Submit(ScoreManager.Instance.SubmitQueue)), () => true);
 		Assert.Equal(1, requests);
 		long expected = 7 * TicketEvent.Events[SCORE_EVENT] + TicketEvent.Events[TICKET_EVENT];
-		Assert.Equal(before + expected, NetworkTests.UserInfo().currentCredit);
+		Assert.Equal(before + expected, UserInfo().currentCredit);
 	}
 
 	[Fact]
 	public void SubmitSendsOnlyNewEventsAndResetDropsTheRound()
 	{
-		NetworkTests.LoginGuest();
+		LoginGuest();
 		PlayRound(3);
 		Assert.True(Submit(ScoreManager.Instance.SubmitQueue));
 
@@ -79,8 +71,8 @@ public class ScoreTests : EngineTest
 	[Fact]
 	public void BatchKeptOfflineIsSentAfterTheNextLogin()
 	{
-		NetworkTests.LoginGuest();
-		long before = NetworkTests.UserInfo().currentCredit;
+		LoginGuest();
+		long before = UserInfo().currentCredit;
 		NetworkCommunication.Instance.isOnline = false;
 		PlayRound(4);
 		Assert.False(Submit(ScoreManager.Instance.SubmitQueue));
@@ -89,6 +81,6 @@ public class ScoreTests : EngineTest
 		NetworkCommunication.Instance.isOnline = true;
 		Assert.True(Submit(() => ScoreManager.Instance.SubmitLastQueue()));
 		Assert.Empty(OfflineCache.Instance.Data.QueueCredits);
-		Assert.Equal(before + 4 + TicketEvent.Events[TICKET_EVENT], NetworkTests.UserInfo().currentCredit);
+		Assert.Equal(before + 4 + TicketEvent.Events[TICKET_EVENT], UserInfo().currentCredit);
 	}
 }

@@ -1,7 +1,4 @@
-using System;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using TALNETRO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -13,28 +10,6 @@ using Xunit;
 /// </summary>
 public class SingleGameTests : EngineTest
 {
-	static GameObject Obj(string name, params Type[] components)
-	{
-		GameObject go = new GameObject(name);
-		foreach (Type type in components)
-			go.AddComponent(type);
-		return go;
-	}
-
-	static GameObject Child(GameObject parent, string name, params Type[] components)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		foreach (Type type in components)
-			go.AddComponent(type);
-		return go;
-	}
-
-	static void Set(PlatformPanelManager shell, string field, object value)
-	{
-		typeof(PlatformPanelManager).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(shell, value);
-	}
-
 	[Fact]
 	public void TemplateGameStartsFromTheShellAndEndsInItsGameOverWithTheScoreQueued()
 	{
@@ -51,24 +26,14 @@ public class SingleGameTests : EngineTest
 			// The shell with the game loaded: the "Game" UI root is up and PlatformGameScene is
 			// the game scene, over a MidgroundCanvas with the bare Gameover panel. Its Start would
 			// boot the intro, so it stays disabled.
-			GameObject canvas = Obj("MidgroundCanvas");
-			GameObject gameover = Child(canvas, "Gameover");
-			gameover.SetActive(false);
-			Gameover panel = gameover.AddComponent<Gameover>();
-			panel.loading = Child(gameover, "Loading");
-			panel.noConnection = Child(gameover, "NoConnection");
-			panel.proTip = Child(gameover, "ProTip", typeof(ProTip));
-			panel.leaderContent = Child(Child(gameover, "Leaders"), "Content", typeof(LeaderboardContent)).GetComponent<LeaderboardContent>();
-			panel.bestScoreText = Child(gameover, "Best", typeof(Text)).GetComponent<Text>();
+			GameObject canvas = GameoverPanel().transform.parent.gameObject;
 			GameObject root = new GameObject("PlatformPanelManager");
 			root.SetActive(false);
 			PlatformPanelManager shell = root.AddComponent<PlatformPanelManager>();
 			shell.enabled = false;
 			shell.GameUIScene = Obj("GameUIScene");
 			root.SetActive(true);
-			GameInfo info = (GameInfo)RuntimeHelpers.GetUninitializedObject(typeof(GameInfo));
-			info.Id = GameId.GameBrainBattle;
-			Set(shell, "_currentGameInfo", info);
+			Set(shell, "_currentGameInfo", Game(GameId.GameBrainBattle));
 			Set(shell, "_currentscene", SCENE.GAME);
 			Set(shell, "_gameScene", root.AddComponent<PlatformGameScene>());
 			canvas.SetActive(false);

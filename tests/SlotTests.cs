@@ -35,7 +35,6 @@ public class SlotTests : EngineTest
 		Assert.Equal("360", ui.WinTicket.text);
 		Assert.Equal("5,342", ui.CurrentTicket.text);
 		Assert.True(ui.SpinButton.interactable && ui.SpinButton.enabled);
-		Assert.DoesNotContain(StandInPlayer.Errors, e => e.StackTrace.Contains("Slot"));
 	}
 
 	/// <summary>13 tickets pay for one 9-ticket spin; the next spin, by hand or by auto spin, is refused.</summary>
@@ -138,14 +137,14 @@ public class SlotTests : EngineTest
 	{
 		Assert.NotNull(ServerUrl);
 		UnityEngine.Random.InitState(19);
+		Idle();
 		ScoreManager.Instance.ResetQueueCredit();
 		OfflineCache.Instance.Data.QueueCredits = new List<string>();
 		PlayerProfile.DrawPoints = Encryption.Encrypt("ENCRYPTION_KEY", "ENCRYPTION_SALT", tickets);
 		new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
 		GameObject root = _screen = new GameObject("Slot001");
 		root.SetActive(false);
-		Func<string, Transform, GameObject> child = (name, parent) => { GameObject go = new GameObject(name); go.transform.SetParent(parent); return go; };
-		Slot slot = child("Slot", root.transform).AddComponent<Slot>();
+		Slot slot = Child(root.transform, "Slot").AddComponent<Slot>();
 		slot.reels = new List<int[]>(reels);
 		slot.lines = new List<int[]>();
 		for (int i = 0; i < 9; i++)
@@ -154,41 +153,41 @@ public class SlotTests : EngineTest
 		}
 		slot.symbolSets = new List<int[]> { new[] { 0 }, new[] { 0, 1 } };
 		slot.setPays = new List<PaysWrapper> { new PaysWrapper { pays = new List<int> { 0, 0, 5, 20, 100 } }, new PaysWrapper { pays = new List<int> { 0, 0, 2, 4, 8 } } };
-		child("EmitterManager", root.transform).AddComponent<EmitterManager>();
-		SlotUIManager ui = child("SlotUIManager", root.transform).AddComponent<SlotUIManager>();
+		Child(root.transform, "EmitterManager").AddComponent<EmitterManager>();
+		SlotUIManager ui = Child(root.transform, "SlotUIManager").AddComponent<SlotUIManager>();
 		Transform t = ui.transform;
-		Func<string, Transform, Button> button = (name, parent) => child(name, parent).AddComponent<Button>();
-		Func<string, Text> text = name => child(name, t).AddComponent<Text>();
+		Func<string, Transform, Button> button = (name, parent) => Child(parent, name).AddComponent<Button>();
+		Func<string, Text> text = name => Child(t, name).AddComponent<Text>();
 		ui.SpinButton = button("Spin", t);
 		ui.BetIncButton = button("BetInc", t);
 		ui.BetDecButton = button("BetDec", t);
 		ui.HomeButton = button("Home", t);
 		ui.HelpButton = button("Help", t);
-		ui.AutoSpinBtn = child("AutoSpinBtn", t).AddComponent<AutoSpinButton>();
+		ui.AutoSpinBtn = Child(t, "AutoSpinBtn").AddComponent<AutoSpinButton>();
 		ButtonParams labels = ui.AutoSpinBtn.GetComponent<ButtonParams>();
 		labels.SpinText = text("SpinText");
 		labels.CountText = text("CountText");
-		ui.AutoSpinObj = child("AutoSpin", t).AddComponent<AutoSpin>();
+		ui.AutoSpinObj = Child(t, "AutoSpin").AddComponent<AutoSpin>();
 		ui.AutoSpinObj.AutoSpinAnimator = ui.AutoSpinObj.gameObject.AddComponent<Animator>();
 		ui.AutoSpinObj.Button10 = button("Button10", ui.AutoSpinObj.transform);
 		ui.AutoSpinObj.Button25 = button("Button25", ui.AutoSpinObj.transform);
 		ui.AutoSpinObj.Button50 = button("Button50", ui.AutoSpinObj.transform);
 		ui.AutoSpinObj.Button100 = button("Button100", ui.AutoSpinObj.transform);
-		ui.BigWin = child("BigWin", t).AddComponent<BigWinPopup>();
+		ui.BigWin = Child(t, "BigWin").AddComponent<BigWinPopup>();
 		ui.CurrentTicket = text("CurrentTicket");
 		ui.CurrentTicket.gameObject.AddComponent<Animator>();
 		ui.WinTicket = text("WinTicket");
 		ui.WinTicket.gameObject.AddComponent<Animator>();
 		ui.BetTicket = text("BetTicket");
-		ui.Help = child("Help", t).AddComponent<HelpPanel>();
+		ui.Help = Child(t, "Help").AddComponent<HelpPanel>();
 		ui.Help.ScrollSnap = ui.Help.gameObject.AddComponent<ScrollRectSnap>();
 		ui.Help.ScrollSnap.pages = new ScrollContent[0];
-		ui.Bonus = child("Bonus", t).AddComponent<BonusPanel>();
+		ui.Bonus = Child(t, "Bonus").AddComponent<BonusPanel>();
 		ui.Bonus.MaskBackgrounds = new GameObject[0];
-		ui.Bonus.MainBackground = child("MainBackground", ui.Bonus.transform).AddComponent<ZoomBlurSprite>();
-		ui.Bonus.PickAShip = child("PickAShip", ui.Bonus.transform);
-		ui.CurrentTicketPos = child("CurrentTicketPos", t).transform;
-		ui.WinTicketPos = child("WinTicketPos", t).transform;
+		ui.Bonus.MainBackground = Child(ui.Bonus.transform, "MainBackground").AddComponent<ZoomBlurSprite>();
+		ui.Bonus.PickAShip = Child(ui.Bonus.transform, "PickAShip");
+		ui.CurrentTicketPos = Child(t, "CurrentTicketPos").transform;
+		ui.WinTicketPos = Child(t, "WinTicketPos").transform;
 		root.SetActive(true);
 		StandInPlayer.Run(2);
 		ui.HelpButton.onClick.Invoke();

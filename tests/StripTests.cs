@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using TALNETRO;
@@ -12,32 +11,6 @@ using Xunit;
 /// </summary>
 public class StripTests : EngineTest
 {
-	public override void Dispose()
-	{
-		List<Exception> errors = new List<Exception>(StandInPlayer.Errors);
-		base.Dispose();
-		Assert.Empty(errors);
-	}
-
-	/// <summary>The shell booted to game selection with a new guest logged in.</summary>
-	static SceneManager Menu()
-	{
-		Assert.NotNull(ServerUrl);
-		SystemInfo.deviceUniqueIdentifier = "striptest-" + Guid.NewGuid().ToString("N");
-		PlayerPrefs.SetInt("BigTimeFirstTimeTutorial", 1);
-		// A fresh launch: the first visit to the menu fetches the user, pots and countdown.
-		Constants.IS_FIRST_PLAY = true;
-		Constants.IS_SEND_CACHE_DATA = false;
-		PlayerProfile.ResetParams();
-		SceneManager shell = SceneManager.Instance;
-		shell.gamesToLoad = new GameInfo[0];
-		shell.extraAssets = new AssetInfo[0];
-		Assert.True(StandInPlayer.RunUntil(() => PanelManager.Instance.type == PANEL.LOGIN_CHOICE, 600));
-		LoginManager.Instance.LoginUser(LOGIN_TYPE.GUEST, null, false);
-		Assert.True(StandInPlayer.RunUntil(() => PanelManager.Instance.type == PANEL.GAME_SELECTION, 600));
-		return shell;
-	}
-
 	static Camera MakeCamera(string name)
 	{
 		Camera camera = new GameObject(name).AddComponent<Camera>();
@@ -97,18 +70,6 @@ public class StripTests : EngineTest
 		return top;
 	}
 
-	static Transform Child(string name, Transform parent)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent, false);
-		return go.transform;
-	}
-
-	static T Part<T>(string name, Transform parent) where T : Component
-	{
-		return Child(name, parent).gameObject.AddComponent<T>();
-	}
-
 	/// <summary>
 	/// The strip's online view as the Foreground prefab holds it under the StripPanel: pot, charity
 	/// and ticket sections with their animators, backgrounds and particle points, the texts, icons
@@ -122,39 +83,39 @@ public class StripTests : EngineTest
 		go.transform.SetParent(panel.transform, false);
 		Transform t = go.transform;
 		StripBtnOnline strip = go.AddComponent<StripBtnOnline>();
-		strip.bigtimeAnimator = Part<Animator>("BigTime", Child("PotSection", t));
+		strip.bigtimeAnimator = Add<Animator>("BigTime", Child(t, "PotSection").transform);
 		strip.bigtimeAnimator.gameObject.AddComponent<Image>();
-		Child("particlePot", strip.bigtimeAnimator.transform);
-		strip.charityAnimator = Part<Animator>("Charity", Child("CharitySection", t));
+		Child(strip.bigtimeAnimator.transform, "particlePot");
+		strip.charityAnimator = Add<Animator>("Charity", Child(t, "CharitySection").transform);
 		strip.charityAnimator.gameObject.AddComponent<Image>();
-		Child("particleCharity", strip.charityAnimator.transform);
-		Image ticketBg = Part<Image>("TicketBg", Child("TicketSection", t));
-		strip.ticketAnimator = Part<Animator>("TicketIcon", ticketBg.transform);
-		Child("particleTicket", ticketBg.transform);
-		strip.potSize = Part<Text>("PotSize", t);
-		strip.charityPotSize = Part<Text>("CharityPotSize", t);
-		strip.ticketSize = Part<Text>("TicketSize", t);
-		strip.nameText = Part<Text>("Name", t);
-		strip.drawText = Part<Text>("DrawText", t);
+		Child(strip.charityAnimator.transform, "particleCharity");
+		Image ticketBg = Add<Image>("TicketBg", Child(t, "TicketSection").transform);
+		strip.ticketAnimator = Add<Animator>("TicketIcon", ticketBg.transform);
+		Child(ticketBg.transform, "particleTicket");
+		strip.potSize = Add<Text>("PotSize", t);
+		strip.charityPotSize = Add<Text>("CharityPotSize", t);
+		strip.ticketSize = Add<Text>("TicketSize", t);
+		strip.nameText = Add<Text>("Name", t);
+		strip.drawText = Add<Text>("DrawText", t);
 		strip.CountDownLocalText = strip.drawText.gameObject.AddComponent<LocalizedTextUI>();
 		strip.drawTextAnimator = strip.drawText.gameObject.AddComponent<Animator>();
-		strip.levelSlider = Part<LevelSlider>("LevelSlider", t);
-		strip.levelSlider.levelText = Part<Text>("Level", strip.levelSlider.transform);
-		strip.pauseIcon = Child("Pause", t).gameObject;
-		strip.homeIcon = Child("Home", t).gameObject;
-		strip.infoIcon = Child("Info", t).gameObject;
-		strip.glow = Child("Glow", t).gameObject;
-		strip.exclamation = Child("Exclamation", t).gameObject;
-		strip.noConnectionAlert1 = Child("NoConnection1", t).gameObject;
-		strip.noConnectionAlert2 = Child("NoConnection2", t).gameObject;
-		strip.ticketLock = Child("TicketLock", t).gameObject;
-		strip.homeButton = Child("HomeButton", t);
-		strip.talnetroButton = Child("TalnetroButton", t);
-		strip.charityButton = Child("CharityButton", t);
-		strip.bankButton = Child("BankButton", t);
-		strip.freeButton = Child("FreeButton", t);
-		strip.settingButton = Child("SettingButton", t);
-		strip.overlay = Child("Overlay", t);
+		strip.levelSlider = Add<LevelSlider>("LevelSlider", t);
+		strip.levelSlider.levelText = Add<Text>("Level", strip.levelSlider.transform);
+		strip.pauseIcon = Child(t, "Pause");
+		strip.homeIcon = Child(t, "Home");
+		strip.infoIcon = Child(t, "Info");
+		strip.glow = Child(t, "Glow");
+		strip.exclamation = Child(t, "Exclamation");
+		strip.noConnectionAlert1 = Child(t, "NoConnection1");
+		strip.noConnectionAlert2 = Child(t, "NoConnection2");
+		strip.ticketLock = Child(t, "TicketLock");
+		strip.homeButton = Child(t, "HomeButton").transform;
+		strip.talnetroButton = Child(t, "TalnetroButton").transform;
+		strip.charityButton = Child(t, "CharityButton").transform;
+		strip.bankButton = Child(t, "BankButton").transform;
+		strip.freeButton = Child(t, "FreeButton").transform;
+		strip.settingButton = Child(t, "SettingButton").transform;
+		strip.overlay = Child(t, "Overlay").transform;
 		strip.particleName = "TicketParticleTop";
 		panel.Online = strip;
 		go.SetActive(true);
@@ -165,11 +126,11 @@ public class StripTests : EngineTest
 	[Fact]
 	public void StripShowsTheServersCountdownPotsAndTickets()
 	{
-		Menu();
+		BootToMenu(true);
 		bool added = false;
-		NetworkTests.Await<Action<string>>(h => NetworkCommunication.OnAddedCreditSucceed += h, h => NetworkCommunication.OnAddedCreditSucceed -= h, game => added = true,
+		Await<Action<string>>(h => NetworkCommunication.OnAddedCreditSucceed += h, h => NetworkCommunication.OnAddedCreditSucceed -= h, game => added = true,
 			() => NetworkCommunication.Instance.AddCredit("DailyDeal", "user_daily_deal", 1), () => added);
-		long tickets = NetworkTests.UserInfo().currentCredit;
+		long tickets = UserInfo().currentCredit;
 		Assert.True(tickets > 0);
 		StripBtnOnline strip = MakeStrip();
 		Assert.True(StandInPlayer.RunUntil(() => strip.drawText.text.StartsWith("Draw in"), 600), "no countdown: " + strip.drawText.text);
@@ -190,8 +151,8 @@ public class StripTests : EngineTest
 	[Fact]
 	public void DailyBonusIsClaimedOnceThroughTheMachineAndRefusedTheSecondTime()
 	{
-		SceneManager shell = Menu();
-		long before = NetworkTests.UserInfo().currentCredit;
+		SceneManager shell = BootToMenu(true);
+		long before = UserInfo().currentCredit;
 		DailyButton button = MakeDailyButton(MakeCamera("MainCamera"));
 		StandInPlayer.Run(2);
 		Tap(button.myCamera, button.gameObject);
@@ -213,7 +174,7 @@ public class StripTests : EngineTest
 		if (daily.type == LanlaTix.DailyInfo.TYPE.CREDIT)
 		{
 			long tiers = daily.amount == 50 ? 1 : daily.amount == 100 ? 2 : 20;
-			Assert.Equal(before + tiers * daily.multiplier * TicketEvent.Events["user_daily_deal"], NetworkTests.UserInfo().currentCredit);
+			Assert.Equal(before + tiers * daily.multiplier * TicketEvent.Events["user_daily_deal"], UserInfo().currentCredit);
 		}
 		else
 		{
@@ -222,7 +183,7 @@ public class StripTests : EngineTest
 		}
 
 		// A stale client (the flag not yet synced) asks again the same day: the server refuses.
-		long after = NetworkTests.UserInfo().currentCredit;
+		long after = UserInfo().currentCredit;
 		button = MakeDailyButton(MakeCamera("MainCamera"));
 		PlayerProfile.IsDailyViewed = false;
 		StandInPlayer.Run(2);
@@ -231,12 +192,12 @@ public class StripTests : EngineTest
 		StandInPlayer.Run(10);
 		Assert.Equal(SCENE.MAIN, shell.currentScene);
 		Assert.Null(Constants.DAILY_INFO);
-		Assert.Equal(after, NetworkTests.UserInfo().currentCredit);
+		Assert.Equal(after, UserInfo().currentCredit);
 	}
 	[Fact]
 	public void OfflineStripsReconnectButtonLogsTheGuestInAgainOnceTheServerIsBack()
 	{
-		Menu();
+		BootToMenu(true);
 		string user = PlayerPrefs.GetString("BigTimeUserID", "");
 		GameObject go = new GameObject("Offline", typeof(Button));
 		go.transform.SetParent(ForegroundManager.Instance.stripPanel.transform, false);

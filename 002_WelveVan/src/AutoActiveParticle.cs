@@ -11,11 +11,6 @@ public class AutoActiveParticle : MonoBehaviour
 	private float _timeLeft;
 	private bool _isPlaying;
 
-	public bool isPlaying
-	{
-		get { return _isPlaying; }
-	}
-
 	public void ToggleParticle(bool isOn)
 	{
 		_isPlaying = isOn;

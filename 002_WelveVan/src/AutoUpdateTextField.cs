@@ -14,11 +14,6 @@ public class AutoUpdateTextField : MonoBehaviour
 	private long _target;
 	private float _time;
 
-	public long value
-	{
-		get { return _value; }
-	}
-
 	public void UpdateAverageTicket(long amount, bool isAnimate)
 	{
 		_start = _value;

@@ -8,16 +8,8 @@ public class ChallengeStarTitleSprite : MonoBehaviour
 {
 	public Text title;
 
-	private GameId _gameId;
-
-	public GameId gameId
-	{
-		get { return _gameId; }
-	}
-
 	public void ShowChallenge(GameId gameId)
 	{
-		_gameId = gameId;
 		if (title != null)
 			title.text = gameId.ToString();
 	}

@@ -15,16 +15,6 @@ public class FingerContainer : MonoBehaviour
 	private float _time;
 	private bool _isPlaying;
 
-	public bool isPlaying
-	{
-		get { return _isPlaying; }
-	}
-
-	public int index
-	{
-		get { return _index; }
-	}
-
 	public void Initialize(GameHelpFinger finger, float stopFor)
 	{
 		_finger = finger;

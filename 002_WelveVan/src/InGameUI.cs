@@ -8,16 +8,10 @@ public class InGameUI : MonoBehaviour
 	public AutoActiveParticle boosterParticle;
 
 	private long _inGameTicket;
-	private bool _isBoosterParticle;
 
 	public long inGameTicket
 	{
 		get { return _inGameTicket; }
-	}
-
-	public bool isBoosterParticle
-	{
-		get { return _isBoosterParticle; }
 	}
 
 	/// <summary>
@@ -30,14 +24,12 @@ public class InGameUI : MonoBehaviour
 
 	public void ToggleBoosterParticle(bool isOn)
 	{
-		_isBoosterParticle = isOn;
 		if (boosterParticle != null)
 			boosterParticle.ToggleParticle(isOn);
 	}
 
 	public void RemoveBooseterParticle()
 	{
-		_isBoosterParticle = false;
 		if (boosterParticle != null)
 		{
 			boosterParticle.CleanupParticle();

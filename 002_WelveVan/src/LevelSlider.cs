@@ -4,8 +4,8 @@ using UnityEngine.UI;
 using TALNETRO;
 
 /// <summary>
-/// The player's level bar: the level number and the progress of lifetime points from the level's
-/// start to its end. An animated update raises onLevelUp, true when the level rose since Init.
+/// The player's level bar: the level number. An animated update raises onLevelUp, true when the
+/// level rose since Init.
 /// </summary>
 public class LevelSlider : MonoBehaviour
 {
@@ -17,17 +17,6 @@ public class LevelSlider : MonoBehaviour
 	public Text levelText;
 
 	private long _level;
-	private float _progress;
-
-	public long level
-	{
-		get { return _level; }
-	}
-
-	public float progress
-	{
-		get { return _progress; }
-	}
 
 	public void Init()
 	{
@@ -50,10 +39,6 @@ public class LevelSlider : MonoBehaviour
 		if (info == null)
 			return;
 		_level = Encryption.DecryptLong(DATA_KEY_1, DATA_KEY_2, info.Number);
-		long start = Encryption.DecryptLong(DATA_KEY_1, DATA_KEY_2, info.StartXp);
-		long end = Encryption.DecryptLong(DATA_KEY_1, DATA_KEY_2, info.EndXp);
-		long points = Encryption.DecryptLong(DATA_KEY_1, DATA_KEY_2, PlayerProfile.LifeTimePoints);
-		_progress = end > start ? Mathf.Clamp01((float)(points - start) / (end - start)) : 0f;
 		if (levelText != null)
 			levelText.text = _level.ToString();
 	}

@@ -12,36 +12,11 @@ public class Loading : MonoBehaviour
 	public GameObject black;
 	public Text progressText;
 
-	private bool _isShowLoader;
-	private bool _isShowBackdrop;
 	private bool _isShowProgress;
-	private bool _isShowBlack;
 	private float _progress;
-
-	public bool isShowLoader
-	{
-		get { return _isShowLoader; }
-	}
-
-	public bool isShowBackdrop
-	{
-		get { return _isShowBackdrop; }
-	}
-
-	public bool isShowBlack
-	{
-		get { return _isShowBlack; }
-	}
-
-	public float progressValue
-	{
-		get { return _progress; }
-	}
 
 	public void ShowLoader(bool showBackdrop, bool showProgress)
 	{
-		_isShowLoader = true;
-		_isShowBackdrop = showBackdrop;
 		_isShowProgress = showProgress;
 		_progress = 0f;
 		Toggle(loader, true);
@@ -52,8 +27,6 @@ public class Loading : MonoBehaviour
 
 	public void HideLoader()
 	{
-		_isShowLoader = false;
-		_isShowBackdrop = false;
 		_isShowProgress = false;
 		Toggle(loader, false);
 		Toggle(backdrop, false);
@@ -62,13 +35,11 @@ public class Loading : MonoBehaviour
 
 	public void ShowBlack()
 	{
-		_isShowBlack = true;
 		Toggle(black, true);
 	}
 
 	public void HideBlack()
 	{
-		_isShowBlack = false;
 		Toggle(black, false);
 	}
 

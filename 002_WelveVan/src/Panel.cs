@@ -21,11 +21,6 @@ public class Panel : MonoBehaviour
 		get { return _panelType; }
 	}
 
-	public bool isShowStripPanel
-	{
-		get { return _isShowStripPanel; }
-	}
-
 	public bool isInit
 	{
 		get { return _isInit; }

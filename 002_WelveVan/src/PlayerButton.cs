@@ -10,7 +10,6 @@ public class PlayerButton : MonoBehaviour
 
 	private CharacterData _data;
 	private Sprite _icon;
-	private Sprite _unlockedIcon;
 
 	public CharacterData data
 	{
@@ -21,7 +20,6 @@ public class PlayerButton : MonoBehaviour
 	{
 		_data = data;
 		_icon = iconSprite;
-		_unlockedIcon = unlockedIcon;
 		if (icon != null)
 			icon.sprite = _icon;
 	}

@@ -17,18 +17,12 @@ public class Popup : MonoBehaviour
 	public Button button2;
 
 	private POPUP _type;
-	private TextAnchor _anchor = TextAnchor.UpperCenter;
 	private Action<string> _callbackBtn1;
 	private Action<string> _callbackBtn2;
 
 	public POPUP type
 	{
 		get { return _type; }
-	}
-
-	public TextAnchor anchor
-	{
-		get { return _anchor; }
 	}
 
 	public void OpenPopup1Button(POPUP type, string subject, string[] body, string btn1, Action<string> callbackBtn1, TextAnchor anchor)
@@ -54,7 +48,6 @@ public class Popup : MonoBehaviour
 	private void Open(POPUP type, string subject, string[] body, string btn1, string btn2, Action<string> callbackBtn1, Action<string> callbackBtn2, TextAnchor anchor)
 	{
 		_type = type;
-		_anchor = anchor;
 		_callbackBtn1 = callbackBtn1;
 		_callbackBtn2 = callbackBtn2;
 

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// First-time tutorial bubble: the robot at a corner with a localized text key. Close, wired to
@@ -11,18 +10,6 @@ public class PopupFirstTutorial : MonoBehaviour
 	public LocalizedTextUI text;
 
 	private Action _callback;
-	private ROBOT_POS _robotPos;
-	private string _textKey;
-
-	public ROBOT_POS robotPos
-	{
-		get { return _robotPos; }
-	}
-
-	public string textKey
-	{
-		get { return _textKey; }
-	}
 
 	public void SetCallBack(Action callback)
 	{
@@ -31,8 +18,6 @@ public class PopupFirstTutorial : MonoBehaviour
 
 	public void Show(ROBOT_POS robotPos, string textKey)
 	{
-		_robotPos = robotPos;
-		_textKey = textKey;
 		if (text != null)
 			text.UpdateKey(textKey);
 		gameObject.SetActive(true);

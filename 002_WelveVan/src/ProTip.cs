@@ -10,11 +10,6 @@ public class ProTip : MonoBehaviour
 
 	private int _index = -1;
 
-	public int index
-	{
-		get { return _index; }
-	}
-
 	public void UpdateTip()
 	{
 		if (tipKeys == null || tipKeys.Length == 0)

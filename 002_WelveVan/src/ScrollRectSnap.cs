@@ -25,13 +25,6 @@ public class ScrollRectSnap : MonoBehaviour
 	public Dots dots = new Dots();
 	public ScrollContent[] pages;
 
-	private int _page;
-
-	public int page
-	{
-		get { return _page; }
-	}
-
 	/// <summary>
 	/// Takes the pages found under the view, and a dot per page when none were set.
 	/// </summary>
@@ -45,7 +38,6 @@ public class ScrollRectSnap : MonoBehaviour
 
 	public void SetPage(int page)
 	{
-		_page = page;
 		for (int i = 0; i < dots.length; i++)
 		{
 			if (dots.items[i] != null)

@@ -19,11 +19,7 @@ public class StripPanel : MonoBehaviour
 	private const string SALT = "<encryption-salt>";
 
 	private bool _isReady;
-	private bool _isShow;
-	private bool _isConnect = true;
 	private UserInfo? _userInfo;
-	private UserRefInfo _userRefInfo;
-	private UserDailyInfo _userDailyInfo;
 
 	/// <summary>
 	/// True once the strip has finished its last show or hide.
@@ -31,26 +27,6 @@ public class StripPanel : MonoBehaviour
 	public bool isReady
 	{
 		get { return _isReady; }
-	}
-
-	public bool isShow
-	{
-		get { return _isShow; }
-	}
-
-	public bool isConnect
-	{
-		get { return _isConnect; }
-	}
-
-	public UserRefInfo userRefInfo
-	{
-		get { return _userRefInfo; }
-	}
-
-	public UserDailyInfo userDailyInfo
-	{
-		get { return _userDailyInfo; }
 	}
 
 	void OnEnable()
@@ -79,7 +55,6 @@ public class StripPanel : MonoBehaviour
 	/// </summary>
 	public void ShowAndHidePanel(bool isOpen, Action callback)
 	{
-		_isShow = isOpen;
 		_isReady = true;
 		if (callback != null)
 			callback();
@@ -90,13 +65,11 @@ public class StripPanel : MonoBehaviour
 	/// </summary>
 	public void CheckPanel(Panel panel, bool isOpen)
 	{
-		_isShow = isOpen && panel != null && panel.isShowStripPanel;
 		_isReady = true;
 	}
 
 	public void UpdateConnection(bool isConnect)
 	{
-		_isConnect = isConnect;
 		if (Offline != null)
 			Offline.gameObject.SetActive(!isConnect);
 	}
@@ -112,8 +85,6 @@ public class StripPanel : MonoBehaviour
 	public void ResetValue()
 	{
 		_userInfo = null;
-		_userRefInfo = null;
-		_userDailyInfo = null;
 		if (Online != null)
 			Online.ResetValue();
 	}
@@ -121,8 +92,6 @@ public class StripPanel : MonoBehaviour
 	public void SetUserData(UserInfo userInfo, UserRefInfo userRefInfo, UserDailyInfo userDailyInfo)
 	{
 		_userInfo = userInfo;
-		_userRefInfo = userRefInfo;
-		_userDailyInfo = userDailyInfo;
 		PlayerProfile.IsDailyViewed = userInfo.dailyDealViewed;
 		if (onUpdateDailyBonus != null)
 			onUpdateDailyBonus();

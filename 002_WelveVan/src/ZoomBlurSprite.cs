@@ -14,11 +14,6 @@ public class ZoomBlurSprite : MonoBehaviour
 	private Vector3 _baseScale = Vector3.one;
 	private bool _hasBaseScale;
 
-	public Color color
-	{
-		get { return _color; }
-	}
-
 	public void SetColor(Color color)
 	{
 		_color = color;

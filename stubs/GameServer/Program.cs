@@ -44,7 +44,7 @@ namespace GameServer
 					Console.Error.WriteLine(e);
 					try
 					{
-						Write(ctx, new ServerState.Reply(500, "[{\"code\":500}]"));
+						Write(ctx, ServerState.Code(500, 500));
 					}
 					catch (Exception)
 					{
@@ -67,7 +67,7 @@ namespace GameServer
 			ServerState.Reply reply;
 			if (!path.StartsWith(PREFIX))
 			{
-				reply = new ServerState.Reply(404, "[{\"code\":404}]");
+				reply = ServerState.Code(404, 404);
 			}
 			else
 			{

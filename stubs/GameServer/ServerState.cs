@@ -210,7 +210,7 @@ namespace GameServer
 				case "user/get_":
 					return Ok(UserSection(user));
 				case "userbooster/getsumm_":
-					return BoosterActive(user) ? Ok(new { name = user.BoosterName, expiry = BoosterLeft(user), times = user.BoosterTimes }) : Code(200, 1);
+					return BoosterActive(user) ? Ok(BoosterSummary(user)) : Code(200, 1);
 				case "userbooster/addact_":
 					return ActivateBooster(user, f["boosterName"]);
 				case "user/updchar_":
@@ -262,19 +262,24 @@ namespace GameServer
 		private static Reply Ok(object data)
 		{
 			if (data == null)
-				return new Reply(200, "[{\"code\":0}]");
+				return Code(200, 0);
 			long stamp = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 			return new Reply(200, JsonConvert.SerializeObject(new object[] { new { code = 0 }, data, stamp }));
 		}
 
-		private static Reply Code(int status, int code)
+		public static Reply Code(int status, int code)
 		{
 			return new Reply(status, "[{\"code\":" + code + "}]");
 		}
 
 		private static string Now()
 		{
-			return DateTime.UtcNow.ToString(DATE, CultureInfo.InvariantCulture);
+			return Date(DateTime.UtcNow);
+		}
+
+		private static string Date(DateTime time)
+		{
+			return time.ToString(DATE, CultureInfo.InvariantCulture);
 		}
 		#endregion
 
@@ -429,10 +434,10 @@ namespace GameServer
 				maxLevel = level * 10000,
 				currentBooster = BoosterIndex(user),
 				dailyDealViewed = user.LastDaily == DateTime.UtcNow.Date,
-				lastUpdate = user.LastUpdate.ToString(DATE, CultureInfo.InvariantCulture)
+				lastUpdate = Date(user.LastUpdate)
 			};
 			object refInfo = new { personalRefCode = user.RefCode };
-			object dailyInfo = new { lastDailyDeal = user.LastDaily == DateTime.MinValue ? string.Empty : user.LastDaily.ToString(DATE, CultureInfo.InvariantCulture) };
+			object dailyInfo = new { lastDailyDeal = user.LastDaily == DateTime.MinValue ? string.Empty : Date(user.LastDaily) };
 			return new object[] { info, refInfo, dailyInfo };
 		}
 
@@ -460,7 +465,7 @@ namespace GameServer
 				};
 			}
 			if ((start || end) && BoosterActive(user))
-				result["summ"] = new { name = user.BoosterName, expiry = BoosterLeft(user), times = user.BoosterTimes };
+				result["summ"] = BoosterSummary(user);
 			if (start || end)
 				result["specialE"] = user.Challenges.Select(c => new { eventName = c.Key, times = c.Value }).ToList();
 			if (start || pot)
@@ -596,6 +601,14 @@ namespace GameServer
 		}
 
 		/// <summary>
+		/// The active booster as the client's SimpleBooster reads it.
+		/// </summary>
+		private static object BoosterSummary(UserRec user)
+		{
+			return new { name = user.BoosterName, expiry = BoosterLeft(user), times = user.BoosterTimes };
+		}
+
+		/// <summary>
 		/// The booster's place in NONE, SUPER..SUPER7X, MEGA..MEGA7X, EPIC..EPIC7X; 0 when none is active.
 		/// </summary>
 		private static int BoosterIndex(UserRec user)
@@ -720,7 +733,7 @@ namespace GameServer
 				new
 				{
 					potName = "pot" + _potNumber,
-					targetDraw = _drawTime.ToString(DATE, CultureInfo.InvariantCulture),
+					targetDraw = Date(_drawTime),
 					timeLeftInSeconds = (int)(_drawTime - now).TotalSeconds,
 					timeLeftInSecondsToAnnouncement = announcement
 				}
@@ -745,7 +758,7 @@ namespace GameServer
 				winnerTotalCreditAtDraw = w.Tickets,
 				drawActualAmount = w.Prize,
 				blurb = string.Empty,
-				created = w.Created.ToString(DATE, CultureInfo.InvariantCulture),
+				created = Date(w.Created),
 				fbId = w.User.FbId ?? string.Empty,
 				winnerImage = "/wgw/resources/img/winners/" + w.User.Id + ".png",
 				winnerName = w.User.Name,

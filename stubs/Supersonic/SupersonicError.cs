@@ -4,12 +4,6 @@ public class SupersonicError
 	private int _code;
 	private string _description;
 
-	public SupersonicError(int code, string description)
-	{
-		_code = code;
-		_description = description;
-	}
-
 	public int getCode()
 	{
 		return _code;

@@ -5,13 +5,6 @@ public class SupersonicPlacement
 	private string _rewardName;
 	private int _rewardAmount;
 
-	public SupersonicPlacement(string placementName, string rewardName, int rewardAmount)
-	{
-		_placementName = placementName;
-		_rewardName = rewardName;
-		_rewardAmount = rewardAmount;
-	}
-
 	public string getPlacementName()
 	{
 		return _placementName;

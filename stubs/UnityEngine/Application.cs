@@ -1,13 +1,12 @@
 // Stand-in for the Unity engine: Application, Screen, SystemInfo, Handheld, Network and their enums.
-using System;
 using System.IO;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
-	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-	public enum DeviceType { Unknown = 0, Handheld = 1, Console = 2, Desktop = 3 }
-	public enum AndroidActivityIndicatorStyle { DontShow = -1, Large = 0, InversedLarge = 1, Small = 2, InversedSmall = 3 }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
+	public enum NetworkReachability { NotReachable = 0, ReachableViaLocalAreaNetwork = 2 }
+	public enum DeviceType { Handheld = 1, Desktop = 3 }
+	public enum AndroidActivityIndicatorStyle { Small = 2 }
 
 	public static class Application
 	{
@@ -28,25 +27,17 @@ namespace UnityEngine
 			set { s_persistentDataPath = value; }
 		}
 		public static bool isPlaying => true;
-		public static bool isEditor => false;
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
-		public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-		public static string version { get; set; } = "1.0";
-		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
-		public static string loadedLevelName { get; internal set; } = "";
 
 		public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
 		public static void Quit()
 		{
-			StandInPlayer.QuitRequested = true;
 			StandInPlayer.Quit();
 		}
 		public static AsyncOperation LoadLevelAsync(string levelName)
 		{
 			StandInPlayer.UnloadScene();
-			loadedLevelName = levelName;
 			return new AsyncOperation();
 		}
 
@@ -54,9 +45,6 @@ namespace UnityEngine
 		{
 			platform = RuntimePlatform.Android;
 			internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-			targetFrameRate = -1;
-			runInBackground = false;
-			loadedLevelName = "";
 		}
 	}
 
@@ -64,10 +52,8 @@ namespace UnityEngine
 	{
 		public static int width { get; set; } = 1080;
 		public static int height { get; set; } = 1920;
-		public static float dpi { get; set; } = 440;
-		public static int sleepTimeout { get; set; }
 		public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; }
-		internal static void ResetAll() { width = 1080; height = 1920; dpi = 440; }
+		internal static void ResetAll() { width = 1080; height = 1920; }
 	}
 
 	public static class SystemInfo

@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine: Component and Behaviour.
-using System;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -23,27 +21,11 @@ namespace UnityEngine
 		internal virtual void ResetEngineState() { }
 
 		public T GetComponent<T>() => m_gameObject.GetComponent<T>();
-		public Component GetComponent(Type type) => m_gameObject.GetComponent(type);
-		public Component GetComponent(string type) => m_gameObject.GetComponent(type);
-		public T[] GetComponents<T>() => m_gameObject.GetComponents<T>();
-		public Component[] GetComponents(Type type) => m_gameObject.GetComponents(type);
 		public T GetComponentInChildren<T>() => m_gameObject.GetComponentInChildren<T>(false);
 		public T GetComponentInChildren<T>(bool includeInactive) => m_gameObject.GetComponentInChildren<T>(includeInactive);
-		public Component GetComponentInChildren(Type type) => m_gameObject.GetComponentInChildren(type, false);
 		public T[] GetComponentsInChildren<T>() => m_gameObject.GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => m_gameObject.GetComponentsInChildren<T>(includeInactive);
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => m_gameObject.GetComponentsInChildren(type, includeInactive);
-		public T GetComponentInParent<T>() => m_gameObject.GetComponentInParent<T>();
-		public Component GetComponentInParent(Type type) => m_gameObject.GetComponentInParent(type);
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) => m_gameObject.GetComponentsInParent<T>(includeInactive);
-
-		public void SendMessage(string methodName) => m_gameObject.SendMessage(methodName);
 		public void SendMessage(string methodName, object value) => m_gameObject.SendMessage(methodName, value);
-		public void SendMessage(string methodName, SendMessageOptions options) => m_gameObject.SendMessage(methodName, options);
-		public void SendMessage(string methodName, object value, SendMessageOptions options) => m_gameObject.SendMessage(methodName, value, options);
-		public void BroadcastMessage(string methodName) => m_gameObject.BroadcastMessage(methodName);
-		public void BroadcastMessage(string methodName, object parameter) => m_gameObject.BroadcastMessage(methodName, parameter);
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) => m_gameObject.BroadcastMessage(methodName, parameter, options);
 	}
 
 	public class Behaviour : Component
@@ -63,6 +45,5 @@ namespace UnityEngine
 				Engine.CallMessage(mb, value ? "OnEnable" : "OnDisable");
 			}
 		}
-		public bool isActiveAndEnabled => m_enabled && m_gameObject != null && m_gameObject.activeInHierarchy;
 	}
 }

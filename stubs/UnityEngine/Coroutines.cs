@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour m_owner;
 		internal IEnumerator m_routine;
-		internal string m_methodName;
 		internal object m_wait;          // what the routine yielded last
 		internal int m_waitFrame;        // frame in which it yielded
 		internal float m_waitUntil;      // for WaitForSeconds
@@ -29,11 +28,7 @@ namespace UnityEngine
 
 	public class AsyncOperation : YieldInstruction
 	{
-		internal bool m_completed = true;
 		public AsyncOperation() { }
-		public bool isDone => m_completed && allowSceneActivation;
-		public float progress => isDone ? 1f : m_completed ? 0.9f : 0f;
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
+		public bool isDone => true;
 	}
 }

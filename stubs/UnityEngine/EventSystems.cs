@@ -5,7 +5,6 @@ namespace UnityEngine.EventSystems
 
 	public interface IPointerClickHandler : IEventSystemHandler
 	{
-		void OnPointerClick(PointerEventData eventData);
 	}
 
 	public class BaseEventData { }

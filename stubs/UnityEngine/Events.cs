@@ -17,7 +17,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { _calls.Add(call); }
-		public void RemoveListener(UnityAction call) { _calls.Remove(call); }
 
 		// A copy is walked, so a listener may add or remove listeners while the event runs.
 		public void Invoke()

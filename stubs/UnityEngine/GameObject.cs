@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
+	public enum SendMessageOptions { RequireReceiver = 0 }
 
 	public sealed class GameObject : Object
 	{
@@ -53,8 +53,10 @@ namespace UnityEngine
 				return Engine.ReplaceTransform(this, componentType);
 			}
 			foreach (RequireComponentAttribute req in componentType.GetCustomAttributes(typeof(RequireComponentAttribute), true))
-				foreach (Type rt in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-					if (rt != null && !rt.IsAbstract && !rt.IsAssignableFrom(componentType) && GetComponent(rt) == null) AddComponent(rt);
+			{
+				Type rt = req.m_Type0;
+				if (rt != null && !rt.IsAbstract && !rt.IsAssignableFrom(componentType) && GetComponent(rt) == null) AddComponent(rt);
+			}
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			c.m_gameObject = this;
 			m_components.Add(c);
@@ -71,43 +73,17 @@ namespace UnityEngine
 				if (Alive(c) && type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_components)
-				if (Alive(c) && Engine.TypeNamed(c.GetType(), type)) return c;
-			return null;
-		}
-		public T[] GetComponents<T>() => m_components.Where(c => Alive(c) && c is T).Cast<T>().ToArray();
-		public Component[] GetComponents(Type type) => m_components.Where(c => Alive(c) && type.IsInstanceOfType(c)).ToArray();
 
 		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 		public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-		public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
 		public Component GetComponentInChildren(Type type, bool includeInactive) => Engine.InChildren(this, type, includeInactive).FirstOrDefault();
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => Engine.InChildren(this, typeof(T), includeInactive).Cast<T>().ToArray();
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => Engine.InChildren(this, type, includeInactive).ToArray();
-
-		public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
-		public Component GetComponentInParent(Type type) => Engine.InParent(this, type, false).FirstOrDefault();
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) => Engine.InParent(this, typeof(T), includeInactive).Cast<T>().ToArray();
-
-		// ---- messages ----
-		public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
 		public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!Engine.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-		public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		public void BroadcastMessage(string methodName, object parameter) => BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			bool any = false;
-			foreach (GameObject go in Engine.Tree(this).ToArray()) any |= Engine.Send(go, methodName, parameter);
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
 
 		// ---- static find ----
@@ -126,9 +102,5 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-		public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-		public static GameObject[] FindGameObjectsWithTag(string tag) =>
-			Engine.gameObjects.Where(g => Alive(g) && g.activeInHierarchy && g.m_tag == tag).ToArray();
 	}
 }

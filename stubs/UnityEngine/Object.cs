@@ -20,8 +20,6 @@ namespace UnityEngine
 			set { m_name = value; }
 		}
 
-		public int GetInstanceID() => m_instanceId;
-
 		internal static bool Alive(Object o) => !ReferenceEquals(o, null) && !o.m_destroyed;
 
 		public static bool operator ==(Object x, Object y)
@@ -43,8 +41,6 @@ namespace UnityEngine
 			if (!Alive(obj)) return;
 			Engine.pendingDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
 		}
-		public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Engine.DestroyNow(obj);
 
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -72,14 +68,10 @@ namespace UnityEngine
 		// ---- Instantiate ----
 		public static Object Instantiate(Object original) => Engine.Clone(original, null, false, null);
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Clone(original, null, false, new Pose(position, rotation));
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Engine.Clone(original, parent, true, new Pose(position, rotation));
 		public static Object Instantiate(Object original, Transform parent) => Engine.Clone(original, parent, false, null);
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Engine.Clone(original, parent, instantiateInWorldSpace, null);
 		public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
 		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
 
 		internal Object CloneRaw()
 		{
@@ -88,8 +80,6 @@ namespace UnityEngine
 			o.m_destroyed = false;
 			return o;
 		}
-
-		internal static void ResetIds() => s_nextId = 1;
 	}
 
 	internal class Pose

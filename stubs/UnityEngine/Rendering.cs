@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: renderers, materials, meshes, sprites, textures, TextMesh; value holders that draw nothing.
+// Stand-in for the Unity engine: renderers, materials, meshes, sprites, TextMesh; value holders that draw nothing.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -87,13 +87,6 @@ namespace UnityEngine
 	}
 
 	public class Sprite : Object { }
-
-	public class Texture : Object { }
-
-	public class Texture2D : Texture
-	{
-		public Texture2D(int width, int height) { }
-	}
 
 	public class Font : Object { }
 

@@ -9,11 +9,8 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		byte[] m_bytes = new byte[0];
-		public TextAsset() { }
-		public TextAsset(string text) { m_bytes = Encoding.UTF8.GetBytes(text ?? ""); }
 		internal TextAsset(byte[] bytes) { m_bytes = bytes; }
 		public string text => Encoding.UTF8.GetString(m_bytes).TrimStart('\uFEFF');
-		public byte[] bytes => m_bytes;
 		public override string ToString() => text;
 	}
 
@@ -47,7 +44,6 @@ namespace UnityEngine
 			blank.name = Path.GetFileName(path);
 			return blank;
 		}
-		public static T[] LoadAll<T>(string path) where T : Object => new T[0];
 		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
 	}
 }

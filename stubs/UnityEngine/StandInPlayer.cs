@@ -14,8 +14,6 @@ namespace UnityEngine
 		public static float FrameStep { get; set; } = 1f / 60f;
 		/// <summary>Exceptions thrown by engine messages, coroutines and invokes (Unity logs them and goes on).</summary>
 		public static readonly List<Exception> Errors = new List<Exception>();
-		/// <summary>Set by Application.Quit.</summary>
-		public static bool QuitRequested { get; internal set; }
 
 		/// <summary>Advances one frame: input, Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate, end of frame, Destroy.</summary>
 		public static void Step()
@@ -61,12 +59,8 @@ namespace UnityEngine
 		public static void SetMousePosition(Vector3 position) => Input.s_mousePosition = position;
 		public static void SetMouseButton(int button, bool down) => Input.s_nextMouse[button] = down;
 		public static void SetKey(KeyCode key, bool down) { if (down) Input.s_nextKeys.Add(key); else Input.s_nextKeys.Remove(key); }
-		/// <summary>Sets the touches seen from the next frame on, as given (phases included).</summary>
-		public static void SetTouches(params Touch[] touches) { Input.s_manualTouches = touches; Input.s_fingers.Clear(); }
 		/// <summary>Finger goes down: Began next frame, then Stationary.</summary>
 		public static void TouchBegin(int fingerId, Vector2 position) => Input.Finger(fingerId, position, TouchPhase.Began);
-		/// <summary>Finger moves: Moved next frame, then Stationary.</summary>
-		public static void TouchMove(int fingerId, Vector2 position) => Input.Finger(fingerId, position, TouchPhase.Moved);
 		/// <summary>Finger lifts: Ended next frame, then gone.</summary>
 		public static void TouchEnd(int fingerId) => Input.Finger(fingerId, null, TouchPhase.Ended);
 		/// <summary>Mouse tap: button 0 down at position for one frame, up on the next.</summary>
@@ -93,7 +87,6 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in Engine.gameObjects.ToArray())
 				if (Object.Alive(go) && go.transform.m_parent == null && !go.m_dontDestroy) Engine.DestroyNow(go);
-			Time.s_levelLoadTime = Time.time;
 		}
 
 		/// <summary>Clears all engine state: objects, coroutines, invokes, time, input, PlayerPrefs (memory), Random seed, screen, application flags.</summary>
@@ -113,7 +106,6 @@ namespace UnityEngine
 			Engine.invokes.Clear();
 			Engine.pendingDestroy.Clear();
 			Errors.Clear();
-			QuitRequested = false;
 			FrameStep = 1f / 60f;
 			Time.ResetAll();
 			Input.ResetAll();
@@ -191,7 +183,7 @@ namespace UnityEngine
 			MethodInfo m = FindMethod(mb.GetType(), name, 0);
 			if (m == null) return;
 			object r = Invoke(mb, m, null);
-			if (r is IEnumerator e && Object.Alive(mb)) StartCoroutine(mb, e, null);
+			if (r is IEnumerator e && Object.Alive(mb)) StartCoroutine(mb, e);
 		}
 
 		internal static bool Send(GameObject go, string name, object value)
@@ -205,7 +197,7 @@ namespace UnityEngine
 				if (m == null) continue;
 				any = true;
 				object r = Invoke(mb, m, Args(m, value));
-				if (r is IEnumerator e) StartCoroutine(mb, e, null);
+				if (r is IEnumerator e) StartCoroutine(mb, e);
 			}
 			return any;
 		}
@@ -296,13 +288,6 @@ namespace UnityEngine
 			return t;
 		}
 
-		// ---- lookups ----
-		internal static bool TypeNamed(Type t, string name)
-		{
-			for (; t != null; t = t.BaseType) if (t.Name == name || t.FullName == name) return true;
-			return false;
-		}
-
 		internal static IEnumerable<GameObject> Tree(GameObject go)
 		{
 			yield return go;
@@ -317,16 +302,6 @@ namespace UnityEngine
 				if (Object.Alive(c) && type.IsInstanceOfType(c)) yield return c;
 			foreach (Transform t in go.transform.m_children.ToArray())
 				foreach (Component c in InChildren(t.gameObject, type, includeInactive)) yield return c;
-		}
-
-		internal static IEnumerable<Component> InParent(GameObject go, Type type, bool includeInactive)
-		{
-			for (Transform t = go.transform; t != null; t = t.m_parent)
-			{
-				if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
-				foreach (Component c in t.gameObject.m_components.ToArray())
-					if (Object.Alive(c) && type.IsInstanceOfType(c)) yield return c;
-			}
 		}
 
 		// ---- destroy ----
@@ -374,7 +349,7 @@ namespace UnityEngine
 		}
 
 		// ---- coroutines ----
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) throw new NullReferenceException("routine is null");
 			if (!Object.Alive(owner) || !owner.gameObject.activeInHierarchy)
@@ -382,7 +357,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			var co = new Coroutine { m_owner = owner, m_routine = routine, m_methodName = methodName };
+			var co = new Coroutine { m_owner = owner, m_routine = routine };
 			coroutines.Add(co);
 			Advance(co);
 			return co;
@@ -420,7 +395,7 @@ namespace UnityEngine
 			object w = co.m_routine.Current;
 			if (w is IEnumerator nested)
 			{
-				Coroutine child = StartCoroutine(co.m_owner, nested, null);
+				Coroutine child = StartCoroutine(co.m_owner, nested);
 				w = child;
 				if (child == null || child.m_done) { co.m_wait = null; co.m_waitFrame = -1; return; }
 			}
@@ -480,7 +455,7 @@ namespace UnityEngine
 				MethodInfo m = FindMethod(t.owner.GetType(), t.method, 0);
 				if (m == null) { Debug.LogError("Trying to Invoke method: " + t.owner.GetType().Name + "." + t.method + " couldn't be called."); continue; }
 				object r = Invoke(t.owner, m, null);
-				if (r is IEnumerator e && Object.Alive(t.owner)) StartCoroutine(t.owner, e, null);
+				if (r is IEnumerator e && Object.Alive(t.owner)) StartCoroutine(t.owner, e);
 			}
 		}
 	}

@@ -4,15 +4,11 @@ namespace UnityEngine
 	public static class Time
 	{
 		static float s_timeScale = 1f;
-		internal static float s_levelLoadTime;
 
 		public static float deltaTime { get; private set; }
 		public static float smoothDeltaTime => deltaTime;
-		public static float unscaledDeltaTime { get; private set; }
 		public static float time { get; private set; }
 		public static float unscaledTime { get; private set; }
-		public static float realtimeSinceStartup => unscaledTime;
-		public static float timeSinceLevelLoad => time - s_levelLoadTime;
 		public static int frameCount { get; private set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale
@@ -24,7 +20,6 @@ namespace UnityEngine
 		internal static void Advance(float step)
 		{
 			frameCount++;
-			unscaledDeltaTime = step;
 			unscaledTime += step;
 			deltaTime = step * s_timeScale;
 			time += deltaTime;
@@ -33,8 +28,7 @@ namespace UnityEngine
 		internal static void ResetAll()
 		{
 			s_timeScale = 1f;
-			s_levelLoadTime = 0;
-			deltaTime = unscaledDeltaTime = time = unscaledTime = 0;
+			deltaTime = time = unscaledTime = 0;
 			frameCount = 0;
 			fixedDeltaTime = 0.02f;
 		}

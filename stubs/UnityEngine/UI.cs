@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { UpperCenter = 1 }
 }
 
 namespace UnityEngine.UI
@@ -33,15 +33,13 @@ namespace UnityEngine.UI
 	public struct SpriteState
 	{
 		public Sprite highlightedSprite;
-		public Sprite pressedSprite;
-		public Sprite disabledSprite;
 	}
 
 	public class Selectable : UIBehaviour
 	{
-		public enum Transition { None, ColorTint, SpriteSwap, Animation }
+		public enum Transition { ColorTint = 1, SpriteSwap }
 
-		protected enum SelectionState { Normal, Highlighted, Pressed, Disabled }
+		protected enum SelectionState { Pressed = 2, Disabled }
 
 		public bool interactable = true;
 		public Transition transition = Transition.ColorTint;

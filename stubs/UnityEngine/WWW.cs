@@ -23,8 +23,6 @@ namespace UnityEngine
 		private string _error;
 		private byte[] _bytes = new byte[0];
 		private Dictionary<string, string> _responseHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-
-		public string url { get; private set; }
 		public bool isDone => _isDone;
 		public float progress => _isDone ? 1f : 0f;
 		public string error => _isDone ? _error : null;
@@ -33,17 +31,11 @@ namespace UnityEngine
 		public Dictionary<string, string> responseHeaders => _isDone ? _responseHeaders : new Dictionary<string, string>();
 		// Asset bundles cannot be read here, so a download never yields one.
 		public AssetBundle assetBundle => null;
-		public Texture2D texture => new Texture2D(2, 2);
 
 		public WWW(string url) : this(url, null, null) { }
 
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
-
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
-			this.url = url;
 			// A device with no network gets no answer.
 			if (Application.internetReachability == NetworkReachability.NotReachable)
 			{
@@ -132,11 +124,6 @@ namespace UnityEngine
 		{
 			return WWWTranscoder.Encode(s, "+");
 		}
-
-		public static string UnEscapeURL(string s)
-		{
-			return Uri.UnescapeDataString(s.Replace('+', ' '));
-		}
 	}
 
 	// An url-encoded form, as Unity sends it by default.
@@ -147,11 +134,6 @@ namespace UnityEngine
 		public void AddField(string fieldName, string value)
 		{
 			_fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
-		}
-
-		public void AddField(string fieldName, int i)
-		{
-			AddField(fieldName, i.ToString());
 		}
 
 		public byte[] data

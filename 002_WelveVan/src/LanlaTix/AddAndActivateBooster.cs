@@ -6,51 +6,19 @@ namespace LanlaTix
 	/// <summary>
 	/// Adds a booster and starts it; the answer is a SimpleActBooster.
 	/// </summary>
-	public class AddAndActivateBooster : NetworkRequest
+	public class AddAndActivateBooster : TokenRequest
 	{
 		private string _boosterType;
 
-		private string _userId;
-
-		private string _accessToken;
-
-		public AddAndActivateBooster(REST restType, string url, string boosterType, string userId, string accessToken, bool needToken = true) : base(restType, url, needToken)
+		public AddAndActivateBooster(REST restType, string url, string boosterType, string userId, string accessToken, bool needToken = true) : base(restType, url, accessToken, needToken)
 		{
 			_boosterType = boosterType;
-			_userId = userId;
-			_accessToken = accessToken;
 		}
 
 		protected override void Initialize()
 		{
-			AddField("accessToken", _accessToken);
+			base.Initialize();
 			AddField("boosterName", _boosterType);
-		}
-
-		protected override void ResponseStatus200()
-		{
-			if (_responseCode == 0)
-			{
-				if (OnCallSucceed != null)
-					OnCallSucceed(_restType, _responseData);
-			}
-			else
-			{
-				if (OnCallFailed != null)
-					OnCallFailed(_restType, false);
-			}
-		}
-
-		protected override void ResponseStatus412()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
-		}
-
-		protected override void ResponseStatusFailed()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
 		}
 	}
 }

@@ -6,40 +6,10 @@ namespace LanlaTix
 	/// <summary>
 	/// Gets the charities: an array of the CharityStatus and a CharityInfoData array.
 	/// </summary>
-	public class GetActiveCharity : NetworkRequest
+	public class GetActiveCharity : BasicRequest
 	{
 		public GetActiveCharity(REST restType, string url, bool needToken = true) : base(restType, url, needToken)
 		{
-		}
-
-		protected override void Initialize()
-		{
-		}
-
-		protected override void ResponseStatus200()
-		{
-			if (_responseCode == 0)
-			{
-				if (OnCallSucceed != null)
-					OnCallSucceed(_restType, _responseData);
-			}
-			else
-			{
-				if (OnCallFailed != null)
-					OnCallFailed(_restType, false);
-			}
-		}
-
-		protected override void ResponseStatus412()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
-		}
-
-		protected override void ResponseStatusFailed()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
 		}
 	}
 }

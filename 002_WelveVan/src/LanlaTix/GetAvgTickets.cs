@@ -6,13 +6,9 @@ namespace LanlaTix
 	/// <summary>
 	/// Gets the average ticket count of the players and keeps it with the pots.
 	/// </summary>
-	public class GetAvgTickets : NetworkRequest
+	public class GetAvgTickets : BasicRequest
 	{
 		public GetAvgTickets(REST restType, string url, bool needToken = true) : base(restType, url, needToken)
-		{
-		}
-
-		protected override void Initialize()
 		{
 		}
 
@@ -23,32 +19,13 @@ namespace LanlaTix
 				long average;
 				if (long.TryParse(_responseData, out average))
 					Pots.Instance.AvgTicket = average;
-				if (OnCallSucceed != null)
-					OnCallSucceed(_restType, _responseData);
 			}
-			else
-			{
-				if (OnCallFailed != null)
-					OnCallFailed(_restType, false);
-			}
-		}
-
-		protected override void ResponseStatus412()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
-		}
-
-		protected override void ResponseStatusFailed()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
+			base.ResponseStatus200();
 		}
 
 		protected override void ResponseStatusNoInternet()
 		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
+			CallFailed();
 		}
 	}
 }

@@ -7,49 +7,22 @@ namespace LanlaTix
 	/// Asks for today's bonus. The answer is a DailyInfo; code 1 means it was already taken
 	/// today and is passed on as "DAILY_USED".
 	/// </summary>
-	public class GetDailyBonus : NetworkRequest
+	public class GetDailyBonus : TokenRequest
 	{
-		private string _accessToken;
-
-		public GetDailyBonus(REST restType, string url, string accessToken, bool needToken = true) : base(restType, url, needToken)
+		public GetDailyBonus(REST restType, string url, string accessToken, bool needToken = true) : base(restType, url, accessToken, needToken)
 		{
-			_accessToken = accessToken;
-		}
-
-		protected override void Initialize()
-		{
-			AddField("accessToken", _accessToken);
 		}
 
 		protected override void ResponseStatus200()
 		{
-			if (_responseCode == 0)
+			if (_responseCode == 1)
 			{
-				if (OnCallSucceed != null)
-					OnCallSucceed(_restType, _responseData);
-			}
-			else if (_responseCode == 1)
-			{
-				if (OnCallSucceed != null)
-					OnCallSucceed(_restType, "DAILY_USED");
+				CallSucceed("DAILY_USED");
 			}
 			else
 			{
-				if (OnCallFailed != null)
-					OnCallFailed(_restType, false);
+				base.ResponseStatus200();
 			}
-		}
-
-		protected override void ResponseStatus412()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
-		}
-
-		protected override void ResponseStatusFailed()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
 		}
 	}
 }

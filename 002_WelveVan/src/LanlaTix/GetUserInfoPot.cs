@@ -6,44 +6,10 @@ namespace LanlaTix
 	/// <summary>
 	/// Gets the pot, countdown and user sections: a map of section name to data.
 	/// </summary>
-	public class GetUserInfoPot : NetworkRequest
+	public class GetUserInfoPot : TokenRequest
 	{
-		private string _accessToken;
-
-		public GetUserInfoPot(REST restType, string url, string accessToken, bool needToken = true) : base(restType, url, needToken)
+		public GetUserInfoPot(REST restType, string url, string accessToken, bool needToken = true) : base(restType, url, accessToken, needToken)
 		{
-			_accessToken = accessToken;
-		}
-
-		protected override void Initialize()
-		{
-			AddField("accessToken", _accessToken);
-		}
-
-		protected override void ResponseStatus200()
-		{
-			if (_responseCode == 0)
-			{
-				if (OnCallSucceed != null)
-					OnCallSucceed(_restType, _responseData);
-			}
-			else
-			{
-				if (OnCallFailed != null)
-					OnCallFailed(_restType, false);
-			}
-		}
-
-		protected override void ResponseStatus412()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
-		}
-
-		protected override void ResponseStatusFailed()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
 		}
 	}
 }

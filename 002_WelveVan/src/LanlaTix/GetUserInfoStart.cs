@@ -7,48 +7,19 @@ namespace LanlaTix
 	/// Gets everything the client needs after login: a map of section name (events, adsdist,
 	/// admed, pot, countdown, charities, summ, specialE, user) to data.
 	/// </summary>
-	public class GetUserInfoStart : NetworkRequest
+	public class GetUserInfoStart : TokenRequest
 	{
 		private string _eventType;
 
-		private string _accessToken;
-
-		public GetUserInfoStart(REST restType, string url, string eventType, string accessToken, bool needToken = true) : base(restType, url, needToken)
+		public GetUserInfoStart(REST restType, string url, string eventType, string accessToken, bool needToken = true) : base(restType, url, accessToken, needToken)
 		{
 			_eventType = eventType;
-			_accessToken = accessToken;
 		}
 
 		protected override void Initialize()
 		{
-			AddField("accessToken", _accessToken);
+			base.Initialize();
 			AddField("eventType", _eventType);
-		}
-
-		protected override void ResponseStatus200()
-		{
-			if (_responseCode == 0)
-			{
-				if (OnCallSucceed != null)
-					OnCallSucceed(_restType, _responseData);
-			}
-			else
-			{
-				if (OnCallFailed != null)
-					OnCallFailed(_restType, false);
-			}
-		}
-
-		protected override void ResponseStatus412()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
-		}
-
-		protected override void ResponseStatusFailed()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
 		}
 	}
 }

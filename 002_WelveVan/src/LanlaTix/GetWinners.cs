@@ -6,7 +6,7 @@ namespace LanlaTix
 	/// <summary>
 	/// Gets the latest draw winners, a list of WinnerData.
 	/// </summary>
-	public class GetWinners : NetworkRequest
+	public class GetWinners : BasicRequest
 	{
 		private int _winnerNum;
 
@@ -28,32 +28,6 @@ namespace LanlaTix
 				AddField("page", _page.ToString());
 			if (!string.IsNullOrEmpty(_userId))
 				AddField("userId", _userId);
-		}
-
-		protected override void ResponseStatus200()
-		{
-			if (_responseCode == 0)
-			{
-				if (OnCallSucceed != null)
-					OnCallSucceed(_restType, _responseData);
-			}
-			else
-			{
-				if (OnCallFailed != null)
-					OnCallFailed(_restType, false);
-			}
-		}
-
-		protected override void ResponseStatus412()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
-		}
-
-		protected override void ResponseStatusFailed()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
 		}
 	}
 }

@@ -7,7 +7,7 @@ namespace LanlaTix
 	/// Logs in with the email in the url and this password; the answer is a User. A refused
 	/// login clears the stored user and shows the matching popup.
 	/// </summary>
-	public class LoginEmail : NetworkRequest
+	public class LoginEmail : BasicRequest
 	{
 		private string _password;
 
@@ -21,28 +21,9 @@ namespace LanlaTix
 			AddField("password", _password);
 		}
 
-		protected override void ResponseStatus200()
-		{
-			if (_responseCode == 0)
-			{
-				if (OnCallSucceed != null)
-					OnCallSucceed(_restType, _responseData);
-			}
-			else
-			{
-				LoginEmailFailed();
-			}
-		}
-
-		protected override void ResponseStatus412()
+		protected override void ResponseRefused()
 		{
 			LoginEmailFailed();
-		}
-
-		protected override void ResponseStatusFailed()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
 		}
 	}
 }

@@ -7,7 +7,7 @@ namespace LanlaTix
 	/// Logs in the Facebook user in the url with the current Facebook token, taking over the
 	/// guest account when a guest id is given; the answer is a User.
 	/// </summary>
-	public class LoginFB : NetworkRequest
+	public class LoginFB : BasicRequest
 	{
 		private string _guestId;
 
@@ -21,32 +21,6 @@ namespace LanlaTix
 			AddField("fbToken", Facebook.Unity.AccessToken.CurrentAccessToken.TokenString);
 			if (!string.IsNullOrEmpty(_guestId))
 				AddField("guestId", _guestId);
-		}
-
-		protected override void ResponseStatus200()
-		{
-			if (_responseCode == 0)
-			{
-				if (OnCallSucceed != null)
-					OnCallSucceed(_restType, _responseData);
-			}
-			else
-			{
-				if (OnCallFailed != null)
-					OnCallFailed(_restType, false);
-			}
-		}
-
-		protected override void ResponseStatus412()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
-		}
-
-		protected override void ResponseStatusFailed()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
 		}
 	}
 }

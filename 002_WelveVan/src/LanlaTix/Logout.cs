@@ -6,50 +6,15 @@ namespace LanlaTix
 	/// <summary>
 	/// Ends the session of the logged-in user on the server.
 	/// </summary>
-	public class Logout : NetworkRequest
+	public class Logout : TokenRequest
 	{
-		private string _accessToken;
-
-		public Logout(REST restType, string url, string accessToken, bool needToken = true) : base(restType, url, needToken)
+		public Logout(REST restType, string url, string accessToken, bool needToken = true) : base(restType, url, accessToken, needToken)
 		{
-			_accessToken = accessToken;
-		}
-
-		protected override void Initialize()
-		{
-			AddField("accessToken", _accessToken);
-		}
-
-		protected override void ResponseStatus200()
-		{
-			if (_responseCode == 0)
-			{
-				if (OnCallSucceed != null)
-					OnCallSucceed(_restType, _responseData);
-			}
-			else
-			{
-				if (OnCallFailed != null)
-					OnCallFailed(_restType, false);
-			}
-		}
-
-		protected override void ResponseStatus412()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
-		}
-
-		protected override void ResponseStatusFailed()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
 		}
 
 		protected override void ResponseStatusNoInternet()
 		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
+			CallFailed();
 		}
 	}
 }

@@ -9,7 +9,7 @@ namespace LanlaTix
 	/// Registers the device (its id is in the url) and stores the app id and app token the
 	/// server hands out; every later request signs in with them.
 	/// </summary>
-	public class RegisterApp : NetworkRequest
+	public class RegisterApp : BasicRequest
 	{
 		public RegisterApp(REST restType, string url, bool needToken = true) : base(restType, url, needToken)
 		{
@@ -28,26 +28,8 @@ namespace LanlaTix
 				Dictionary<string, string> app = JsonConvert.DeserializeObject<Dictionary<string, string>>(_responseData);
 				NetworkID.AppID = app["appId"];
 				NetworkID.AppToken = app["appToken"];
-				if (OnCallSucceed != null)
-					OnCallSucceed(_restType, _responseData);
 			}
-			else
-			{
-				if (OnCallFailed != null)
-					OnCallFailed(_restType, false);
-			}
-		}
-
-		protected override void ResponseStatus412()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
-		}
-
-		protected override void ResponseStatusFailed()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
+			base.ResponseStatus200();
 		}
 	}
 }

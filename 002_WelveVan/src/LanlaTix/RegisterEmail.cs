@@ -7,7 +7,7 @@ namespace LanlaTix
 	/// Creates an email account for the email in the url, taking over the guest account when a
 	/// guest id is given; the answer is a User.
 	/// </summary>
-	public class RegisterEmail : NetworkRequest
+	public class RegisterEmail : BasicRequest
 	{
 		private string _name;
 
@@ -35,28 +35,9 @@ namespace LanlaTix
 				AddField("guestId", _guestId);
 		}
 
-		protected override void ResponseStatus200()
-		{
-			if (_responseCode == 0)
-			{
-				if (OnCallSucceed != null)
-					OnCallSucceed(_restType, _responseData);
-			}
-			else
-			{
-				LoginEmailFailed();
-			}
-		}
-
-		protected override void ResponseStatus412()
+		protected override void ResponseRefused()
 		{
 			LoginEmailFailed();
-		}
-
-		protected override void ResponseStatusFailed()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
 		}
 	}
 }

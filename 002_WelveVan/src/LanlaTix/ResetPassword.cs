@@ -6,7 +6,7 @@ namespace LanlaTix
 	/// <summary>
 	/// Asks the server to send a password reset to this email.
 	/// </summary>
-	public class ResetPassword : NetworkRequest
+	public class ResetPassword : BasicRequest
 	{
 		private string _resetEmail;
 
@@ -18,32 +18,6 @@ namespace LanlaTix
 		protected override void Initialize()
 		{
 			AddField("email", _resetEmail);
-		}
-
-		protected override void ResponseStatus200()
-		{
-			if (_responseCode == 0)
-			{
-				if (OnCallSucceed != null)
-					OnCallSucceed(_restType, _responseData);
-			}
-			else
-			{
-				if (OnCallFailed != null)
-					OnCallFailed(_restType, false);
-			}
-		}
-
-		protected override void ResponseStatus412()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
-		}
-
-		protected override void ResponseStatusFailed()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
 		}
 	}
 }

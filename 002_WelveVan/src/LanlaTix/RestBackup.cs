@@ -7,7 +7,7 @@ namespace LanlaTix
 	/// Sends a diagnostic line to the server's trace log. Any status other than 200 fails it, so
 	/// it never reports itself.
 	/// </summary>
-	public class RestBackup : NetworkRequest
+	public class RestBackup : BasicRequest
 	{
 		private string _issue;
 
@@ -21,36 +21,9 @@ namespace LanlaTix
 			AddField("issue", _issue);
 		}
 
-		protected override void ResponseStatus200()
-		{
-			if (_responseCode == 0)
-			{
-				if (OnCallSucceed != null)
-					OnCallSucceed(_restType, _responseData);
-			}
-			else
-			{
-				if (OnCallFailed != null)
-					OnCallFailed(_restType, false);
-			}
-		}
-
-		protected override void ResponseStatus412()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
-		}
-
-		protected override void ResponseStatusFailed()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
-		}
-
 		protected override void ResponseStatusNoInternet()
 		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
+			CallFailed();
 		}
 	}
 }

@@ -6,7 +6,7 @@ namespace LanlaTix
 	/// <summary>
 	/// Gets the text used when sharing the game.
 	/// </summary>
-	public class SocialText : NetworkRequest
+	public class SocialText : BasicRequest
 	{
 		private string _userId;
 
@@ -21,36 +21,9 @@ namespace LanlaTix
 				AddField("userId", _userId);
 		}
 
-		protected override void ResponseStatus200()
-		{
-			if (_responseCode == 0)
-			{
-				if (OnCallSucceed != null)
-					OnCallSucceed(_restType, _responseData);
-			}
-			else
-			{
-				if (OnCallFailed != null)
-					OnCallFailed(_restType, false);
-			}
-		}
-
-		protected override void ResponseStatus412()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
-		}
-
-		protected override void ResponseStatusFailed()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
-		}
-
 		protected override void ResponseStatusNoInternet()
 		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
+			CallFailed();
 		}
 	}
 }

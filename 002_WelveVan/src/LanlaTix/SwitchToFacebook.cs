@@ -7,21 +7,18 @@ namespace LanlaTix
 	/// Links the logged-in account to the current Facebook user; the answer is a User with a
 	/// new token.
 	/// </summary>
-	public class SwitchToFacebook : NetworkRequest
+	public class SwitchToFacebook : TokenRequest
 	{
 		private string _email;
 
-		private string _accessToken;
-
-		public SwitchToFacebook(REST restType, string url, string email, string accessToken, bool needToken = true) : base(restType, url, needToken)
+		public SwitchToFacebook(REST restType, string url, string email, string accessToken, bool needToken = true) : base(restType, url, accessToken, needToken)
 		{
 			_email = email;
-			_accessToken = accessToken;
 		}
 
 		protected override void Initialize()
 		{
-			AddField("accessToken", _accessToken);
+			base.Initialize();
 			if (Facebook.Unity.AccessToken.CurrentAccessToken != null)
 			{
 				AddField("fbId", Facebook.Unity.AccessToken.CurrentAccessToken.UserId);
@@ -30,32 +27,6 @@ namespace LanlaTix
 			// A guest has no email.
 			if (!string.IsNullOrEmpty(_email))
 				AddField("email", _email);
-		}
-
-		protected override void ResponseStatus200()
-		{
-			if (_responseCode == 0)
-			{
-				if (OnCallSucceed != null)
-					OnCallSucceed(_restType, _responseData);
-			}
-			else
-			{
-				if (OnCallFailed != null)
-					OnCallFailed(_restType, false);
-			}
-		}
-
-		protected override void ResponseStatus412()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
-		}
-
-		protected override void ResponseStatusFailed()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
 		}
 	}
 }

@@ -6,50 +6,15 @@ namespace LanlaTix
 	/// <summary>
 	/// Records that the user has seen the tutorial.
 	/// </summary>
-	public class TutorialSaw : NetworkRequest
+	public class TutorialSaw : TokenRequest
 	{
-		private string _accessToken;
-
-		public TutorialSaw(REST restType, string url, string accessToken, bool needToken = true) : base(restType, url, needToken)
+		public TutorialSaw(REST restType, string url, string accessToken, bool needToken = true) : base(restType, url, accessToken, needToken)
 		{
-			_accessToken = accessToken;
-		}
-
-		protected override void Initialize()
-		{
-			AddField("accessToken", _accessToken);
-		}
-
-		protected override void ResponseStatus200()
-		{
-			if (_responseCode == 0)
-			{
-				if (OnCallSucceed != null)
-					OnCallSucceed(_restType, _responseData);
-			}
-			else
-			{
-				if (OnCallFailed != null)
-					OnCallFailed(_restType, false);
-			}
-		}
-
-		protected override void ResponseStatus412()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
-		}
-
-		protected override void ResponseStatusFailed()
-		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
 		}
 
 		protected override void ResponseStatusNoInternet()
 		{
-			if (OnCallFailed != null)
-				OnCallFailed(_restType, false);
+			CallFailed();
 		}
 	}
 }

@@ -3,8 +3,5 @@
 /// </summary>
 public enum LinkPosition
 {
-	None = 0,
-	Top = 1,
-	Middle = 2,
-	Bottom = 3
+	None = 0
 }

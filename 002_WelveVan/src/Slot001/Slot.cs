@@ -163,7 +163,7 @@ public class Slot : MonoBehaviour
 				int paid = pays[matches - 1] * refs.credits.betPerLine;
 				if (paid > 0 && (best == null || paid > best.paid))
 				{
-					best = new SlotWinData { lineNumber = l, setIndex = s, matches = matches, paid = paid };
+					best = new SlotWinData { lineNumber = l, paid = paid };
 				}
 			}
 
@@ -198,7 +198,7 @@ public class Slot : MonoBehaviour
 		{
 			return false;
 		}
-		_wins.Add(new SlotWinData { lineNumber = -1, setIndex = -1, matches = count, paid = 0 });
+		_wins.Add(new SlotWinData { lineNumber = -1, paid = 0 });
 		return true;
 	}
 

@@ -12,13 +12,6 @@ public class SlotCredits
 	public int maxBetPerLine = 10;
 	public int linesPlayed = 1;
 
-	/// <summary>Lines marked as played on the line readout (0 when hidden).</summary>
-	[NonSerialized]
-	public int linesDisplayed;
-	/// <summary>Line highlighted on the line readout; -1 for none.</summary>
-	[NonSerialized]
-	public int lineDisplayed = -1;
-
 	public long totalBet()
 	{
 		return (long)betPerLine * linesPlayed;
@@ -63,18 +56,13 @@ public class SlotCredits
 
 	public void DisplayLinesPlayed(int count)
 	{
-		linesDisplayed = count;
-		lineDisplayed = -1;
 	}
 
 	public void HideLinesPlayed()
 	{
-		linesDisplayed = 0;
-		lineDisplayed = -1;
 	}
 
 	public void DisplayLinesAt(int line)
 	{
-		lineDisplayed = line;
 	}
 }

@@ -8,10 +8,6 @@ public class SlotWinData
 {
 	/// <summary>Index of the won line in Slot.lines; -1 for the bonus.</summary>
 	public int lineNumber;
-	/// <summary>Index of the paying set in Slot.symbolSets; -1 for the bonus.</summary>
-	public int setIndex;
-	/// <summary>Matching symbols in a row from the first reel.</summary>
-	public int matches;
-	/// <summary>Credits paid: the set's pay for matches times the bet per line.</summary>
+	/// <summary>Credits paid: the set's pay for the matched symbols times the bet per line.</summary>
 	public int paid;
 }

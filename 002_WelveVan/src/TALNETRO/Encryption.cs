@@ -108,42 +108,37 @@ namespace TALNETRO
 
 		public static int DecryptInt(string password, string salt, string value)
 		{
-			int result;
-			if (int.TryParse(Decrypt(password, salt, value), NumberStyles.Integer, CultureInfo.InvariantCulture, out result))
-			{
-				return result;
-			}
-			return 0;
+			return Parse<int>(Decrypt(password, salt, value), NumberStyles.Integer, int.TryParse);
 		}
 
 		public static long DecryptLong(string password, string salt, string value)
 		{
-			long result;
-			if (long.TryParse(Decrypt(password, salt, value), NumberStyles.Integer, CultureInfo.InvariantCulture, out result))
-			{
-				return result;
-			}
-			return 0;
+			return Parse<long>(Decrypt(password, salt, value), NumberStyles.Integer, long.TryParse);
 		}
 
 		public static float DecryptFloat(string password, string salt, string value)
 		{
-			float result;
-			if (float.TryParse(Decrypt(password, salt, value), NumberStyles.Float, CultureInfo.InvariantCulture, out result))
-			{
-				return result;
-			}
-			return 0f;
+			return Parse<float>(Decrypt(password, salt, value), NumberStyles.Float, float.TryParse);
 		}
 
 		public static double DecryptDouble(string password, string salt, string value)
 		{
-			double result;
-			if (double.TryParse(Decrypt(password, salt, value), NumberStyles.Float, CultureInfo.InvariantCulture, out result))
+			return Parse<double>(Decrypt(password, salt, value), NumberStyles.Float, double.TryParse);
+		}
+
+		private delegate bool TryParser<T>(string text, NumberStyles style, IFormatProvider provider, out T result);
+
+		/// <summary>
+		/// The number in the invariant text, or the type's 0 when it does not parse.
+		/// </summary>
+		private static T Parse<T>(string text, NumberStyles style, TryParser<T> tryParse)
+		{
+			T result;
+			if (tryParse(text, style, CultureInfo.InvariantCulture, out result))
 			{
 				return result;
 			}
-			return 0d;
+			return default(T);
 		}
 	}
 }

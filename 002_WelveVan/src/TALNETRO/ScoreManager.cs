@@ -32,7 +32,6 @@ namespace TALNETRO
 		private List<List<string>> _waitingBatches = new List<List<string>>();
 		private List<string> _sending;
 		private long _inGameTickets;
-		private long _countTickets;
 		private float _scoreEventFactor = 1f;
 
 		public static ScoreManager Instance
@@ -131,7 +130,6 @@ namespace TALNETRO
 
 		public void SetCountTickets(long tickets)
 		{
-			_countTickets = tickets;
 		}
 
 		/// <summary>
@@ -142,7 +140,6 @@ namespace TALNETRO
 			_roundEvents.Clear();
 			_pending.Clear();
 			_inGameTickets = 0;
-			_countTickets = 0;
 		}
 		#endregion
 
