@@ -171,8 +171,7 @@ public class ForegroundManager : MonoBehaviour {
         }
 
         if (_canvasTransform == null) {
-            // Takes the first Canvas found, including inactive ones. If the prefab has no Canvas,
-            // indexing [0] throws.
+            // Takes the first Canvas found, including inactive ones.
             Canvas canvasComponent = GetComponentInChildren<Canvas>(true);
             if (canvasComponent != null) {
                 if (_canvasCamera == null) {

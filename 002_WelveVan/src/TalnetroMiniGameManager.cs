@@ -20,10 +20,6 @@ public class TalnetroMiniGameManager : MonoBehaviour
 		}
 	}
 	
-	/// <summary>
-	/// Every stored score string was encrypted with this pair. Changing either value makes
-	/// GameScore unable to read it back.
-	/// </summary>
 	protected string _KEY_1 = "ENCRYPTION_KEY_PLACEHOLDER";
 	protected string _KEY_2 = "ENCRYPTION_SALT_PLACEHOLDER";
 	
