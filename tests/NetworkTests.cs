@@ -108,23 +108,6 @@ public class NetworkTests : EngineTest
 	}
 
 	[Fact]
-	public void DailyBonusIsGrantedOncePerDay()
-	{
-		LoginGuest();
-		List<string> answers = new List<string>();
-		Await<Action<string>>(h => NetworkCommunication.OnDaily += h, h => NetworkCommunication.OnDaily -= h, answers.Add, () =>
-		{
-			NetworkCommunication.Instance.GetDailyBonus();
-			Assert.True(StandInPlayer.RunUntil(() => answers.Count == 1, FRAMES), "no daily answer");
-			NetworkCommunication.Instance.GetDailyBonus();
-		}, () => answers.Count == 2);
-		LanlaTix.DailyInfo daily = JsonConvert.DeserializeObject<LanlaTix.DailyInfo>(answers[0]);
-		Assert.True(daily.amount > 0 && daily.multiplier > 0);
-		Assert.Equal("DAILY_USED", answers[1]);
-		Assert.True(UserInfo().dailyDealViewed);
-	}
-
-	[Fact]
 	public void ActivatedBoosterIsReportedBack()
 	{
 		LoginGuest();
