@@ -74,12 +74,9 @@ public class GameOverTests : EngineTest
 		// The user's start data brings the challenge counts (its "specialE" part).
 		NetworkCommunication.Instance.GetUserStart();
 		Assert.True(StandInPlayer.RunUntil(() => shell.Challenges != null, 120));
-		// No code of the repo fills the profile's name from the user info (the missing strip did), so
-		// the test puts the server's name there.
-		LanlaTix.UserInfo user = UserInfo();
-		PlayerProfile.FirstName = user.name;
-		PlayerProfile.LastName = user.lastName;
-		PlayerProfile.Name = user.name + " " + user.lastName;
+		// The strip takes the user's name from the user info into the profile; the leaderboard waits on it.
+		UserInfo();
+		Assert.False(string.IsNullOrEmpty(PlayerProfile.Name));
 		ScoreManager.Instance.ResetQueueCredit();
 		Constants.IS_FIRST_TIME_TUTORIAL = false;
 		BoosterManager.Instance.ActiveBooster = null;

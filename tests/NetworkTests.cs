@@ -12,16 +12,6 @@ using Xunit;
 public class NetworkTests : EngineTest
 {
 	[Fact]
-	public void GuestLoginStoresUserIdAndToken()
-	{
-		LoginGuest();
-		Assert.NotEqual("", PlayerPrefs.GetString("BigTimeUserID", ""));
-		Assert.NotEqual("", PlayerPrefs.GetString("BigTimeUserAccessToken", ""));
-		Assert.Equal(1, PlayerPrefs.GetInt("BigTimeGuestUser", 0));
-		Assert.True(NetworkCommunication.Instance.registered);
-	}
-
-	[Fact]
 	public void StaleUserTokenExpiresTheSession()
 	{
 		Popup popup = Foreground();

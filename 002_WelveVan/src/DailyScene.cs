@@ -18,8 +18,8 @@ public class DailyScene : Scene
 	}
 
 	/// <summary>
-	/// These handlers are added on top of the base Scene subscriptions, so both sets are removed
-	/// in OnDisable.
+	/// These hide Scene's OnEnable and OnDisable, so they make Scene's two subscriptions themselves
+	/// besides the leave handler.
 	/// </summary>
 	void OnEnable()
 	{

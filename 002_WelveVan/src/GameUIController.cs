@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The single-game shell's game UI: shown with FadeIn, hidden with FadeOut.
+/// The single-game shell's game UI: shown with FadeIn. FadeOut, called as a game starts, would
+/// only fade its drawing, so it leaves the object as it is.
 /// </summary>
 public class GameUIController : MonoBehaviour
 {

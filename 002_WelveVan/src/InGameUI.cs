@@ -1,4 +1,5 @@
 using UnityEngine;
+using TALNETRO;
 
 /// <summary>
 /// The in-game bar of the foreground: tickets won this round and the booster glow.
@@ -7,19 +8,18 @@ public class InGameUI : MonoBehaviour
 {
 	public AutoActiveParticle boosterParticle;
 
-	private long _inGameTicket;
-
+	// The tickets shown during play, as ScoreManager counts them when they are queued.
 	public long inGameTicket
 	{
-		get { return _inGameTicket; }
+		get { return ScoreManager.Instance.InGameTickets; }
 	}
 
 	/// <summary>
-	/// Clears the round's tickets, for a restart or on the way home.
+	/// For a restart or on the way home; the count itself is cleared with ScoreManager's queue
+	/// (ResetQueueCredit), which the callers reset first.
 	/// </summary>
 	public void ResetTicket(bool isRestart)
 	{
-		_inGameTicket = 0;
 	}
 
 	public void ToggleBoosterParticle(bool isOn)

@@ -104,7 +104,7 @@ namespace GameServer
 			new[] { "c3", "Animal Rescue" },
 			new[] { "c4", "Food Bank" }
 		};
-		private readonly Random _random = new Random();
+		private readonly Random _random = new Random(0);
 		private readonly long _cycleSeconds;
 		private int _nextId = 1000;
 		private int _potNumber = 1;

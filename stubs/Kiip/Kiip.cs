@@ -38,14 +38,6 @@ public static class Kiip
 
 	public class Content
 	{
-		public string momentId;
 		public int quantity;
-		public string transactionId;
-		public string signature;
-
-		public override string ToString()
-		{
-			return string.Format("momentId: {0}, quantity: {1}, transactionId: {2}, signature: {3}", momentId, quantity, transactionId, signature);
-		}
 	}
 }
