@@ -31,6 +31,23 @@ public class BootTests : EngineTest
 	}
 
 	[Fact]
+	public void GuestLogsInAgainAfterTheSessionExpired()
+	{
+		Popup popup = Foreground();
+		BootToMenu(true);
+		// Past the login panels, where an expiry resets the session without the popup.
+		PanelManager.Instance.OpenPanel(PANEL.ACCOUNT);
+		PlayerPrefs.SetString("BigTimeUserAccessToken", "stale");
+		NetworkCommunication.Instance.GetUserInfo();
+		Assert.True(StandInPlayer.RunUntil(() => popup.gameObject.activeSelf, FRAMES), "no session popup");
+		popup.ClickButton1();
+		Assert.Equal(PANEL.LOGIN_CHOICE, PanelManager.Instance.type);
+
+		LoginManager.Instance.LoginUser(LOGIN_TYPE.GUEST, null, false);
+		Assert.True(StandInPlayer.RunUntil(FirstPanel, 600));
+	}
+
+	[Fact]
 	public void OfflineFirstLaunchTakesTheBuiltInBundleVersionAndAsksHowToLogIn()
 	{
 		Application.internetReachability = NetworkReachability.NotReachable;

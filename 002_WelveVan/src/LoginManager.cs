@@ -64,10 +64,15 @@ public class LoginManager
 	/// once); it holds only while offline, so once the connection is back the login goes to the
 	/// server. An email login with no address in info uses the stored address and password.
 	/// Facebook logs in with the token of the Facebook session. REGISTER_EMAIL only sets the type:
-	/// the registration form sends its own request.
+	/// the registration form sends its own request. An app with no app token is registered first.
 	/// </summary>
 	public void LoginUser(LOGIN_TYPE type, EmailInfo info, bool isCache)
 	{
+		if (PlayerPrefs.GetString("BigTimeAppToken", string.Empty) == string.Empty)
+		{
+			LoginApp(() => LoginUser(type, info, isCache));
+			return;
+		}
 		loginType = type;
 		bool fromCache = isCache && !NetworkCommunication.Instance.isOnline;
 		switch (type)
