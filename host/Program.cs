@@ -18,6 +18,8 @@ public static class Program
 		SceneManager shell = first.AddComponent<SceneManager>();
 		shell.gamesToLoad = new GameInfo[0];
 		shell.extraAssets = new AssetInfo[] { Asset(ASSET.DIALOG), Asset(ASSET.DAILY) };
+		// The first scene's shared store: its Start loads the shared file before the main scene looks for a user.
+		new GameObject("PlatformSharedDataManager").AddComponent<PlatformSharedDataManager>();
 
 		bool pickedGuest = false;
 		for (int i = 0; i < frames; i++)
@@ -36,6 +38,7 @@ public static class Program
 			StandInPlayer.Step();
 		}
 		Debug.Log("Host: scene " + shell.currentScene + ", panel " + PanelManager.Instance.type + ", user " + PlayerPrefs.GetString("BigTimeUserID", string.Empty));
+		StandInPlayer.Quit();
 		return StandInPlayer.Errors.Count == 0 ? 0 : 1;
 	}
 

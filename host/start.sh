@@ -1,9 +1,10 @@
 #!/usr/bin/env bash
-# Builds, starts the game server stand-in, runs the host against it (arguments go to the host) and stops the server.
+# Builds and runs the host (arguments go to it) against the server that GAME_SERVER_URL names or, when it is unset, a game server stand-in that it starts and stops.
 set -euo pipefail
 cd "$(dirname "$0")/.."
 dotnet build host/Host.csproj -v:q -nologo -clp:NoSummary
 dotnet build stubs/GameServer/GameServer.csproj -v:q -nologo -clp:NoSummary
+if [ -n "${GAME_SERVER_URL:-}" ]; then dotnet host/bin/Debug/net10.0/Host.dll "$@"; exit; fi
 port=$(shuf -i 20000-40000 -n 1)
 dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll "$port" > /dev/null &
 server=$!

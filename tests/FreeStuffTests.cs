@@ -92,26 +92,33 @@ public class FreeStuffTests : EngineTest
 	}
 
 	[Fact]
-	public void SharedStoreCarriesChallengesToTheNextLaunch()
+	public void SharedStoreLogsTheNextAppInAndCarriesTheChallenges()
 	{
 		// MainScene.Start makes the store before any login.
 		Assert.False(PlatformSharedDataManager.Instance.AutomaticallyLogInCurrentUser());
 		StandInPlayer.Step();
 		LoginGuest();
+		// The store logs in an email or Facebook user, not a guest: the guest registers an email.
+		LoginManager.Instance.LoginUser(LOGIN_TYPE.REGISTER_EMAIL, null, false);
+		NetworkCommunication.Instance.RegisterWithEmail("Ann", "Lee", Guid.NewGuid().ToString("N") + "@test", "secret");
+		Assert.True(StandInPlayer.RunUntil(() => LoginManager.Instance.loginType == LOGIN_TYPE.EMAIL, FRAMES), "not registered");
+		string userId = PlayerPrefs.GetString("BigTimeUserID", string.Empty);
 		UserInfo();
 		SceneManager.Instance.SetChallenge(new Dictionary<string, int> { { "DynamicDash-Challenge", 2 }, { "GustyGrove-Challenge", 1 } });
 		StandInPlayer.Step();
 		StandInPlayer.Pause(true);
 		Assert.Empty(StandInPlayer.Errors);
 
-		// The next launch (this app or another of the maker's) reads the shared file before the
-		// server's challenge table arrives; a shared count only raises the server's.
+		// Another of the maker's apps, booted as the host boots: its first scene holds the store,
+		// which reads the shared file before the main scene looks for a user, and it logs that user
+		// in. A shared challenge count only raises the server's.
 		string dataPath = Application.persistentDataPath;
 		StandInPlayer.Reset();
 		Application.persistentDataPath = dataPath;
-		SceneManager shell = Idle();
-		Assert.NotNull(PlatformSharedDataManager.Instance);
-		StandInPlayer.Step(); // Start loads the shared file
+		SceneManager shell = FirstScene(new GameInfo[0]);
+		new GameObject("PlatformSharedDataManager").AddComponent<PlatformSharedDataManager>();
+		Assert.True(StandInPlayer.RunUntil(() => PanelManager.Instance.type == PANEL.FIRST_TUTORIAL || PanelManager.Instance.type == PANEL.GAME_SELECTION, 600), "not logged in");
+		Assert.Equal(userId, PlayerPrefs.GetString("BigTimeUserID", string.Empty));
 		shell.SetChallenge(new Dictionary<string, int> { { "DynamicDash-Challenge", 0 }, { "GustyGrove-Challenge", 4 } });
 		Assert.Equal(2, shell.Challenges["DynamicDash-Challenge"]);
 		Assert.Equal(4, shell.Challenges["GustyGrove-Challenge"]);
