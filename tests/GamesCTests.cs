@@ -281,7 +281,8 @@ public class GamesCTests : EngineTest
 		Add<ParticleSystem>(rover, "Rover/Jump Particle 2");
 		Make("Explosion1", rover.transform).AddComponent<ParticleSystem>();
 		Make("Explosion2", rover.transform).AddComponent<ParticleSystem>();
-		Make("Bump Left", rover.transform).AddComponent<ParticleSystem>();
+		ParticleSystem.MainModule bump = Make("Bump Left", rover.transform).AddComponent<ParticleSystem>().main;
+		bump.loop = false;
 		Make("Rover_Shadow", rover.transform);
 		Make("LookAtMe", rover.transform);
 		Make("Dirt Particles", rover.transform);
@@ -314,19 +315,19 @@ public class GamesCTests : EngineTest
 		shell.Restart();
 		TextMesh score = GameObject.Find("Score Text").GetComponent<TextMesh>();
 
-		// A swipe right moves a lane right; key A moves back left.
+		// A swipe left moves a lane left; past the left lane key A bumps and the rover stays.
 		StandInPlayer.SetMousePosition(new Vector3(400f, 900f, 0f));
 		StandInPlayer.SetMouseButton(0, true);
 		StandInPlayer.Step();
-		StandInPlayer.SetMousePosition(new Vector3(700f, 900f, 0f));
+		StandInPlayer.SetMousePosition(new Vector3(100f, 900f, 0f));
 		StandInPlayer.Step();
 		StandInPlayer.SetMouseButton(0, false);
-		Assert.Equal(2, mover.currentPos);
+		Assert.Equal(0, mover.currentPos);
 		StandInPlayer.Run(30);
 		StandInPlayer.SetKey(KeyCode.A, true);
 		StandInPlayer.Step();
 		StandInPlayer.SetKey(KeyCode.A, false);
-		Assert.Equal(1, mover.currentPos);
+		Assert.Equal(0, mover.currentPos);
 
 		// Ticket 1 pays and the run goes on.
 		long before = ScoreManager.Instance.InGameTickets;
@@ -339,6 +340,13 @@ public class GamesCTests : EngineTest
 		StandInPlayer.RunSeconds(4.5f);
 		Assert.Equal("0", score.text);
 		Assert.True(StandInPlayer.RunUntil(() => score.text == "1", 30));
+
+		// Once the bump's 5 seconds are over, key D moves a lane right.
+		StandInPlayer.RunSeconds(0.3f);
+		StandInPlayer.SetKey(KeyCode.D, true);
+		StandInPlayer.Step();
+		StandInPlayer.SetKey(KeyCode.D, false);
+		Assert.Equal(1, mover.currentPos);
 		Assert.False(shell.GameIsAlreadyOver);
 		Assert.True(StandInPlayer.RunUntil(() => shell.GameIsAlreadyOver, 3600));
 		long final = long.Parse(score.text);

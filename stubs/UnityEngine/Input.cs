@@ -34,7 +34,7 @@ namespace UnityEngine
 
 		internal static void Finger(int id, Vector2? position, TouchPhase phase)
 		{
-			if (!s_fingers.TryGetValue(id, out FingerState f))
+			if (!s_fingers.TryGetValue(id, out FingerState f) || f.ended)
 			{
 				if (phase != TouchPhase.Began) return;
 				s_fingers[id] = f = new FingerState { position = position.Value };

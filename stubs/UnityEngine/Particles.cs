@@ -1,15 +1,19 @@
-// Stand-in for the Unity engine: ParticleSystem and its main module; it plays from Play until Stop and draws nothing.
+// Stand-in for the Unity engine: ParticleSystem and its main module; it plays from Play until Stop, or for its duration when it does not loop, and draws nothing.
 namespace UnityEngine
 {
 	public class ParticleSystem : Component
 	{
+		// The engine's default duration; scenes are not written.
+		private const float Duration = 5f;
+
 		private bool _isPlaying;
+		private float _playedAt;
 		private bool _loop = true;
 		private MinMaxCurve _startSize = 1f;
 		private MinMaxCurve _startDelay = 0f;
 		private MinMaxGradient _startColor = Color.white;
 
-		public bool isPlaying => _isPlaying;
+		public bool isPlaying => _isPlaying && (_loop || Time.time < _playedAt + Duration);
 		public MainModule main => new MainModule(this);
 		public Color startColor { get { return _startColor.color; } set { _startColor = value; } }
 
@@ -17,7 +21,10 @@ namespace UnityEngine
 		public void Play(bool withChildren)
 		{
 			foreach (ParticleSystem system in withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this })
+			{
 				system._isPlaying = true;
+				system._playedAt = Time.time;
+			}
 		}
 		public void Stop() { _isPlaying = false; }
 		public void Clear() { }

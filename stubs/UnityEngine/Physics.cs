@@ -86,10 +86,10 @@ namespace UnityEngine
 			return found;
 		}
 
-		// Slab test; a ray that starts inside the box hits it at distance 0.
+		// Slab test; a ray that starts inside the box does not hit it, as in the engine's 3-D raycast.
 		private static bool RayHitsBox(Ray ray, Bounds box, out float distance)
 		{
-			float near = 0f, far = float.PositiveInfinity;
+			float near = float.NegativeInfinity, far = float.PositiveInfinity;
 			Vector3 min = box.min, max = box.max;
 			for (int axis = 0; axis < 3; axis++)
 			{
@@ -122,7 +122,7 @@ namespace UnityEngine
 				}
 			}
 			distance = near;
-			return true;
+			return near >= 0f;
 		}
 	}
 
