@@ -34,6 +34,7 @@ public class GameOverTests : EngineTest
 		panel.challenge = Add<ShowEndGamePopup>("Challenge", t);
 		panel.levelup = Add<ShowEndGamePopup>("LevelUp", t);
 
+		Child(Obj("Midground"), "MidgroundCamera", typeof(Camera));
 		ScoreBoard board = Add<ScoreBoard>("ScoreBoard", t);
 		board.myAnimator = board.GetComponent<Animator>();
 		board.scoreParticle = Add<AutoActiveParticle>("Particle", board.transform);
@@ -58,11 +59,12 @@ public class GameOverTests : EngineTest
 		return panel;
 	}
 
-	/// <summary>The game's end of a round: its score queued as the score event, then GameOver.</summary>
+	/// <summary>The game's end of a round: a score event queued per point, then GameOver.</summary>
 	static void EndRound(long score)
 	{
 		GamePlayTracker.Instance.GameScore = score;
-		ScoreManager.Instance.QueueCredit(GAME, SCORE_EVENT);
+		for (long i = 0; i < score; i++)
+			ScoreManager.Instance.QueueCredit(GAME, SCORE_EVENT);
 		SceneManager.Instance.GameOver(SCORE_EVENT);
 	}
 
@@ -125,5 +127,44 @@ public class GameOverTests : EngineTest
 			ScoreManager.OnAddCreditDone -= sent;
 			Scene.onRestart -= restarted;
 		}
+	}
+
+	[Fact]
+	public void RoundPastTheLevelsEndPlaysTheBoardThenShowsTheLevelUpAndAwardsTheBooster()
+	{
+		Popup popup = Foreground();
+		LoginGuest();
+		bool sent = false;
+		Action<Action> credited = start => Await<Action<bool>>(h => ScoreManager.OnAddCreditDone += h,
+			h => ScoreManager.OnAddCreditDone -= h, ok => sent = ok, () => { sent = false; start(); }, () => sent);
+		// Rewards earlier on left the new player 10 tickets short of level 1's end.
+		credited(() => ScoreManager.Instance.AddCredit("Rewards", "rewards", 9990, 0));
+		NetworkCommunication.Instance.GetUserStart();
+		Assert.True(StandInPlayer.RunUntil(() => SceneManager.Instance.Challenges != null, FRAMES));
+		UserInfo();
+		ScoreManager.Instance.ResetQueueCredit();
+		Constants.IS_FIRST_TIME_TUTORIAL = false;
+		BoosterManager.Instance.ActiveBooster = null;
+		Gameover panel = GameScene();
+
+		// The board plays once the round's credits are answered; its clips call the next step at the
+		// end of the first and the level bar at the end of the second. The buttons follow the last.
+		credited(() => EndRound(20));
+		panel.scoreBoard.WaitForNextStep();
+		StandInPlayer.RunSeconds(0.3f);
+		panel.scoreBoard.UpdateLevelSlider();
+		Assert.True(panel.levelup.isShow);
+		Assert.False(panel.homeButton.gameObject.activeSelf);
+		Assert.True(StandInPlayer.RunUntil(() => panel.homeButton.gameObject.activeSelf, FRAMES));
+
+		// Level 2 unlocks no game or character; its booster is offered once the popup closes, and taken.
+		Assert.True(StandInPlayer.RunUntil(() => popup.gameObject.activeSelf, 300));
+		Assert.Equal(POPUP.BOOSTER_SUPER, popup.type);
+		popup.ClickButton1();
+		Assert.True(StandInPlayer.RunUntil(() => BoosterManager.Instance.ActiveBooster != null, FRAMES));
+		LanlaTix.UserInfo user = UserInfo();
+		Assert.NotEqual(0, user.currentBooster);
+		// The server keeps the level by the client's rule: level 2 spans half as much again as level 1.
+		Assert.Equal(25000, user.maxLevel);
 	}
 }

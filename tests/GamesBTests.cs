@@ -46,8 +46,8 @@ public class GamesBTests : EngineTest
 		Assert.True(player.position.x > 0.3f);
 		// No ticket is on the board yet, so touching the ticket object earns nothing.
 		player.Find("Hitbox").SendMessage("OnTriggerStay2D", ticket);
-		StandInPlayer.RunSeconds(2.2f);
-		Assert.Equal("2", GameObject.Find("ScoreDisplay").GetComponent<TextMesh>().text);
+		StandInPlayer.RunSeconds(1.2f);
+		Assert.Equal("1", GameObject.Find("ScoreDisplay").GetComponent<TextMesh>().text);
 		Assert.Equal(0, ScoreManager.Instance.InGameTickets);
 
 		// A rock grazing the side pushes the craft a tenth of the offset away and leaves it alive.
@@ -61,7 +61,8 @@ public class GamesBTests : EngineTest
 		rock.transform.position = player.position + Vector3.up * 0.5f;
 		player.Find("Hitbox").SendMessage("OnTriggerStay2D", rock);
 		StandInPlayer.RunSeconds(1.1f);
-		AssertGameOver("DepthDodge", "DepthDodge-ScoreEvent", 2);
+		// A round of 1 point queues no ticket (half the score, floored); the game over takes the game's own score.
+		AssertGameOver("DepthDodge", "DepthDodge-ScoreEvent", 1, 0);
 	}
 
 	[Fact]

@@ -89,13 +89,14 @@ public abstract partial class EngineTest
 
 	/// <summary>
 	/// The round's end reached the shell: the game is over with the GAMEOVER panel up, the round's
-	/// score queued as the game's score event and kept (encrypted) as the end score.
+	/// score queued as the game's score event (or the queued score given) and kept (encrypted) as
+	/// the end score.
 	/// </summary>
-	protected static void AssertGameOver(string gameId, string scoreEvent, long score)
+	protected static void AssertGameOver(string gameId, string scoreEvent, long score, long? queued = null)
 	{
 		Assert.True(SceneManager.Instance.GameIsAlreadyOver);
 		Assert.Equal(PANEL.GAMEOVER, PanelManager.Instance.type);
-		Assert.Equal(score, ScoreManager.Instance.GetQueuedScore(gameId, scoreEvent));
+		Assert.Equal(queued ?? score, ScoreManager.Instance.GetQueuedScore(gameId, scoreEvent));
 		Assert.Equal(score, Encryption.DecryptLong("YOUR_ENCRYPTION_KEY", "YOUR_ENCRYPTION_SALT", SceneManager.Instance.EndScore));
 	}
 

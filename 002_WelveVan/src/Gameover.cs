@@ -30,6 +30,7 @@ public class Gameover : Panel
 	public GameObject proTip;
 	private bool _isChallenge;
 	private bool _isFadeOut;
+	private bool _isBonusQueued;
 	private int _openParameterId;
 	private int _countToReload;
 
@@ -50,6 +51,7 @@ public class Gameover : Panel
 		// A failed update, a level-up path or a Kiip callback can also show them.
 		ToggleInteractiveButtons(false);
 		_isFadeOut = false;
+		_isBonusQueued = false;
 		if (Constants.SINGLE_GAME_PLATFORM) {
 			_score = ScoreManager.Instance.GetQueuedScore (PlatformPanelManager.Instance.gameInfo.IdAsString, PlatformPanelManager.Instance.gameInfo.ScoreEventID);
 		} else {
@@ -192,6 +194,7 @@ public class Gameover : Panel
                 NetworkCommunication.Instance.GetUserStart();
             }
 		}
+		UpdateGameover(isSendingData);
 	}
 
 	public void UpdateGameover(bool isSucceed)
@@ -561,18 +564,20 @@ public class Gameover : Panel
     IEnumerator WaitForSubmitScore()
 	{
 		// A CharacterBonusTicket value of -1 or lower means the bonus is not known yet, so the
-		// loop waits a frame at a time. Once it is known, one credit is queued per bonus ticket
-		// and everything is submitted together.
+		// loop waits a frame at a time. Once it is known, one credit is queued per bonus ticket,
+		// once a round (a later call on reconnect or login submits only what is pending), and
+		// everything is submitted together.
 		while (scoreBoard.CharacterBonusTicket <= -1) {
 			yield return new WaitForEndOfFrame();
 		}
-		for (int i = 0; i < scoreBoard.CharacterBonusTicket; i++) {
+		for (int i = 0; !_isBonusQueued && i < scoreBoard.CharacterBonusTicket; i++) {
 			if (Constants.SINGLE_GAME_PLATFORM) {
 				ScoreManager.Instance.QueueCredit (PlatformPanelManager.Instance.gameInfo.CharacterBonusEvent, false, false);
 			}else {
 				ScoreManager.Instance.QueueCredit (SceneManager.Instance.gameInfo.CharacterBonusEvent, false, false);
 			}
 		}
+		_isBonusQueued = true;
 		ScoreManager.Instance.SubmitQueue ();
 	}
 

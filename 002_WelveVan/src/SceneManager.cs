@@ -640,13 +640,13 @@ public class SceneManager : MonoBehaviour
         _scene.ResumeGame();
     }
 
-    // The mini-games pass their score too; it is read back from the queue like any other.
-    public void GameOver(EncryptedGameVariable score, string scoreEvent)
+    public void GameOver(string scoreEvent)
     {
-        GameOver(scoreEvent);
+        GameOver(null, scoreEvent);
     }
 
-    public void GameOver(string scoreEvent)
+    // The mini-games hand their score in; without one it is read back from the queue.
+    public void GameOver(EncryptedGameVariable gameScore, string scoreEvent)
     {
         long score = 0;
 
@@ -656,7 +656,11 @@ public class SceneManager : MonoBehaviour
 
 
         //Get best score
-        if (scoreEvent != gameInfo.ScoreEventID)
+        if (gameScore != null)
+        {
+            score = gameScore.GetDecryptedLong;
+        }
+        else if (scoreEvent != gameInfo.ScoreEventID)
         {
             score = ScoreManager.Instance.GetQueuedScore(gameInfo.IdAsString, gameInfo.ScoreEventID);
         }

@@ -414,9 +414,27 @@ namespace GameServer
 			user.LastUpdate = DateTime.UtcNow;
 		}
 
+		/// <summary>
+		/// Lifetime points at which the level begins, by the client's rule (OfflineCache.UpdateOfflineLevelData):
+		/// level 1 spans 10,000 points and each next span is the one before grown by half (LV_PERCENT), rounded up.
+		/// </summary>
+		private static long LevelStart(long level)
+		{
+			long start = 0, span = 10000;
+			for (long n = 1; n < level; n++)
+			{
+				start += span;
+				span += (long)Math.Ceiling(span * 0.5);
+			}
+			return start;
+		}
+
 		private static long Level(UserRec user)
 		{
-			return 1 + user.Lifetime / 10000;
+			long level = 1;
+			while (user.Lifetime >= LevelStart(level + 1))
+				level++;
+			return level;
 		}
 
 		private object[] UserSection(UserRec user)
@@ -430,8 +448,8 @@ namespace GameServer
 				bankCredit = user.Bank,
 				lifetimeCredit = user.Lifetime,
 				level = level.ToString(),
-				minLevel = (level - 1) * 10000,
-				maxLevel = level * 10000,
+				minLevel = LevelStart(level),
+				maxLevel = LevelStart(level + 1),
 				currentBooster = BoosterIndex(user),
 				dailyDealViewed = user.LastDaily == DateTime.UtcNow.Date,
 				lastUpdate = Date(user.LastUpdate)
@@ -524,7 +542,9 @@ namespace GameServer
 			user.Tickets += credit;
 			if (credit > 0)
 			{
-				user.Lifetime += credit;
+				// The level counts the board's tickets, as the client does: not the challenge rewards.
+				if (!eventId.EndsWith("-Challenge"))
+					user.Lifetime += credit;
 				_potAmount += credit / 100;
 			}
 			if (eventId.EndsWith("-Challenge"))
