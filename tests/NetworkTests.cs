@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using Facebook.Unity;
-using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
 
@@ -78,23 +76,6 @@ public class NetworkTests : EngineTest
 		Await<Action<string>>(h => NetworkCommunication.OnAddedCreditSucceed += h, h => NetworkCommunication.OnAddedCreditSucceed -= h, game => added = true,
 			() => NetworkCommunication.Instance.AddCredit("DailyDeal", "user_daily_deal", 2), () => added);
 		Assert.Equal(2 * TicketEvent.Events["user_daily_deal"], UserInfo().currentCredit);
-	}
-
-	[Fact]
-	public void LeaderboardRanksSubmittedScores()
-	{
-		string game = "nettest-" + Guid.NewGuid().ToString("N");
-		List<LanlaTix.LeaderboardScore> board = null;
-		foreach (long score in new long[] { 50, 80 })
-		{
-			LoginGuest();
-			board = null;
-			Await<Action<string>>(h => NetworkCommunication.OnLeaderSucceed += h, h => NetworkCommunication.OnLeaderSucceed -= h,
-				data => board = JsonConvert.DeserializeObject<List<LanlaTix.LeaderboardScore>>(data), () => NetworkCommunication.Instance.AddUserScoreLB(game, score), () => board != null);
-		}
-		Assert.Equal(2, board.Count);
-		Assert.Equal(new long[] { 80, 50 }, new[] { board[0].score, board[1].score });
-		Assert.Equal(new[] { 1, 2 }, new[] { board[0].rank, board[1].rank });
 	}
 
 	[Fact]

@@ -104,6 +104,6 @@ public class FacebookManager
 			ForegroundManager.Instance.OpenPopupSpecial(POPUP.FB_FAILED, Constants.GetSpecialInfo("facebook_failed"));
 			return;
 		}
-		Debug.Log("Share on Facebook: " + title + " - " + link);
+		FB.ShareLink(new System.Uri(link), title, description, new System.Uri(picture));
 	}
 }

@@ -241,7 +241,7 @@ namespace Slot001
             }
 
             // Spinning is refused offline because every spin submits a score.
-            if (!TALNETRO.NetworkListener.Instance.AbleToConnectWithNetwork())
+            if (!NetworkListener.Instance.AbleToConnectWithNetwork())
             {
                 ForegroundManager.Instance.OpenPopup1Btn(POPUP.SLOTS_NO_CONNECTION, "Sorry we were unable to connect to the server. Please connect to the internet to play slots.", "Info", "Ok", null);
                 return;
@@ -384,7 +384,7 @@ namespace Slot001
         //Stop spinning and reset the animation of autospin button to autospin
         private void ResetAutoSpin ()
         {
-            if (!TALNETRO.NetworkListener.Instance.AbleToConnectWithNetwork())
+            if (!NetworkListener.Instance.AbleToConnectWithNetwork())
             {
                 ForegroundManager.Instance.OpenPopup1Btn(POPUP.SLOTS_NO_CONNECTION, "Sorry we were unable to connect to the server. Please connect to the internet to play slots.", "Info", "Ok", null);
                 return;

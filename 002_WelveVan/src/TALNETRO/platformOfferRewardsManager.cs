@@ -208,7 +208,7 @@ namespace TALNETRO
 
                     // Record custom analytical event.        
 
-                    if (Constants.SINGLE_GAME_PLATFORM)
+                    if (ExclusiveConstants.SINGLE_GAME_PLATFORM)
                     {
                         Analytics.CustomEvent("Ads Completed Per User", new Dictionary<string, object> {
                         { "Game Name", PlatformPanelManager.Instance.gameInfo.GameName }});
