@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using Facebook.Unity;
 using TALNETRO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -125,5 +127,29 @@ public class GameOverTests : EngineTest
 			ScoreManager.OnAddCreditDone -= sent;
 			Scene.onRestart -= restarted;
 		}
+	}
+
+	[Fact]
+	public void ShareButtonHandsTheScoreToFacebook()
+	{
+		ScoreManager.Instance.ResetQueueCredit();
+		Constants.IS_FIRST_TIME_TUTORIAL = false;
+		Gameover panel = GameScene();
+		EndRound(30);
+		Assert.True(StandInPlayer.RunUntil(() => panel.isReady, FRAMES));
+		AccessToken.CurrentAccessToken = new AccessToken("fbtoken", "fb-ann");
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			panel.shareButton.onClick.Invoke();
+		}
+		finally
+		{
+			Console.SetOut(console);
+			AccessToken.CurrentAccessToken = null;
+		}
+		Assert.Contains("FB: ShareLink https://share.games.example/s/rO Big Time - Play. Earn. Win! - I just scored 30 in Rover Ranger", log.ToString());
 	}
 }

@@ -215,6 +215,26 @@ public class GamesATests : EngineTest
 	}
 
 	[Fact]
+	public void PauseStopsTheRoundAndResumeGoesOn()
+	{
+		SceneManager shell = InGame(GameId.BeamingBoxes);
+		CrazyCrane.main game = CraneScene();
+		StandInPlayer.RunSeconds(1.5f);
+		shell.Pause();
+		Assert.True(game.paused);
+		Assert.Equal(PANEL.PAUSE, PanelManager.Instance.type);
+		int played = GamePlayTracker.Instance.GamePlayTime;
+		StandInPlayer.RunSeconds(2f);
+		Assert.Equal(played, GamePlayTracker.Instance.GamePlayTime);
+
+		shell.Resume();
+		Assert.False(game.paused);
+		Assert.True(ForegroundManager.Instance.ingameUI.gameObject.activeSelf);
+		StandInPlayer.RunSeconds(2f);
+		Assert.Equal(played + 2, GamePlayTracker.Instance.GamePlayTime);
+	}
+
+	[Fact]
 	public void BeamingBoxesKeepsTheSavedBestHeightWhenALaterSessionStacksFewer()
 	{
 		InGame(GameId.BeamingBoxes);

@@ -151,9 +151,18 @@ public abstract partial class EngineTest
 	/// <summary>The user's data as the server reports it (GET_USER_INFO).</summary>
 	protected static LanlaTix.UserInfo UserInfo()
 	{
+		LanlaTix.UserRefInfo refInfo;
+		return UserInfo(out refInfo);
+	}
+
+	/// <summary>The user's data and referral data as the server reports them (GET_USER_INFO).</summary>
+	protected static LanlaTix.UserInfo UserInfo(out LanlaTix.UserRefInfo refInfo)
+	{
 		LanlaTix.UserInfo? info = null;
+		LanlaTix.UserRefInfo refs = null;
 		Await<Action<LanlaTix.UserInfo, LanlaTix.UserRefInfo, LanlaTix.UserDailyInfo>>(h => NetworkCommunication.OnUserInfoSucceed += h,
-			h => NetworkCommunication.OnUserInfoSucceed -= h, (user, refInfo, daily) => info = user, NetworkCommunication.Instance.GetUserInfo, () => info.HasValue);
+			h => NetworkCommunication.OnUserInfoSucceed -= h, (user, r, daily) => { info = user; refs = r; }, NetworkCommunication.Instance.GetUserInfo, () => info.HasValue);
+		refInfo = refs;
 		return info.Value;
 	}
 }

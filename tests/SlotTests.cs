@@ -108,6 +108,31 @@ public class SlotTests : EngineTest
 		Assert.True(ui.SpinButton.interactable && ui.AutoSpinBtn.enabled);
 	}
 
+	/// <summary>The help opens on its first page with the pay tables and turns a page every 5 s, a tap holding it.</summary>
+	[Fact]
+	public void HelpShowsThePayTablesAndTurnsItsPages()
+	{
+		SlotUIManager ui = Build(1000, Twos, Twos, Twos, Twos, Twos);
+		ui.HelpButton.onClick.Invoke();
+		Assert.True(ui.Help.gameObject.activeSelf);
+		PayObject[] pays = ui.Help.HelpPages[0].PayObjects;
+		Func<PayObject, string> shown = pay => string.Join(" ", Array.ConvertAll(pay.PayLineInfos, l => l.PayIndex.text + ":" + l.PayAmount.text));
+		Assert.Equal("3:5x 4:20x 5:100x", shown(pays[0]));
+		Assert.Equal("3:2x 4:4x 5:8x", shown(pays[1]));
+		Assert.True(ui.Help.ScrollSnap.dots.items[0].activeSelf);
+
+		StandInPlayer.RunSeconds(5.1f);
+		Assert.Equal(1, ui.Help.CurrentPageIndex);
+		Assert.True(ui.Help.ScrollSnap.dots.items[1].activeSelf);
+		Assert.False(ui.Help.ScrollSnap.dots.items[0].activeSelf);
+		StandInPlayer.RunSeconds(4f);
+		StandInPlayer.Click(Vector3.zero);
+		StandInPlayer.RunSeconds(4f);
+		Assert.Equal(1, ui.Help.CurrentPageIndex);
+		StandInPlayer.RunSeconds(1.2f);
+		Assert.Equal(0, ui.Help.CurrentPageIndex);
+	}
+
 	public override void Dispose()
 	{
 		// The screen's handlers on the static slot, ad and score events go with OnDisable.
@@ -132,6 +157,7 @@ public class SlotTests : EngineTest
 	/// <summary>
 	/// The slot screen as its scene holds it, with credits in the player's profile; reels are the
 	/// strips of each reel, nine lines across the rows, set 0 = symbol 0, set 1 = symbols 0 and 1.
+	/// The help has two pages (a dot each) of two pay tables of three lines.
 	/// </summary>
 	private SlotUIManager Build(long tickets, params int[][] reels)
 	{
@@ -182,6 +208,22 @@ public class SlotTests : EngineTest
 		ui.Help = Child(t, "Help").AddComponent<HelpPanel>();
 		ui.Help.ScrollSnap = ui.Help.gameObject.AddComponent<ScrollRectSnap>();
 		ui.Help.ScrollSnap.pages = new ScrollContent[0];
+		ui.Help.ScrollSnap.dots.items = new[] { Child(t, "Dot0"), Child(t, "Dot1") };
+		for (int p = 0; p < 2; p++)
+		{
+			GameObject page = Child(ui.Help.transform, "Page" + p, typeof(HelpPage));
+			for (int o = 0; o < 2; o++)
+			{
+				GameObject pay = Child(page, "Pay" + o, typeof(PayObject));
+				for (int l = 0; l < 3; l++)
+				{
+					Transform line = Child(pay, "Line" + l).transform;
+					Add<Text>("index", line);
+					Add<Text>("amount", line);
+					line.gameObject.AddComponent<PayLineInfo>();
+				}
+			}
+		}
 		ui.Bonus = Child(t, "Bonus").AddComponent<BonusPanel>();
 		ui.Bonus.MaskBackgrounds = new GameObject[0];
 		ui.Bonus.MainBackground = Child(ui.Bonus.transform, "MainBackground").AddComponent<ZoomBlurSprite>();

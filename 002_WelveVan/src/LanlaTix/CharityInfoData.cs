@@ -8,6 +8,8 @@ namespace LanlaTix
 	[Serializable]
 	public class CharityInfoData
 	{
+		public string id;
+		public string name;
 		public long currentCredit;
 	}
 }
