@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using TALNETRO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -8,7 +9,8 @@ using Xunit;
 /// <summary>
 /// The end of a round in the multi-game shell: SceneManager.GameOver opens the game scene's Gameover
 /// panel, checks the game's challenge, raises the cached best score and shows the leaderboard that
-/// the server stand-in answers; the panel's Restart restarts the round.
+/// the server stand-in answers; the panel's Restart restarts the round. Offline, a round plays on the
+/// profile and challenges kept in the offline cache.
 /// </summary>
 public class GameOverTests : EngineTest
 {
@@ -125,5 +127,47 @@ public class GameOverTests : EngineTest
 			ScoreManager.OnAddCreditDone -= sent;
 			Scene.onRestart -= restarted;
 		}
+	}
+
+	[Fact]
+	public void OfflineStartPlaysOnTheSavedProfileAndChallengesAndKeepsTheRound()
+	{
+		// Online: a challenge credited earlier comes back with the user start data.
+		SceneManager shell = BootToMenu(true);
+		bool added = false;
+		Await<Action<string>>(h => NetworkCommunication.OnAddedCreditSucceed += h, h => NetworkCommunication.OnAddedCreditSucceed -= h, game => added = true,
+			() => NetworkCommunication.Instance.AddCredit(GAME, CHALLENGE, 1), () => added);
+		NetworkCommunication.Instance.GetUserStart();
+		Assert.True(StandInPlayer.RunUntil(() => shell.GetChallengeTimes(GameId.RoverRanger) == 1, FRAMES));
+		string name = PlayerProfile.Name;
+		long tickets = Encryption.DecryptLong("k", "s", PlayerProfile.DrawPoints);
+		Assert.True(tickets >= 2500);
+
+		// Mid-round (the shell in the game with no panel open) the app goes to the background: the
+		// game pauses and the cache is written. Then the app quits.
+		GameScene();
+		Set(shell, "_currentscene", SCENE.GAME);
+		PanelManager.Instance.CloseCurrentPanel();
+		StandInPlayer.Pause(true);
+		Assert.Equal(PANEL.PAUSE, PanelManager.Instance.type);
+		StandInPlayer.Quit();
+
+		// The next start (a new process reads the cache file) finds no server: the saved session
+		// logs in from the cache.
+		string dataPath = Application.persistentDataPath;
+		StandInPlayer.Reset();
+		Application.persistentDataPath = dataPath;
+		Application.internetReachability = NetworkReachability.NotReachable;
+		typeof(OfflineCache).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		shell = FirstScene(new GameInfo[0]);
+		Assert.True(StandInPlayer.RunUntil(() => PanelManager.Instance.type == PANEL.GAME_SELECTION, 600));
+		Assert.Equal(name, PlayerProfile.Name);
+		Assert.Equal(tickets, Encryption.DecryptLong("k", "s", PlayerProfile.DrawPoints));
+
+		// A round: its target is the saved one; passed, its challenge is kept for the next connection.
+		GameScene();
+		Assert.Equal(50, shell.GetChallengeNum());
+		EndRound(60);
+		Assert.True(StandInPlayer.RunUntil(() => OfflineCache.Instance.Data.QueueCredits != null && OfflineCache.Instance.Data.QueueCredits.Exists(e => e.StartsWith(CHALLENGE + "|")), 300));
 	}
 }

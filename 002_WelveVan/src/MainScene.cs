@@ -69,6 +69,7 @@ public class MainScene : Scene
 		// repeated credit event from starting a second GetUserStart.
 		if (Constants.IS_FIRST_PLAY && Constants.IS_SEND_CACHE_DATA == false)
 		{
+			Constants.IS_FIRST_PLAY = false;
 			Constants.IS_SEND_CACHE_DATA = true;
 			ForegroundManager.Instance.ShowLoader();
 			NetworkCommunication.Instance.GetUserStart();

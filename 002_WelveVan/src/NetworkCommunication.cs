@@ -551,6 +551,7 @@ public class NetworkCommunication
     {
         if (isCache)
         {
+            OfflineCache.Instance.Restore();
             if (OnLoginGameFinished != null)
             {
                 OnLoginGameFinished();
@@ -598,6 +599,7 @@ public class NetworkCommunication
         _password = password;
         if (isCache)
         {
+            OfflineCache.Instance.Restore();
             if (OnLoginGameFinished != null)
             {
                 OnLoginGameFinished();
@@ -613,6 +615,7 @@ public class NetworkCommunication
     {
         if (isCache)
         {
+            OfflineCache.Instance.Restore();
             if (OnLoginGameFinished != null)
             {
                 OnLoginGameFinished();

@@ -46,12 +46,15 @@ public class OfflineCache
 	}
 
 	/// <summary>
-	/// Takes the profile's tickets, the pots and the active booster into the data, then writes it.
+	/// Takes the profile's tickets and name, the challenges, the pots and the active booster into
+	/// the data, then writes it.
 	/// </summary>
 	public void Save(string fileName)
 	{
 		_data.DrawPoints = PlayerProfile.DrawPoints;
 		_data.LifeTimePoints = PlayerProfile.LifeTimePoints;
+		_data.Name = PlayerProfile.Name;
+		_data.Challenges = Constants.SINGLE_GAME_PLATFORM ? PlatformPanelManager.Instance.Challenges : SceneManager.Instance.Challenges;
 		_data.PotManager = Pots.Instance;
 		_data.ActiveBooster = BoosterManager.Instance.ActiveBooster;
 		Write(fileName);
@@ -72,6 +75,25 @@ public class OfflineCache
 	{
 		_data.ActiveBooster = BoosterManager.Instance.ActiveBooster;
 		Write(fileName);
+	}
+
+	/// <summary>
+	/// Gives the profile its kept tickets and name and the shell its kept challenges (a login from
+	/// the cache).
+	/// </summary>
+	public void Restore()
+	{
+		PlayerProfile.DrawPoints = _data.DrawPoints;
+		PlayerProfile.LifeTimePoints = _data.LifeTimePoints;
+		PlayerProfile.Name = _data.Name;
+		if (Constants.SINGLE_GAME_PLATFORM)
+		{
+			PlatformPanelManager.Instance.SetChallenge(_data.Challenges);
+		}
+		else
+		{
+			SceneManager.Instance.SetChallenge(_data.Challenges);
+		}
 	}
 
 	/// <summary>

@@ -12,4 +12,5 @@ public class OfflineCacheData
 	public Booster ActiveBooster;
 	public string DrawPoints;
 	public string LifeTimePoints;
+	public string Name;
 }

@@ -66,7 +66,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Forgets the values held in memory (the file stays; it is read again on next use).</summary>
-		internal static void ResetMemory() => s_values = new Dictionary<string, object>();
+		internal static void ResetMemory() => s_values = null;
 
 		public static void SetInt(string key, int value) => Values[key] = value;
 		public static void SetFloat(string key, float value) => Values[key] = value;
