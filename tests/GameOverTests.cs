@@ -26,11 +26,6 @@ public class GameOverTests : EngineTest
 		Transform t = panel.transform;
 		panel.overlay = Add<Animator>("Overlay", t);
 		panel.header = Child(t, "Header").transform;
-		panel.homeButton = Add<Button>("Home", t);
-		panel.restartButton = Add<Button>("Restart", t);
-		panel.freeStuffButton = Add<Button>("FreeStuff", t);
-		panel.freeButton = Add<Button>("Free", t);
-		panel.shareButton = Add<Button>("Share", t);
 		panel.challenge = Add<ShowEndGamePopup>("Challenge", t);
 		panel.levelup = Add<ShowEndGamePopup>("LevelUp", t);
 

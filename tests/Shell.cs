@@ -53,6 +53,11 @@ public abstract partial class EngineTest
 		GameObject gameover = Child(Obj("MidgroundCanvas"), "Gameover");
 		gameover.SetActive(false);
 		Gameover panel = gameover.AddComponent<Gameover>();
+		panel.homeButton = Add<Button>("Home", gameover.transform);
+		panel.restartButton = Add<Button>("Restart", gameover.transform);
+		panel.freeStuffButton = Add<Button>("FreeStuff", gameover.transform);
+		panel.freeButton = Add<Button>("Free", gameover.transform);
+		panel.shareButton = Add<Button>("Share", gameover.transform);
 		panel.loading = Child(gameover, "Loading");
 		panel.noConnection = Child(gameover, "NoConnection");
 		panel.proTip = Child(gameover, "ProTip", typeof(ProTip));

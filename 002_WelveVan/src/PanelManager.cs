@@ -104,6 +104,10 @@ public class PanelManager : MonoBehaviour
 	/// </summary>
 	public void OpenPanel(PANEL toType)
 	{
+		if (Constants.SINGLE_GAME_PLATFORM)
+		{
+			PlatformPanelManager.Instance.SwitchingToPanel(toType);
+		}
 		Panel panel = FindPanel(toType);
 		if (panel == null)
 		{

@@ -182,7 +182,8 @@ public class PlatformGameScene : Scene
 		}
 		if (this._ingameChallenge == null){
 			GameObject _chalObj = Resources.Load("TALNETRO/UI/ChallengeBar",typeof(GameObject)) as GameObject;
-			GameObject _gChal = GameObject.Instantiate(_chalObj) as GameObject;
+			// Without the prefab a bare bar stands in, as the shell shows and hides it.
+			GameObject _gChal = _chalObj != null ? GameObject.Instantiate(_chalObj) as GameObject : new GameObject("ChallengeBar", typeof(InGameChallenge));
 			_gChal.transform.SetParent(this._middleCanvas.transform);
 			_gChal.transform.localPosition = Vector3.zero;
 			_gChal.transform.localScale = Vector3.one;
@@ -190,7 +191,7 @@ public class PlatformGameScene : Scene
 		}
 		if (this._ingameTutorialBar == null){
 			GameObject _chalObj = Resources.Load("TALNETRO/UI/TutorialBar",typeof(GameObject)) as GameObject;
-			GameObject _gChal = GameObject.Instantiate(_chalObj) as GameObject;
+			GameObject _gChal = _chalObj != null ? GameObject.Instantiate(_chalObj) as GameObject : new GameObject("TutorialBar", typeof(InGameTutorialBar));
 			_gChal.transform.SetParent(this._middleCanvas.transform);
 			_gChal.transform.localPosition = Vector3.zero;
 			_gChal.transform.localScale = Vector3.one;
@@ -200,7 +201,8 @@ public class PlatformGameScene : Scene
 		if (this._title == null)
 		{
 			
-			this._title =  GameObject.Instantiate(Resources.Load("MiniGame/Title")) as GameObject;
+			Object _titleObj = Resources.Load("MiniGame/Title");
+			this._title = _titleObj != null ? GameObject.Instantiate(_titleObj) as GameObject : null;
 			
 			if(this._title != null)
 			{

@@ -1508,6 +1508,8 @@ public class SceneManager : MonoBehaviour
                     ForegroundManager.Instance.UpdateLoaderProgress(1f);
                     _percent = 0f;
                     _isBundleLoading = false;
+                    ((PlatformGameScene)_scene).StartPlaying();
+                    Restart();
                 }else
                 {
                     if(_isUpdateCount == false)

@@ -416,15 +416,11 @@ public class TalnetroMiniGameManager : MonoBehaviour
 
 	/// <summary>
 	/// Queues _pureScoreTicketEvent with the final score ticketAmount times, as the old-style games
-	/// do at their end; -1 means floor(score * score event factor * ScoreManager.ScoreEventFactor).
+	/// do at their end, and keeps the final score as the round's; -1 queues none, as IncreaseScore
+	/// has credited each point.
 	/// </summary>
 	protected void AwardScoreTickets(int finalScore, int ticketAmount = -1)
 	{
-		if (ticketAmount < 0)
-		{
-			ticketAmount = Mathf.FloorToInt(finalScore * _scoreEventFactor.GetDecryptedFloat * ScoreManager.Instance.ScoreEventFactor);
-		}
-
 		GamePlayTracker tracker = GamePlayTracker.Instance;
 
 		for (int i = 0; i < ticketAmount; i++)
@@ -512,8 +508,8 @@ public class TalnetroMiniGameManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Each call adds exactly one to the score and queues one credit for _pureScoreTicketEvent.
-	/// With no connector nothing changes.
+	/// Each call adds exactly one to the score and queues one credit for _pureScoreTicketEvent,
+	/// which carries the score so far. With no connector nothing changes.
 	/// </summary>
 	public virtual void IncreaseScore(int value, Vector3 tilePosition = new Vector3())
 	{
@@ -533,6 +529,7 @@ public class TalnetroMiniGameManager : MonoBehaviour
 			tempScore++;
 		
 			_score.EncryptedVariable = tempScore.ToString();
+			GamePlayTracker.Instance.GameScore = tempScore;
 		
 			_talnetroGameConnector.AddEventToScore (_pureScoreTicketEvent);
 		

@@ -137,15 +137,15 @@ namespace TALNETRO.MiniGame
         #region Score and rewards methods and coroutines
         public override void GameOver()
         {
-            // Score tickets are awarded only while _gameOver is still false when this runs, before
+            // The round's score is kept only while _gameOver is still false when this runs, before
             // base.GameOver.
             if (!_gameOver)
             {
                 AwardScoreTickets(_score.GetDecryptedInt, -1);
             }
             base.GameOver();
-            // The End coroutine is started on every call, whether or not tickets were just
-            // awarded.
+            // The End coroutine is started on every call, whether or not the score was just
+            // kept.
             StartCoroutine(End(0, string.Empty));
         }
 
