@@ -1,32 +1,49 @@
 using System;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using TALNETRO;
 
 /// <summary>
-/// Does the engine's part and no more: the first scene holds the SceneManager object; the player
+/// Does the engine's part and no more: the first scene holds the SceneManager object (with the
+/// argument "single" first, the single-game shell's PlatformPanelManager object instead); the player
 /// loop runs until the main scene has logged in and opened its first panel, or for the number of
-/// frames given as the first argument. Debug.Log writes the log to the console.
+/// frames given as the next argument. Debug.Log writes the log to the console.
 /// </summary>
 public static class Program
 {
 	public static int Main(string[] args)
 	{
+		Constants.SINGLE_GAME_PLATFORM = args.Length > 0 && args[0] == "single";
+		if (Constants.SINGLE_GAME_PLATFORM)
+		{
+			args = args.Skip(1).ToArray();
+		}
 		int frames = args.Length > 0 ? int.Parse(args[0]) : 3600;
 
-		GameObject first = new GameObject("SceneManager");
-		SceneManager shell = first.AddComponent<SceneManager>();
-		shell.gamesToLoad = new GameInfo[0];
-		shell.extraAssets = new AssetInfo[] { Asset(ASSET.DIALOG), Asset(ASSET.DAILY) };
+		Func<SCENE> currentScene;
+		if (Constants.SINGLE_GAME_PLATFORM)
+		{
+			PlatformPanelManager single = SingleGameShell();
+			currentScene = () => single.currentScene;
+		}
+		else
+		{
+			GameObject first = new GameObject("SceneManager");
+			SceneManager shell = first.AddComponent<SceneManager>();
+			shell.gamesToLoad = new GameInfo[0];
+			shell.extraAssets = new AssetInfo[] { Asset(ASSET.DIALOG), Asset(ASSET.DAILY) };
+			currentScene = () => shell.currentScene;
+		}
 
 		bool pickedGuest = false;
 		for (int i = 0; i < frames; i++)
 		{
-			if (args.Length == 0 && shell.currentScene == SCENE.MAIN && (PanelManager.Instance.type == PANEL.FIRST_TUTORIAL || PanelManager.Instance.type == PANEL.GAME_SELECTION))
+			if (args.Length == 0 && currentScene() == SCENE.MAIN && (PanelManager.Instance.type == PANEL.FIRST_TUTORIAL || PanelManager.Instance.type == PANEL.GAME_SELECTION))
 			{
 				break;
 			}
-			if (!pickedGuest && shell.currentScene == SCENE.MAIN && PanelManager.Instance.type == PANEL.LOGIN_CHOICE)
+			if (!pickedGuest && currentScene() == SCENE.MAIN && PanelManager.Instance.type == PANEL.LOGIN_CHOICE)
 			{
 				// The login choice panel is not written: the player takes its guest button.
 				pickedGuest = true;
@@ -35,8 +52,32 @@ public static class Program
 			}
 			StandInPlayer.Step();
 		}
-		Debug.Log("Host: scene " + shell.currentScene + ", panel " + PanelManager.Instance.type + ", user " + PlayerPrefs.GetString("BigTimeUserID", string.Empty));
+		Debug.Log("Host: scene " + currentScene() + ", panel " + PanelManager.Instance.type + ", user " + PlayerPrefs.GetString("BigTimeUserID", string.Empty));
 		return StandInPlayer.Errors.Count == 0 ? 0 : 1;
+	}
+
+	/// <summary>
+	/// The single-game shell's object with the template game to load and the UI roots it finds: the
+	/// main, intro and game roots, and the game's MidgroundCanvas with its inactive Gameover panel.
+	/// </summary>
+	static PlatformPanelManager SingleGameShell()
+	{
+		GameObject canvas = new GameObject("MidgroundCanvas");
+		GameObject gameover = new GameObject("Gameover");
+		gameover.SetActive(false);
+		gameover.transform.SetParent(canvas.transform, false);
+		gameover.AddComponent<Gameover>();
+
+		GameObject first = new GameObject("PlatformPanelManager");
+		first.SetActive(false);
+		PlatformPanelManager shell = first.AddComponent<PlatformPanelManager>();
+		shell.gameToLoad = (GameInfo)RuntimeHelpers.GetUninitializedObject(typeof(GameInfo));
+		shell.gameToLoad.Id = GameId.GameBrainBattle;
+		shell.MainUIScene = new GameObject("MainUIScene");
+		shell.IntroUIScene = new GameObject("IntroUIScene");
+		shell.GameUIScene = new GameObject("GameUIScene");
+		first.SetActive(true);
+		return shell;
 	}
 
 	/// <summary>An inspector entry, made as the engine makes serialized objects (no constructor runs).</summary>
