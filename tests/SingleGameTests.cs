@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using TALNETRO;
 using UnityEngine;
@@ -18,6 +19,7 @@ public class SingleGameTests : EngineTest
 		try
 		{
 			ScoreManager.Instance.ResetQueueCredit();
+			OfflineCache.Instance.Data.QueueCredits = new List<string>();
 			PlayerProfile.Name = string.Empty;
 			PlayerPrefs.SetInt("BigTimeInGameTutorial" + GameId.GameBrainBattle, 1);
 			// A saved session, so the main scene opens the panel it is asked for.
