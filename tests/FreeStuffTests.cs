@@ -58,14 +58,9 @@ public class FreeStuffTests : EngineTest
 		Popup popup = Foreground();
 		LoginGuest();
 		NetworkCommunication.Instance.GetUserStart();
-		// The free-stuff panel is reached after a round; its tickets are on the server first (the
-		// reward check reads 0 credits as "not yet read").
-		ScoreManager.Instance.ResetQueueCredit();
-		ScoreManager.Instance.QueueCredit("RoverRanger", "RoverRanger-TicketEvent", true);
-		bool sent = false;
-		Await<Action<bool>>(h => ScoreManager.OnAddCreditDone += h, h => ScoreManager.OnAddCreditDone -= h, ok => sent = ok, ScoreManager.Instance.SubmitQueue, () => sent);
 		NewGameRewardButton offer = FreeStuffPanel();
 		long before = UserInfo().currentCredit;
+		Assert.Equal(0, before);
 		long drawBefore = DrawPoints();
 		Assert.Equal(500, Constants.APP_BONUS_CREDIT);
 

@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.Net.Http;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using TALNETRO;
@@ -7,7 +10,8 @@ using Xunit;
 /// <summary>
 /// The top strip and the daily bonus against the server stand-in: the bonus claimed through the
 /// daily button and the DailyBonus scene's machine, the draw countdown and pots read into the
-/// strip, and the offline strip's reconnect button logging in again.
+/// strip, a whole draw on a short server cycle, and the offline strip's reconnect button logging
+/// in again.
 /// </summary>
 public class StripTests : EngineTest
 {
@@ -146,6 +150,73 @@ public class StripTests : EngineTest
 		Assert.Equal("$" + pot.EndSize.AddCommas(), strip.potSize.text);
 		Assert.Equal("$0", strip.charityPotSize.text);
 		Assert.Equal(tickets.AddCommas(), strip.ticketSize.text);
+	}
+
+	/// <summary>Sets the server stand-in's draw cycle through its own route, as its start argument does.</summary>
+	static void DrawCycle(long seconds)
+	{
+		using (HttpClient client = new HttpClient())
+			Assert.True(client.PostAsync(ServerUrl + "/wgr/rest/standin/cycle/" + seconds, null).Result.IsSuccessStatusCode);
+	}
+
+	/// <summary>Steps frames as the clock runs (the strip counts the draw down in real time) until cond holds.</summary>
+	static bool RunUntilInRealTime(Func<bool> cond, double seconds)
+	{
+		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+		while (!cond() && DateTime.UtcNow < end)
+		{
+			StandInPlayer.Step();
+			Thread.Sleep(5);
+		}
+		return cond();
+	}
+
+	[Fact]
+	public void StripRunsAWholeDrawWithThePlayersTicketsToTheWinnerAndTheirKiipMoment()
+	{
+		DrawCycle(10);
+		try
+		{
+			BootToMenu(true);
+			bool added = false;
+			Await<Action<string>>(h => NetworkCommunication.OnAddedCreditSucceed += h, h => NetworkCommunication.OnAddedCreditSucceed -= h, game => added = true,
+				() => NetworkCommunication.Instance.AddCredit("DailyDeal", "user_daily_deal", 1), () => added);
+			long tickets = UserInfo().currentCredit;
+			Assert.InRange(tickets, 1, 999);
+			StripBtnOnline strip = MakeStrip();
+			string pot = strip.potSize.text;
+
+			// The count ends after the server's draw: the announcement shows the player's tickets.
+			Assert.True(RunUntilInRealTime(() => Constants.IS_ANNOUNCEMENT, 30), "no announcement: " + strip.drawText.text);
+			Assert.Equal(tickets.AddCommas(), strip.ticketSize.text);
+
+			// The announcement ends in the draw: the winner is read from the server and the vortex opens.
+			Assert.True(RunUntilInRealTime(() => PanelManager.Instance.type == PANEL.TALNETRO_VORTEX, 30), "no winner: " + strip.drawText.text);
+			Assert.Equal(tickets.AddCommas(), strip.ticketSize.text);
+			Assert.Equal("Guest", PlayerPrefs.GetString("BigTimeWinnerFirstName"));
+			Assert.Equal(pot, "$" + long.Parse(PlayerPrefs.GetString("BigTimeWinnerPrize")).AddCommas());
+
+			// The vortex's Kiip offer: its animation calls SwitchScene, which picks the moment from the tickets.
+			GameObject offer = new GameObject("KiipOffer");
+			TALNETRO.AnimationEvent animation = Add<TALNETRO.AnimationEvent>("Glow", offer.transform);
+			StandInPlayer.Step();
+			TextWriter console = Console.Out;
+			StringWriter log = new StringWriter();
+			Console.SetOut(log);
+			try
+			{
+				animation.SwitchScene();
+			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+			Assert.Contains("Kiip: saveMoment ticket_1" + Environment.NewLine, log.ToString());
+		}
+		finally
+		{
+			DrawCycle(86400);
+		}
 	}
 
 	[Fact]

@@ -1092,6 +1092,7 @@ public class ForegroundManager : MonoBehaviour {
             _isShow = true;
 
             var tabulating = Resources.Load<GameObject>("TALNETRO/UI/PopupTabulating");
+            if (tabulating == null) { _isShow = false; return; }
             GameObject newTabulating = Instantiate(tabulating);
             newTabulating.transform.SetParent(_particleCamera.transform);
             newTabulating.transform.localPosition = new Vector3(0, 0, 50);

@@ -25,7 +25,7 @@ public class PlatformSharedDataManager : MonoBehaviour
 	private bool _keyHasData = false;
 	public bool BankTicketsNeedUpdate = false;
 	public bool PlayerAttemptingToGetBonusReward = false;
-	public long PlayerServerCreditsBeforeBonusAwardAttempt = 0;
+	public long PlayerServerCreditsBeforeBonusAwardAttempt = -1;
 	/*
 	 * Platform specific
 	 */
@@ -431,7 +431,7 @@ public class PlatformSharedDataManager : MonoBehaviour
 		if(PlayerAttemptingToGetBonusReward)
 		{
 			
-			if(PlayerServerCreditsBeforeBonusAwardAttempt == 0)
+			if(PlayerServerCreditsBeforeBonusAwardAttempt == -1)
 			{
 				Debug.Log ("******************** SETTING PlayerServerCreditsBeforeBonusAwardAttempt to " + userInfo.currentCredit);
 				PlayerServerCreditsBeforeBonusAwardAttempt = userInfo.currentCredit;
@@ -454,7 +454,7 @@ public class PlatformSharedDataManager : MonoBehaviour
 					PlatformOfferRewardsManager.Instance.AlreadyHasReward();
 				}
 				PlayerAttemptingToGetBonusReward = false;
-				PlayerServerCreditsBeforeBonusAwardAttempt = 0;
+				PlayerServerCreditsBeforeBonusAwardAttempt = -1;
 
 			}
 		}
@@ -462,6 +462,8 @@ public class PlatformSharedDataManager : MonoBehaviour
 		
 		if(!_foundDataForKey)
 		{
+			if(_currentUserAppData != null)
+				_currentUserAppData.SetUserInfoWithServer(userInfo,userRefInfo,userDialyInfo);
 			_dataReadyToUse = true;
 			return userInfo;
 		}

@@ -933,6 +933,7 @@ public class StripBtnOnline : MonoBehaviour
 		if (!this._isShowAnnouncement)
 		{
 			PlatformSharedDataManager.Instance.RefreshCurrentUserWithServerDataForDraw();
+			PlayerProfile.LastDrawCredit = PlayerProfile.DrawPoints;
 
 			this._isShowAnnouncement = true;
 

@@ -102,7 +102,7 @@ public class StripPanel : MonoBehaviour
 	public void SetPlayerData(UserInfo userInfo)
 	{
 		_userInfo = userInfo;
-		// The profile takes the server's name, tickets and level; the strip shows them.
+		// The profile takes the server's name, tickets, bank and level; the strip shows them.
 		long level;
 		long.TryParse(userInfo.level, out level);
 		LevelInfo levelInfo = new LevelInfo();
@@ -116,6 +116,7 @@ public class StripPanel : MonoBehaviour
 		PlayerProfile.Name = (userInfo.name + " " + userInfo.lastName).Trim();
 		PlayerProfile.DrawPoints = Encryption.Encrypt(KEY, SALT, userInfo.currentCredit);
 		PlayerProfile.LifeTimePoints = Encryption.Encrypt(KEY, SALT, userInfo.lifetimeCredit);
+		PlayerProfile.BankTickets = Encryption.Encrypt(KEY, SALT, userInfo.bankCredit);
 		if (Online != null && Online.nameText != null)
 			Online.nameText.text = userInfo.name;
 	}

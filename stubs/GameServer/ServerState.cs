@@ -105,7 +105,7 @@ namespace GameServer
 			new[] { "c4", "Food Bank" }
 		};
 		private readonly Random _random = new Random(0);
-		private readonly long _cycleSeconds;
+		private long _cycleSeconds;
 		private int _nextId = 1000;
 		private int _potNumber = 1;
 		private long _potAmount = POT_BASE;
@@ -114,9 +114,21 @@ namespace GameServer
 
 		public ServerState(long cycleSeconds)
 		{
+			SetCycle(cycleSeconds);
+		}
+
+		/// <summary>
+		/// Starts the draws afresh on a cycle (at least 10 s), with no announcement running: the
+		/// daily one draws at the next UTC midnight, a shorter one a cycle from now. Set at start
+		/// and through the stand-in's own route standin/cycle/N.
+		/// </summary>
+		private Reply SetCycle(long cycleSeconds)
+		{
 			_cycleSeconds = Math.Max(10, cycleSeconds);
 			DateTime now = DateTime.UtcNow;
 			_drawTime = _cycleSeconds == 86400 ? now.Date.AddDays(1) : now.AddSeconds(_cycleSeconds);
+			_announcementEnd = DateTime.MinValue;
+			return Ok(null);
 		}
 
 		public Reply Handle(string path, NameValueCollection f)
@@ -128,6 +140,8 @@ namespace GameServer
 
 			if (route == "app/al_")
 				return RegisterApp(arg);
+			if (route == "standin/cycle")
+				return SetCycle(long.Parse(arg));
 			AppRec app;
 			if (string.IsNullOrEmpty(f["appId"]) || !_apps.TryGetValue(f["appId"], out app) || app.Token != f["appToken"])
 				return Code(412, 20);
@@ -734,7 +748,7 @@ namespace GameServer
 				{
 					potName = "pot" + _potNumber,
 					targetDraw = Date(_drawTime),
-					timeLeftInSeconds = (int)(_drawTime - now).TotalSeconds,
+					timeLeftInSeconds = (int)Math.Ceiling((_drawTime - now).TotalSeconds),
 					timeLeftInSecondsToAnnouncement = announcement
 				}
 			};

@@ -1,4 +1,4 @@
-// Stands in for the Kiip rewards SDK: no moment is ever saved, so saveMoment answers at once with onSaveMomentFinishedEvent(false).
+// Stands in for the Kiip rewards SDK: a moment is logged and never saved, so saveMoment answers at once with onSaveMomentFinishedEvent(false).
 using System;
 
 public static class Kiip
@@ -19,10 +19,11 @@ public static class Kiip
 	public static event Action onVideoDismissEvent;
 
 	/// <summary>
-	/// Saves no moment: tells the listeners at once that no reward came, so every caller takes its no-reward path.
+	/// Logs the moment and saves none: tells the listeners at once that no reward came, so every caller takes its no-reward path.
 	/// </summary>
 	public static void saveMoment(string momentId)
 	{
+		UnityEngine.Debug.Log("Kiip: saveMoment " + momentId);
 		if (onSaveMomentFinishedEvent != null)
 		{
 			onSaveMomentFinishedEvent(false);
