@@ -9,14 +9,16 @@ using System.Threading.Tasks;
 namespace UnityEngine
 {
 	// The request starts on construction and completes in the background; a coroutine that yields
-	// it resumes once isDone is true. Each frame of the player loop first waits for the requests in
-	// flight, so an answer arrives within the frame and runs repeat exactly. error is the exception
+	// it resumes once isDone is true. Requests go out one at a time in the order they were made, and
+	// each frame of the player loop first waits for the requests in flight, so an answer arrives
+	// within the frame and runs repeat exactly. error is the exception
 	// message when no answer came; an answer of any HTTP status comes with its STATUS header and
 	// no error, for the caller routes the status itself.
 	public class WWW : IDisposable
 	{
 		private static readonly HttpClient _client = new HttpClient();
 		private static readonly List<Task> _inFlight = new List<Task>();
+		private static Task _last = Task.CompletedTask;
 
 		private readonly CancellationTokenSource _cancel = new CancellationTokenSource();
 		private volatile bool _isDone;
@@ -65,7 +67,15 @@ namespace UnityEngine
 				}
 			}
 			lock (_inFlight)
-				_inFlight.Add(Task.Run(() => Send(request)));
+			{
+				Task previous = _last;
+				_last = Task.Run(async () =>
+				{
+					await previous;
+					await Send(request);
+				});
+				_inFlight.Add(_last);
+			}
 		}
 
 		// Called by the player loop before each frame.
