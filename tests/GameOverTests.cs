@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using TALNETRO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -125,5 +126,31 @@ public class GameOverTests : EngineTest
 			ScoreManager.OnAddCreditDone -= sent;
 			Scene.onRestart -= restarted;
 		}
+	}
+
+	[Fact]
+	public void ANewGuestsFirstRoundEndsTheFirstTimeTutorialAndTheServerKeepsIt()
+	{
+		LoginGuest();
+		UserInfo();
+		ScoreManager.Instance.ResetQueueCredit();
+		BoosterManager.Instance.ActiveBooster = null;
+		// A new player, as the main scene leaves it, at the launch's first game over.
+		Constants.IS_FIRST_TIME_TUTORIAL = true;
+		typeof(Gameover).GetField("_isFirstTimeTutorial", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+		GameScene();
+
+		// The game over's tutorial steps (the ticket, then the pot) end the tutorial; the round's
+		// end (its tickets, the user's data) runs its course before the next login.
+		EndRound(5);
+		StandInPlayer.Run(FRAMES);
+		Assert.False(Constants.IS_FIRST_TIME_TUTORIAL);
+		Assert.Equal(1, PlayerPrefs.GetInt("BigTimeFirstTimeTutorial", 0));
+
+		// The server has it: with the local flags lost, the next login leaves the tutorial.
+		PlayerPrefs.SetInt("BigTimeShowedTutorials", 0);
+		PlayerPrefs.SetInt("BigTimeFirstTimeTutorial", 0);
+		LoginManager.Instance.LoginUser(LOGIN_TYPE.GUEST, null, false);
+		Assert.True(StandInPlayer.RunUntil(() => PlayerPrefs.GetInt("BigTimeShowedTutorials", 0) == 1, 600));
 	}
 }

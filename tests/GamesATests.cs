@@ -215,6 +215,25 @@ public class GamesATests : EngineTest
 	}
 
 	[Fact]
+	public void BeamingBoxesFirstRoundShowsTutorialStep0OverTheMiddleAndItsTapDropsTheCrate()
+	{
+		// A new player's first round: the game's tutorial is not done.
+		SceneManager shell = InGame(GameId.BeamingBoxes);
+		PlayerPrefs.SetInt("BigTimeInGameTutorial" + GameId.BeamingBoxes, 0);
+		Set(shell, "_currentscene", SCENE.GAME);
+		Finger(shell.GetComponent<PlatformGameScene>());
+		CrazyCrane.main game = CraneScene();
+
+		// The carried crate stops over the middle and the step shows; its tap drops the crate and
+		// the round goes on.
+		Assert.True(StandInPlayer.RunUntil(shell.IsTutorialReady, 600));
+		Assert.True(game.paused);
+		DropCrate(-4f);
+		Assert.False(game.paused);
+		Assert.Equal(1, shell.tutorialStep);
+	}
+
+	[Fact]
 	public void BeamingBoxesKeepsTheSavedBestHeightWhenALaterSessionStacksFewer()
 	{
 		InGame(GameId.BeamingBoxes);

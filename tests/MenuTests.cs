@@ -51,6 +51,7 @@ public class MenuTests : EngineTest
 	[Fact]
 	public void TapOnAnUnlockedPlanetIconSwitchesToItsGameAndALockedOneIsRefused()
 	{
+		Foreground();
 		SceneManager shell = BootToMenu(true, Game(GameId.GustyGrove), Game(GameId.OuterOrbit));
 		Camera camera;
 		GameIconButton[] icons = Planet(out camera, (GameId.GustyGrove, 0), (GameId.OuterOrbit, 50));
@@ -126,19 +127,12 @@ public class MenuTests : EngineTest
 	public void InGameTutorialStepRaisesTheStepThenTheEndAndIsStoredDone()
 	{
 		// The shell in a game (bundles don't load here): its GameScene over the MidgroundCanvas, and
-		// the finger overlay as its prefab holds it, which StartPlaying gives the scene.
+		// the finger overlay.
 		Set(Idle(), "_currentscene", SCENE.GAME);
 		GameoverPanel();
 		SceneManager shell = Join(GameId.GustyGrove);
-		PlatformGameScene scene = shell.GetComponent<PlatformGameScene>();
-		StandInPlayer.Step();
-		GameObject overlay = new GameObject("FingerTutorial");
-		overlay.SetActive(false);
-		FingerTutorial finger = overlay.AddComponent<FingerTutorial>();
-		finger.FingerPrefab = new GameObject("Finger", typeof(FingerContainer));
-		new GameObject("Text", typeof(LocalizedTextUI)).transform.SetParent(overlay.transform);
-		overlay.SetActive(true);
-		Set(scene, "_fingerTutorial", finger);
+		FingerTutorial finger = Finger(shell.GetComponent<PlatformGameScene>());
+		GameObject overlay = finger.gameObject;
 
 		int steps = 0, ends = 0;
 		System.Action<bool> step = show => steps++, end = show => ends++;
@@ -169,16 +163,16 @@ public class MenuTests : EngineTest
 		}
 	}
 
-	[Fact]
-	public void CharacterListShowsEachCharacterWithItsIconAndMarksItsInfoShownOnTheFirstVisit()
+	/// <summary>The character panel as the menu shows it: the list over its toggle group of count buttons, after its first frame.</summary>
+	static PlayerButton[] CharacterList(int count, out LoadCharacterData list)
 	{
 		PlayerProfile.characterData = null;
 		GameObject panel = new GameObject("Characters");
 		panel.SetActive(false);
-		LoadCharacterData list = panel.AddComponent<LoadCharacterData>();
+		list = panel.AddComponent<LoadCharacterData>();
 		list.Content = new GameObject("Content").AddComponent<ToggleGroup>();
 		list.Content.transform.SetParent(panel.transform);
-		PlayerButton[] buttons = new PlayerButton[2];
+		PlayerButton[] buttons = new PlayerButton[count];
 		for (int i = 0; i < buttons.Length; i++)
 		{
 			buttons[i] = new GameObject("Player" + i).AddComponent<PlayerButton>();
@@ -190,6 +184,14 @@ public class MenuTests : EngineTest
 		list.playerInfoButton = new GameObject("Info").AddComponent<Button>();
 		panel.SetActive(true);
 		StandInPlayer.Step();
+		return buttons;
+	}
+
+	[Fact]
+	public void CharacterListShowsEachCharacterWithItsIconAndMarksItsInfoShownOnTheFirstVisit()
+	{
+		LoadCharacterData list;
+		PlayerButton[] buttons = CharacterList(2, out list);
 
 		Assert.Equal(CHARACTER.Frendal.ToString(), buttons[0].data.icon);
 		Assert.Same(list.CharacterIcons[1], buttons[0].icon.sprite);
@@ -197,5 +199,23 @@ public class MenuTests : EngineTest
 		Assert.Equal(0, PlayerPrefs.GetInt("BigTimeShowedPlayerInfo", 0));
 		StandInPlayer.RunSeconds(0.6f);
 		Assert.Equal(1, PlayerPrefs.GetInt("BigTimeShowedPlayerInfo", 0));
+	}
+
+	[Fact]
+	public void AChosenUnlockedCharacterIsThePlayersAndTheNextLaunchBringsItBack()
+	{
+		PlayerButton[] buttons = CharacterList(3, out _);
+		// A player at Flora's level chooses her; Boady, a later level's, is refused.
+		PlayerProfile.Level = new LevelInfo { Number = Encryption.Encrypt("KEY_SALT_PLACEHOLDER", "INIT_SALT_PLACEHOLDER", Constants.LV_FLORA) };
+		buttons[1].Choose();
+		buttons[2].Choose();
+		Assert.Equal(CHARACTER.Flora, PlayerProfile.currentCharacter);
+
+		// The next launch (offline): the profile starts as the default character, then the first scene.
+		StandInPlayer.UnloadScene();
+		PlayerProfile.currentCharacter = CHARACTER.Frendal;
+		Application.internetReachability = NetworkReachability.NotReachable;
+		FirstScene(new GameInfo[0]);
+		Assert.True(StandInPlayer.RunUntil(() => PlayerProfile.currentCharacter == CHARACTER.Flora, 60));
 	}
 }

@@ -88,6 +88,23 @@ public abstract partial class EngineTest
 	}
 
 	/// <summary>
+	/// The finger tutorial overlay as its prefab holds it, given to the game scene as StartPlaying
+	/// gives it, once the scene has loaded the help (a frame) that the overlay reads.
+	/// </summary>
+	protected static FingerTutorial Finger(PlatformGameScene scene)
+	{
+		StandInPlayer.Step();
+		GameObject overlay = new GameObject("FingerTutorial");
+		overlay.SetActive(false);
+		FingerTutorial finger = overlay.AddComponent<FingerTutorial>();
+		finger.FingerPrefab = new GameObject("Finger", typeof(FingerContainer));
+		new GameObject("Text", typeof(LocalizedTextUI)).transform.SetParent(overlay.transform);
+		overlay.SetActive(true);
+		Set(scene, "_fingerTutorial", finger);
+		return finger;
+	}
+
+	/// <summary>
 	/// The round's end reached the shell: the game is over with the GAMEOVER panel up, the round's
 	/// score queued as the game's score event and kept (encrypted) as the end score.
 	/// </summary>
@@ -99,10 +116,11 @@ public abstract partial class EngineTest
 		Assert.Equal(score, Encryption.DecryptLong("YOUR_ENCRYPTION_KEY", "YOUR_ENCRYPTION_SALT", SceneManager.Instance.EndScore));
 	}
 
-	/// <summary>The foreground overlay with its dialog and the dialog's first button, as the Foreground prefab holds them.</summary>
+	/// <summary>The foreground overlay with its loader, its dialog and the dialog's first button, as the Foreground prefab holds them.</summary>
 	protected static Popup Foreground()
 	{
 		GameObject foreground = Obj("Foreground");
+		Add<Loading>("Loading", foreground.transform);
 		GameObject popup = Child(foreground, "Popup");
 		popup.SetActive(false);
 		Popup dialog = popup.AddComponent<Popup>();

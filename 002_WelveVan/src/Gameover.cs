@@ -547,6 +547,7 @@ public class Gameover : Panel
 			if (Constants.IS_FIRST_TIME_TUTORIAL) {
 				ForegroundManager.Instance.OpenFirstTutorial(TUTORIAL_MASK.TICKET, ROBOT_POS.BOTTOM_RIGHT, delegate{
 					ForegroundManager.Instance.OpenFirstTutorial(TUTORIAL_MASK.POT, ROBOT_POS.BOTTOM_LEFT, delegate{
+						NetworkCommunication.Instance.TutorialSaw();
 						StartCoroutine(WaitForSubmitScore());
 					});
 				});

@@ -19,6 +19,7 @@ public class IntroScene : Scene
 
 	void Start()
 	{
+		PlayerProfile.currentCharacter = (CHARACTER)System.Enum.Parse(typeof(CHARACTER), PlayerPrefs.GetString("BigTimePlayerPreferredCharacter", CHARACTER.Frendal.ToString()));
 		ForegroundManager.Instance.ShowLoader();
 		NetworkCommunication.Instance.CheckConnection();
 	}

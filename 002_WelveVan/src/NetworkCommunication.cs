@@ -574,6 +574,9 @@ public class NetworkCommunication
 
     public void TutorialSaw()
     {
+        PlayerPrefs.SetInt("BigTimeShowedTutorials", 1);
+        PlayerPrefs.SetInt("BigTimeFirstTimeTutorial", 1);
+        Constants.IS_FIRST_TIME_TUTORIAL = false;
         ConnectToServer(REST.TUTORIAL_SAW);
     }
 
@@ -1325,6 +1328,7 @@ public class NetworkCommunication
                 break;
             case REST.GET_USER_START:
                 CheckUserInfo(data);
+                ForegroundManager.Instance.HideLoader();
                 break;
             case REST.GET_USER_INFO:
                 SetAllData("user", data);
@@ -1799,8 +1803,6 @@ public class NetworkCommunication
         if (PlayerPrefs.GetInt("BigTimeShowedTutorials", 0) == 1 && user.tutorialviewed == 0)
         {
             TutorialSaw();
-            PlayerPrefs.SetInt("BigTimeFirstTimeTutorial", 1);
-            Constants.IS_FIRST_TIME_TUTORIAL = false;
         }
         else if (PlayerPrefs.GetInt("BigTimeShowedTutorials", 0) == 1 || user.tutorialviewed == 1)
         {

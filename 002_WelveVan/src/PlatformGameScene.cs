@@ -46,15 +46,15 @@ public class PlatformGameScene : Scene
 	}
 	public void ShowTutorialAtLocation(Vector3 viewPort, int step = 0)
 	{
-		// _fingerTutorial is created in StartPlaying under the same two conditions, so it exists
+		// _fingerTutorial is created in StartPlaying under the same condition, so it exists
 		// whenever this guard passes after StartPlaying.
-		if (Constants.SINGLE_GAME_PLATFORM && PlatformPanelManager.Instance.CheckTutorial()){
+		if (Constants.SINGLE_GAME_PLATFORM ? PlatformPanelManager.Instance.CheckTutorial() : SceneManager.Instance.CheckTutorial()){
 			this._fingerTutorial.FadeInWithLocation(viewPort, step);
 		}
 	}
 	public void ShowTutorial(int step = 0)
 	{
-		if (Constants.SINGLE_GAME_PLATFORM && PlatformPanelManager.Instance.CheckTutorial()){
+		if (Constants.SINGLE_GAME_PLATFORM ? PlatformPanelManager.Instance.CheckTutorial() : SceneManager.Instance.CheckTutorial()){
 			this._fingerTutorial.FadeIn(step);
 		}
 	}
@@ -166,7 +166,7 @@ public class PlatformGameScene : Scene
 		_helpText = helpFile.text;
 		// Each overlay is created once; the null checks make repeated StartPlaying calls reuse the
 		// existing instances.
-		if (Constants.SINGLE_GAME_PLATFORM && PlatformPanelManager.Instance.CheckTutorial() && this._fingerTutorial == null){
+		if ((Constants.SINGLE_GAME_PLATFORM ? PlatformPanelManager.Instance.CheckTutorial() : SceneManager.Instance.CheckTutorial()) && this._fingerTutorial == null){
 			GameObject _fingerObj = Resources.Load("TALNETRO/UI/FingerTutorial",typeof(GameObject)) as GameObject;
 			GameObject _gFinger = GameObject.Instantiate(_fingerObj) as GameObject;
 			// Local position and scale are reset after SetParent so the prefab sits at the canvas
