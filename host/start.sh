@@ -7,7 +7,7 @@ dotnet build stubs/GameServer/GameServer.csproj -v:q -nologo -clp:NoSummary
 if [ -n "${GAME_SERVER_URL:-}" ]; then dotnet host/bin/Debug/net10.0/Host.dll "$@"; exit; fi
 # A new server stand-in knows no session: the host starts as on a new device.
 rm -f "${TMPDIR:-/tmp}/unity-standin-persistent/PlayerPrefs.txt"
-port=$(shuf -i 20000-40000 -n 1)
+port=$(shuf -i 20000-32000 -n 1)
 dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll "$port" > /dev/null &
 server=$!
 trap 'kill $server 2>/dev/null || true' EXIT
