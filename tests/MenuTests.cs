@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -49,7 +51,7 @@ public class MenuTests : EngineTest
 	}
 
 	[Fact]
-	public void TapOnAnUnlockedPlanetIconSwitchesToItsGameAndALockedOneIsRefused()
+	public void TapOnAnUnlockedPlanetIconStartsItsGameAndALockedOneIsRefused()
 	{
 		Foreground();
 		SceneManager shell = BootToMenu(true, Game(GameId.GustyGrove), Game(GameId.OuterOrbit));
@@ -62,10 +64,39 @@ public class MenuTests : EngineTest
 		Assert.True(icons[1].IsLocked);
 		Assert.Equal(SCENE.MAIN, shell.toScene);
 
-		Tap(camera, icons[0]);
-		Assert.Equal(SCENE.GAME, shell.toScene);
-		Assert.True(StandInPlayer.RunUntil(() => shell.currentScene == SCENE.GAME, 60));
-		Assert.Same(shell.gamesToLoad[0], shell.gameInfo);
+		// The game's bundle is held as loaded (none loads on the stand-in); its tutorial is done.
+		PlayerPrefs.SetInt("BigTimeInGameTutorial" + GameId.GustyGrove, 1);
+		int version = PlayerPrefs.GetInt("BigTimeBundleVersion", 13);
+		((Dictionary<string, AssetBundle>)typeof(AssetBundleManager).GetField("_bundles", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))["gustygrove_" + version] = new AssetBundle();
+		typeof(AssetBundleManager).GetField("_loaderProgress", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 1f);
+		int rounds = 0;
+		Scene.OnRestart restarted = () => rounds++;
+		Scene.onRestart += restarted;
+		try
+		{
+			Tap(camera, icons[0]);
+			Assert.Equal(SCENE.GAME, shell.toScene);
+			Assert.True(StandInPlayer.RunUntil(() => shell.currentScene == SCENE.GAME, 60));
+			Assert.Same(shell.gamesToLoad[0], shell.gameInfo);
+
+			// The game's level holds its MidgroundCanvas; the loading ends in the first round,
+			// with the loader down and the bars ready.
+			GameObject canvas = GameoverPanel().transform.parent.gameObject;
+			Assert.True(StandInPlayer.RunUntil(() => rounds == 1, 10));
+			Assert.False(ForegroundManager.Instance.isLoading);
+
+			// A game's challenge bar holds the round until its button lets it go.
+			shell.ShowInGameChallenge();
+			InGameChallenge bar = canvas.GetComponentInChildren<InGameChallenge>(true);
+			Assert.True(bar.gameObject.activeSelf && shell.isShowChallenge);
+			bar.ClickButton();
+			Assert.False(bar.gameObject.activeSelf || shell.isShowChallenge);
+		}
+		finally
+		{
+			Scene.onRestart -= restarted;
+			AssetBundleManager.Unload(shell.gamesToLoad[0], version, true);
+		}
 	}
 
 	[Fact]

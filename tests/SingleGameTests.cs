@@ -61,7 +61,8 @@ public class SingleGameTests : EngineTest
 
 			// The game starts under its challenge bar, whose button lets the round go.
 			Assert.True(StandInPlayer.RunUntil(() => shell.isShowChallenge, 10));
-			shell.ResetInGameChallenge();
+			Assert.False(game.InteractionAllowed());
+			canvas.GetComponentInChildren<InGameChallenge>(true).ClickButton();
 			Assert.True(game.InteractionAllowed());
 			for (int i = 0; i < 9; i++)
 				game.IncreaseScore();

@@ -1512,8 +1512,6 @@ public class SceneManager : MonoBehaviour
                     ForegroundManager.Instance.UpdateLoaderProgress(1f);
                     _percent = 0f;
                     _isBundleLoading = false;
-                    ((PlatformGameScene)_scene).StartPlaying();
-                    Restart();
                 }else
                 {
                     if(_isUpdateCount == false)
@@ -1561,6 +1559,12 @@ public class SceneManager : MonoBehaviour
                 _percent = 0f;
                 _isBundleLoading = false;
 
+            }
+            // Either branch that ends the polling starts play and its first round.
+            if (!_isBundleLoading)
+            {
+                ((PlatformGameScene)_scene).StartPlaying();
+                Restart();
             }
         }
     }
