@@ -735,19 +735,19 @@ namespace ChronoCombine
             }
             // Keys G to K send colours 4 to 7. They only work when the sprite arrays and the grid
             // have that many colours.
-            if (Input.GetKeyDown(KeyCode.G))
+            if (numberOfColours > 4 && Input.GetKeyDown(KeyCode.G))
             {
                 PressColourButton(4);
             }
-            if (Input.GetKeyDown(KeyCode.H))
+            if (numberOfColours > 5 && Input.GetKeyDown(KeyCode.H))
             {
                 PressColourButton(5);
             }
-            if (Input.GetKeyDown(KeyCode.J))
+            if (numberOfColours > 6 && Input.GetKeyDown(KeyCode.J))
             {
                 PressColourButton(6);
             }
-            if (Input.GetKeyDown(KeyCode.K))
+            if (numberOfColours > 7 && tileOnSprites.Length > 7 && Input.GetKeyDown(KeyCode.K))
             {
                 PressColourButton(7);
             }
