@@ -493,12 +493,12 @@ public static class Constants
 		if(includeLink)
 		{	
 			string msg = LanguageManager.Instance.GetTextValue("TALNETRO.Msg.RefMsg1");
-			result = LocalizedObject.GetNewString(msg, new string[]{PlayerProfile.FirstName, ta, da, LINK_CODE, PlayerProfile.userRefInfo.personalRefCode.ToUpper()});
+			result = LocalizedObject.GetNewString(msg, new string[]{PlayerProfile.FirstName, ta, da, LINK_CODE, (PlayerProfile.userRefInfo.personalRefCode ?? string.Empty).ToUpper()});
 		}
 		else
 		{
 			string msg = LanguageManager.Instance.GetTextValue("TALNETRO.Msg.RefMsg2");
-			result = LocalizedObject.GetNewString(msg, new string[]{PlayerProfile.FirstName, ta, da, PlayerProfile.userRefInfo.personalRefCode.ToUpper()});
+			result = LocalizedObject.GetNewString(msg, new string[]{PlayerProfile.FirstName, ta, da, (PlayerProfile.userRefInfo.personalRefCode ?? string.Empty).ToUpper()});
 		}
 		
 		return result;
