@@ -61,9 +61,9 @@ namespace DynamicDash
 				_blurCamera.UnBlur(0.5f);
 			}
 
-			// An all-zero quaternion, not identity; the transform is given this value as it
+			// The identity quaternion; the transform is given this value as it
 			// stands.
-			this.transform.rotation = new Quaternion(0.0f, 0.0f, 0.0f, 0.0f);
+			this.transform.rotation = Quaternion.identity;
 		}
 
 		// Update is called once per frame

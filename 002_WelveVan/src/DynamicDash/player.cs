@@ -338,8 +338,8 @@ namespace DynamicDash
             else {
                 _playerColl.ResetCharacter();
             }
-            // An all-zero quaternion, not Quaternion.identity, is assigned here.
-            transform.rotation = new Quaternion(0, 0, 0, 0);
+            // Back to upright: the identity rotation.
+            transform.rotation = Quaternion.identity;
             // Colour goes back to index 0 and the next change will use index 1.
             rails.SetColour(0, false);
             nextColour = 1;
