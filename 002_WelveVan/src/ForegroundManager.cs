@@ -718,8 +718,8 @@ public class ForegroundManager : MonoBehaviour {
 
 
     /// <summary>
-    /// When the booster type matches no case, no popup opens and _callbackLevelUp is neither called
-    /// nor cleared.
+    /// When the booster type matches no case, no popup opens and _callbackLevelUp is called and
+    /// cleared at once.
     /// </summary>
     private void AwardBooster() {
         long newLevel = Encryption.DecryptLong("KEY_SALT_PLACEHOLDER", "INIT_SALT_PLACEHOLDER", PlayerProfile.Level.Number);
@@ -771,6 +771,12 @@ public class ForegroundManager : MonoBehaviour {
                     }
                     _callbackLevelUp = null;
                 });
+                break;
+            default:
+                if (_callbackLevelUp != null) {
+                    _callbackLevelUp();
+                }
+                _callbackLevelUp = null;
                 break;
         }
     }
