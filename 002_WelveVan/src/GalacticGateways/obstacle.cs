@@ -65,10 +65,10 @@ namespace GalacticGateways
 		public int Setup(int prevIndex, int colour = 0)
 		{
 			//get a random index
-			int rand = Random.Range(0, children.Length - 1);
+			int rand = Random.Range(0, (prevIndex >= 0 && prevIndex < children.Length) ? children.Length - 1 : children.Length);
 
 			//offset from the previous index
-			if (rand >= prevIndex)
+			if (prevIndex >= 0 && rand >= prevIndex)
 			{
 				rand++;
 			}
