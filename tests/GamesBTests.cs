@@ -174,8 +174,18 @@ public class GamesBTests : EngineTest
 
 		left.SendMessage("OnTriggerEnter", Add<Collider>("Asteroid_Middle_Large"));
 		Assert.Equal(0, game.speed);
+		// A ticket touched after the crash is not counted.
+		left.SendMessage("OnTriggerEnter", Add<Collider>("Ticket"));
+		Assert.Equal(1, ScoreManager.Instance.InGameTickets);
 		StandInPlayer.RunSeconds(1.1f);
 		AssertGameOver("GalacticGateways", "GalacticGateways-ScoreEvent", 2);
 		Assert.True(mover.leftAlive == false && mover.rightAlive == false);
+
+		// The next round's ship collects again.
+		sm.Restart();
+		StandInPlayer.RunSeconds(0.5f);
+		long tickets = ScoreManager.Instance.InGameTickets;
+		left.SendMessage("OnTriggerEnter", Add<Collider>("Ticket"));
+		Assert.Equal(tickets + 1, ScoreManager.Instance.InGameTickets);
 	}
 }

@@ -17,7 +17,8 @@ public class playerCube : MonoBehaviour
     Vector3[] explosionSpawnPos = new Vector3[3];
     SpriteRenderer childSprite;
 
-    bool alive = true;
+    // Read from the movement controller, which ResetShip sets again for each run.
+    bool alive { get { return m.leftAlive && m.rightAlive; } }
 
     AutoActiveParticle[] ticketExplosions = new AutoActiveParticle[2];
 
