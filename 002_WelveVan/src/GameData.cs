@@ -52,12 +52,12 @@ public struct GameHelpFinger
 			if (_positions == null && positions != null) {
 				_positions = new Vector3[positions.Length];
 				for (int i = 0; i < positions.Length; ++i) {
-					// Each entry must be "x,y,z". float.Parse follows the current culture, so the
-					// decimal separator depends on the device locale.
+					// Each entry must be "x,y,z". float.Parse uses the invariant culture, so the
+					// decimal separator is always '.'.
 					string[] pos = positions[i].Split(',');
-					float x = float.Parse(pos[0]);
-					float y = float.Parse(pos[1]);
-					float z = float.Parse(pos[2]);
+					float x = float.Parse(pos[0], System.Globalization.CultureInfo.InvariantCulture);
+					float y = float.Parse(pos[1], System.Globalization.CultureInfo.InvariantCulture);
+					float z = float.Parse(pos[2], System.Globalization.CultureInfo.InvariantCulture);
 					Vector3 vect = new Vector3(x, y, z);
 					_positions[i] = vect;
 				}
@@ -74,9 +74,9 @@ public struct GameHelpFinger
 			// A scale of exactly zero counts as not yet parsed and is parsed again on each read.
 			if(_scale == Vector3.zero && scale != null) {
 				string[] pos = scale.Split(',');
-				float x = float.Parse(pos[0]);
-				float y = float.Parse(pos[1]);
-				float z = float.Parse(pos[2]);
+				float x = float.Parse(pos[0], System.Globalization.CultureInfo.InvariantCulture);
+				float y = float.Parse(pos[1], System.Globalization.CultureInfo.InvariantCulture);
+				float z = float.Parse(pos[2], System.Globalization.CultureInfo.InvariantCulture);
 				_scale = new Vector3(x, y, z);
 			}
 			return _scale;
