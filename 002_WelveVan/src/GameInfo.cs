@@ -518,6 +518,7 @@ public class GameInfo : ISerializable
 				result= GameId.GameBrainBattle;
 				break;
             case "GameMannequinChallenge":
+            case "MannequinChallenge":
 				result= GameId.GameMannequinChallenge;
 				break;
             case "GameSaberSlash":
