@@ -894,6 +894,7 @@ public class Gameover : Panel
 		// buttons wait for the popup to close.
 		if (!string.IsNullOrEmpty (_ticket)) {
 			int tickets = Encryption.DecryptInt (kKey1, kKey2, _ticket);
+			_ticket = string.Empty;
 			ForegroundManager.Instance.OpenPopupSpecial (POPUP.TICKET_EARNED, Constants.GetSpecialInfo("watched_video"), new long[] {tickets}, new string[]{ Conversion.AddCommas(tickets) }, delegate(string type) {
 				ScoreManager.Instance.AddCredit ("Rewards", "rewards", tickets, 0);
 				ToggleInteractiveButtons (true);
