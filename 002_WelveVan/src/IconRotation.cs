@@ -72,7 +72,7 @@ public class IconRotation : MonoBehaviour {
                 for(int i = 0; i < _buttons.Length; i++) {
                     if(totalDeg > ShapeCreator.EndDegree) {
                         float sigma = (totalDeg - (float)ShapeCreator.EndDegree);
-                        totalDeg = (float)ShapeCreator.StartDegree - sigma;
+                        totalDeg = (float)ShapeCreator.StartDegree + sigma;
                     }
                     float rad = (totalDeg * Mathf.Deg2Rad);
                     float x = ShapeCreator.Radius * Mathf.Cos(rad);
@@ -104,7 +104,7 @@ public class IconRotation : MonoBehaviour {
                 }
                 if(iteratorDegree > ShapeCreator.EndDegree) {
                     float sigma = (iteratorDegree - (float)ShapeCreator.EndDegree);
-                    iteratorDegree = (float)ShapeCreator.StartDegree - sigma;
+                    iteratorDegree = (float)ShapeCreator.StartDegree + sigma;
                 }
 
                 float rad = (iteratorDegree * Mathf.Deg2Rad);
