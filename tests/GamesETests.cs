@@ -286,7 +286,14 @@ public class GamesETests : EngineTest
 		sm.Restart();
 		List<SpriteRenderer> shown = Remember(game);
 		Assert.Equal(3, shown.Count);
-		foreach (SpriteRenderer tile in shown) Tap(cam, tile.transform);
+		for (int i = 0; i < shown.Count - 1; i++) Tap(cam, shown[i].transform);
+		// The last tile and a wrong one touched in the same frame: the first touch wins the round.
+		StandInPlayer.TouchBegin(0, cam.WorldToScreenPoint(shown[shown.Count - 1].transform.position));
+		StandInPlayer.TouchBegin(1, cam.WorldToScreenPoint(Tiles().Find(t => !shown.Contains(t)).transform.position));
+		StandInPlayer.Step();
+		StandInPlayer.TouchEnd(0);
+		StandInPlayer.TouchEnd(1);
+		StandInPlayer.Run(2);
 		Assert.Equal("1", GameObject.Find("ScoreNum").GetComponent<TextMesh>().text);
 		Assert.Equal(TicketEvent.Events["TotalRecall-Solve4Event"], ScoreManager.Instance.InGameTickets);
 

@@ -612,7 +612,7 @@ namespace Memory
             }
 
             // Only touches that begin this frame count, so a held finger doesn't repeat a tap.
-            for (int i = 0; i < Input.touchCount; i++)
+            for (int i = 0; i < Input.touchCount && !paused && !disableInput; i++)
             {
                 if (Input.GetTouch(i).phase == TouchPhase.Began)
                 {
