@@ -196,6 +196,15 @@ public class NetworkTests : EngineTest
 	}
 
 	[Fact]
+	public void BonusReferralCodeAddsTheInviteTicketsOnce()
+	{
+		LoginGuest();
+		NetworkCommunication.Instance.EnterReferralCode("WELCOME!");
+		Assert.True(StandInPlayer.RunUntil(() => PlayerProfile.refUsed, FRAMES), "bonus not credited");
+		Assert.Equal(Constants.INVITE_TICKET_AMOUNT, Encryption.DecryptLong("ENCRYPTION_KEY_PLACEHOLDER", "ENCRYPTION_SALT_PLACEHOLDER", PlayerProfile.DrawPoints));
+	}
+
+	[Fact]
 	public void ActivatedBoosterIsReportedBack()
 	{
 		LoginGuest();

@@ -1425,7 +1425,12 @@ public class NetworkCommunication
             case REST.ADD_CREDIT:
                 if (isRef && isBonus)
                 {
-                    UpdateRefTicket();
+                    Constants.IS_REF_DEVICE_USED = true;
+                    PlayerProfile.refUsed = true;
+                    if (PanelManager.Instance.type == PANEL.ACCOUNT)
+                    {
+                        ((Account)PanelManager.Instance.currentPanel).UpdateButtons();
+                    }
                 }
                 if (OnAddedCreditSucceed != null)
                 {
