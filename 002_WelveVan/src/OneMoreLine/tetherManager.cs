@@ -103,13 +103,13 @@ namespace OneMoreLine
 				// activeTetherCount holds the chosen pool index, not a count.
 				activeTetherCount = _tetherInActiveIndex[random];
 				_tetherInActiveIndex.RemoveAt(random);
-				// Both first and second index take the first tether chosen after a reset, so they
-				// always point to the same tether.
+				// The first index takes the first tether chosen after a reset and the second index
+				// takes the next one.
 				if (_firstIndex == -1)
 				{
 					_firstIndex = activeTetherCount;
 				}
-				if (_secondIndex == -1)
+				else if (_secondIndex == -1)
 				{
 					_secondIndex = activeTetherCount;
 				}
