@@ -425,7 +425,7 @@ namespace PipeStripes
                 }
 
                 // If the grid is broken, we need to wipe the old grid
-                if (GridIsBroken(nodeHolder) || failedToGenerate || indexValue+1 > maxNumberOfNodes)
+                if (GridIsBroken(nodeHolder) || failedToGenerate || (indexValue+1 >= maxNumberOfNodes && !GridIsValid()))
                 {
                     for (int i = 0; i < gridSize; i++)
                     {
