@@ -139,7 +139,7 @@ public class PlatformSharedDataManager : MonoBehaviour
 		PlatformDebugConsole.Print("*** DALRONIA PLATFORMSHAREDDATAMANAGER SAVING!!!!");
 		string dataToSave = string.Empty;
 		
-		if(_currentUserAppData != null)
+		if(_currentUserID != null)
 			dataToSave += _currentUserID + string.Empty + _masterDataSeparator;
 		
 		if(_sharedAppDataList != null)
@@ -644,9 +644,9 @@ public class PlatformSharedDataManager : MonoBehaviour
 				}
 			}
 			
-			PlatformDebugConsole.Print("**** DALRONIA SyncFromResume _currentUserAppData.UserChallengesData.Count " + _currentUserAppData.UserChallengesData.Count);
 			if(_currentUserAppData.UserChallengesData != null) 
 			{
+				PlatformDebugConsole.Print("**** DALRONIA SyncFromResume _currentUserAppData.UserChallengesData.Count " + _currentUserAppData.UserChallengesData.Count);
 				PlatformDebugConsole.Print("**** DALRONIA SyncFromResume About to Update challenges");
 				if(Constants.SINGLE_GAME_PLATFORM)
 				{
