@@ -369,8 +369,8 @@ namespace RoverRanger
                     return;
                 }
             }
-            // Unlike left, a right press during a bump is queued rather than dropped.
-            if (isTurning() == true || leftBump.isPlaying)
+            // As with left, a right press during a bump is dropped.
+            if (isTurning() == true)
             {
                 queueRight = true;
                 queueLeft = false;
