@@ -129,6 +129,22 @@ public class GameOverTests : EngineTest
 	}
 
 	[Fact]
+	public void RoundEndBeforeTheChallengesArriveCreditsNoChallenge()
+	{
+		SceneManager shell = Idle();
+		LoginGuest();
+		UserInfo();
+		ScoreManager.Instance.ResetQueueCredit();
+		Constants.IS_FIRST_TIME_TUTORIAL = false;
+		Gameover panel = GameScene();
+		Assert.Null(shell.Challenges);
+		EndRound(30);
+		Assert.Equal(0, ScoreManager.Instance.GetQueuedScore(GAME, CHALLENGE));
+		Assert.False(panel.challenge.isShow);
+		Assert.True(StandInPlayer.RunUntil(() => panel.leaderContent.CountLeader() > 0, 300));
+	}
+
+	[Fact]
 	public void RoundPastTheLevelsEndPlaysTheBoardThenShowsTheLevelUpAndAwardsTheBooster()
 	{
 		Popup popup = Foreground();

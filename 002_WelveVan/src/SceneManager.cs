@@ -702,7 +702,7 @@ public class SceneManager : MonoBehaviour
                 //call leader board
                 CallLeaderboard();
             }else // if have pass challenge, grant player tickets
-			if (score >= challengeNum)
+			if (_challenges != null && score >= challengeNum)
             {
                 //Grant and add tickets
                 string challengeEvent = string.Empty;
@@ -943,8 +943,8 @@ public class SceneManager : MonoBehaviour
         int score = 0;
         if (_challenges == null)
         {
-            // With no challenges loaded the target is 0 as well, so every score passes;
-            // CompleteChallenge then returns at once and no count is changed.
+            // With no challenges loaded the target is 0 as well; GameOver grants nothing then,
+            // and CompleteChallenge returns at once and no count is changed.
             return score;
         }
         switch (_currentGameInfo.Id)
@@ -1395,8 +1395,8 @@ public class SceneManager : MonoBehaviour
 			UnloadIntroAssetBundle();
 			int version = PlayerPrefs.GetInt ("BigTimeBundleVersion", 13);
 			_assetBundle = AssetBundleManager.GetAssetBundle (_currentGameInfo, version);
-			// Subscribing on each entry into a game is balanced by UnloadAssetBundle, which
-			// removes the handler only while a bundle is held.
+			// Any handler still held is removed before subscribing, so it is held at most once.
+			AssetBundleManager.OnFailed -= FailedLoadBundle;
 			AssetBundleManager.OnFailed += FailedLoadBundle;
 			// A cached bundle is used as it is; only a missing one is downloaded. In both cases
 			// Update then polls progress until the GameScene is created.
@@ -1414,13 +1414,16 @@ public class SceneManager : MonoBehaviour
     {
         if(_isBundleLoading)
         {
-			// The daily path takes priority, but only once the intro bundles, including index 1,
+			// The daily path takes priority; it waits until the intro bundles, including index 1,
 			// have loaded.
-			if(_toScene == SCENE.DAILY && extraAssets.Length > 0 && _introAssetBundle != null && _introAssetBundle[1] != null)
+			if(_toScene == SCENE.DAILY && extraAssets.Length > 0)
 			{
-				LoadAssetBundles(()=> {
-					LoadDailyFromAsset();
-				});
+				if(_introAssetBundle != null && _introAssetBundle[1] != null)
+				{
+					LoadAssetBundles(()=> {
+						LoadDailyFromAsset();
+					});
+				}
 				return;
 			}
 
@@ -1595,8 +1598,8 @@ public class SceneManager : MonoBehaviour
 
             int version = PlayerPrefs.GetInt("BigTimeBundleVersion", 13);
             _assetBundle = AssetBundleManager.GetAssetBundle(_currentGameInfo, version);
-            // The retry subscribes again because UnloadAssetBundle above removed the handler only
-            // if a bundle was held.
+            // The retry removes any handler still held and then subscribes once again.
+            AssetBundleManager.OnFailed -= FailedLoadBundle;
             AssetBundleManager.OnFailed += FailedLoadBundle;
             if (_assetBundle == null)
             {
