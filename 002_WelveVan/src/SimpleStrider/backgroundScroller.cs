@@ -115,7 +115,7 @@ namespace SimpleStrider
         /// from the player by the amount times their scroll factor.
         ///
         /// Then loop through each element of the layer, and if it's outside
-        /// the range of -27.6 to +27.6 around the camera and thus not visible,
+        /// the range of -27.6 to -27.6 + 82.8 around the camera and thus not visible,
         /// translate it to the other side.
         /// </summary>
         /// <param name="amt">The amount to scroll the layers by.</param>
@@ -133,14 +133,14 @@ namespace SimpleStrider
                     Transform cloud = layers[i].GetChild(c);
                     if (cloud.transform.position.x < camSpot.position.x - 27.6f)
                     {
-                        // 13.8 * 6 is 82.8, wider than the 55.2 span between the two bounds, which
-                        // assumes each layer holds six tiles 13.8 apart so a jump lands just past
+                        // 13.8 * 6 is 82.8, the span between the two bounds, which
+                        // assumes each layer holds six tiles 13.8 apart so a jump lands just inside
                         // the far end.
                         cloud.transform.Translate(Vector3.right * (13.8f * 6));
                     }
                     // Checked after the left wrap, so a child moved right on this pass is tested
                     // again against the right bound.
-                    if (cloud.transform.position.x > (camSpot.position.x + 27.6f))
+                    if (cloud.transform.position.x > (camSpot.position.x - 27.6f + (13.8f * 6)))
                     {
                         cloud.transform.Translate(Vector3.right * (-13.8f * 6));
                     }
