@@ -119,12 +119,14 @@ namespace Slot001
             int result = kTicketNumber[0];
             // The integer overload is used, so the roll is a whole number from 0 to 99.
             float rndPercent = UnityEngine.Random.Range(0, 100);
-            // Walks from the rarest entry down and stops at the first threshold the roll does not
-            // exceed. For example, a roll of 1 gives index 7 (2500), 30 gives index 1 (100), and
-            // 50 matches nothing and keeps 50.
+            // Walks from the rarest entry down, adding each percentage to a running total, and stops
+            // at the first total the roll falls below. For example, a roll of 0 gives index 7 (2500),
+            // 30 gives index 2 (150), and 90 matches nothing and keeps 50.
+            float cumulative = 0f;
             for (int i = kTicketPercent.Length - 1; i >= 0; --i)
             {
-                if (rndPercent <= kTicketPercent[i])
+                cumulative += kTicketPercent[i];
+                if (rndPercent < cumulative)
                 {
                     result = kTicketNumber[i + 1];
                     index = i + 1;
