@@ -68,8 +68,11 @@ namespace Slot001
         {
             for (int i = 0; i < _emitters.Length; ++i)
             {
+                if (_emitters[i].gameObject.activeInHierarchy)
+                {
+                    _emitters[i].IsGlow = false;
+                }
                 _emitters[i].gameObject.SetActive(false);
-                _emitters[i].IsGlow = false;
             }
         }
     }
