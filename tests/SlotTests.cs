@@ -108,6 +108,30 @@ public class SlotTests : EngineTest
 		Assert.True(ui.SpinButton.interactable && ui.AutoSpinBtn.enabled);
 	}
 
+	/// <summary>Auto spin stopped while a paid win shows: no further spin, no further bet.</summary>
+	[Fact]
+	public void AutoSpinStoppedDuringTheWinsPauseSpinsNoMore()
+	{
+		SlotUIManager ui = Build(1000, Zeros, Zeros, Zeros, Zeros, Twos);
+		int spins = 0;
+		Action<int, int, bool> counted = (won, lines, bonus) => spins++;
+		Slot.OnSpinDoneWithBonus += counted;
+		try
+		{
+			StartAutoSpin(ui, 10);
+			Assert.True(StandInPlayer.RunUntil(() => spins == 1, 600));
+			StandInPlayer.RunSeconds(1f);
+			ui.AutoSpinBtn.onClick.Invoke();
+			StandInPlayer.RunSeconds(10f);
+		}
+		finally
+		{
+			Slot.OnSpinDoneWithBonus -= counted;
+		}
+		Assert.Equal(1, spins);
+		Assert.Equal(1000 - 9 + 9 * 20, ui.Slot.refs.credits.totalCredits());
+	}
+
 	/// <summary>The help opens on its first page with the pay tables and turns a page every 5 s, a tap holding it.</summary>
 	[Fact]
 	public void HelpShowsThePayTablesAndTurnsItsPages()

@@ -1007,7 +1007,10 @@ namespace Slot001
                 {
                     yield return new WaitForEndOfFrame();
                 }
-                SpinButtonClick();
+                if (AutoSpinBtn.Spincount > 0)
+                {
+                    SpinButtonClick();
+                }
             }
         }
         #endregion
