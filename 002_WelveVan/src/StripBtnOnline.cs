@@ -733,7 +733,7 @@ public class StripBtnOnline : MonoBehaviour
 			if (ss.Length > 27)
 			{
 				string[] names = ss.Split(' ');
-				if (names.Length > 1)
+				if (names.Length > 1 && names[1].Length > 0)
 					ss = names[0] + " " + names[1].Substring(0, 1).ToUpper() + ".";
 				else
 					ss = names[0];
