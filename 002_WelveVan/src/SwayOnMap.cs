@@ -24,13 +24,13 @@ public class SwayOnMap : MonoBehaviour {
 		if(swayMin == true)
 		{
 			transform.Rotate(new Vector3(0,0,-rotInterval));
-			if (transform.rotation.z <= minRotZ + rotInterval)
+			if (Mathf.DeltaAngle(0f, transform.eulerAngles.z) <= minRotZ + rotInterval)
 				swayMin = false;
 		}
 		else
 		{
 			transform.Rotate(new Vector3(0,0,rotInterval));
-			if (transform.rotation.z >= maxRotZ-rotInterval)
+			if (Mathf.DeltaAngle(0f, transform.eulerAngles.z) >= maxRotZ-rotInterval)
 				swayMin = true;
 		}
 	

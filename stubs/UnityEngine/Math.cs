@@ -237,6 +237,11 @@ namespace UnityEngine
 		public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
 		public static float Clamp01(float v) => v < 0 ? 0 : v > 1 ? 1 : v;
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+		public static float DeltaAngle(float current, float target)
+		{
+			float d = ((target - current) % 360f + 360f) % 360f;
+			return d > 180f ? d - 360f : d;
+		}
 	}
 
 	public struct Color
