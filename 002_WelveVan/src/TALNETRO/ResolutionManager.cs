@@ -192,7 +192,7 @@ namespace TALNETRO {
             // If the minigame uses vertical bars and we're on a large screen, we'll need vertical bars to support them.
             if (Constants.SINGLE_GAME_PLATFORM && 
                 MiniGameProperties.Instance.UseVerticalBars() && 
-                LongerThanReference()) {
+                !LongerThanReference()) {
                 return true;
             }
 
