@@ -105,7 +105,8 @@ namespace WelveVan
         }
 
         /// <summary>
-        /// Returns the index of the card it started, or -1 when every card is busy. A card is free
+        /// Returns the index of the card it started, or -1 when every card is busy or fewer than
+        /// two spots are unlocked. A card is free
         /// only if it is hidden and both its spot slots are -1. This also keeps a card whose doors
         /// are still closing from being reused.
         /// </summary>
@@ -120,6 +121,8 @@ namespace WelveVan
                     break;
                 }
             }
+            if (panelIndex >= 0 && CountFreePositions() < 2)
+                panelIndex = -1;
             if (panelIndex >= 0)
             {
                 panels[panelIndex].transform.GetChild(0).gameObject.SetActive(true);
@@ -146,6 +149,14 @@ namespace WelveVan
                 panels[panelIndex].transform.position = panelPositions[panelStarts[panelIndex]].position;
             }
             return panelIndex;
+        }
+
+        private int CountFreePositions()
+        {
+            int free = 0;
+            for (int i = 0; i < positionLocks.Length; i++)
+                if (!positionLocks[i]) free++;
+            return free;
         }
 
         public void HideAll()
