@@ -92,6 +92,10 @@ namespace WelveVan
                 panels[i].transform.GetChild(0).localPosition = Vector3.zero;
                 panels[i].transform.GetChild(0).localRotation = Quaternion.Euler(270, 0, 0);
                 panels[i].transform.rotation = Quaternion.identity;
+                if (panelToPositions[i] >= 0)
+                {
+                    positionInUse[panelToPositions[i]] = false;
+                }
                 panelToPositions[i] = -1;
             }
             // Both lintels loop on the same track. The second is moved forward by half the total
