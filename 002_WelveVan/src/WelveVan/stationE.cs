@@ -87,6 +87,7 @@ namespace WelveVan
                 //task card
                 panels[i].transform.GetChild(0).localPosition = Vector3.zero;
                 panels[i].transform.GetChild(0).localRotation = Quaternion.Euler(270, 0, 0);
+                if (panelToPositions[i] >= 0) positionInUse[panelToPositions[i]] = false;
                 panelToPositions[i] = -1;
             }
             hiding = false;
