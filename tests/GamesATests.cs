@@ -73,9 +73,7 @@ public class GamesATests : EngineTest
 		StandInPlayer.RunSeconds(1.1f);
 		Assert.Equal("" + score, scoreDisp.text);
 		AssertGameOver("ThrustVector", "ThrustVector-ScoreEvent", score);
-		// The corridor fill ray-casts against the walls' colliders, which the blank prefabs lack.
-		Assert.All(StandInPlayer.Errors, e => Assert.Contains("pathGenerator.UpdateCorridors", e.StackTrace));
-		StandInPlayer.Errors.Clear();
+		Assert.Empty(StandInPlayer.Errors);
 	}
 
 	[Fact]

@@ -236,7 +236,7 @@ namespace ZigZag
             ExtendCorridorFromPoint(placements[(int)PathSide.Left].position, DiagonalDir.DownRight, Vector3.zero);
 
             extendingCorridors.Clear();
-            for(int cBuild = cStart; cBuild < corridorIndex; cBuild++)
+            for(int cBuild = cStart; cBuild != corridorIndex; cBuild = (cBuild + 1) % corridorPool.Length)
             {
                 extendingCorridors.Add(corridorPool[cBuild]);
             }
@@ -844,6 +844,9 @@ namespace ZigZag
                     ExtendCorridorByAmount(extendingCorridors[i].position, dir, smallestRemDist);
                 }
             }
+
+            if (nc.Length == 0)
+                return;
 
             extendingCorridors.Clear();
 
