@@ -669,8 +669,8 @@ public class PlatformPanelManager : MonoBehaviour {
         if (NetworkCommunication.Instance.registered && !Constants.IS_FIRST_TIME_TUTORIAL) {
             // A return of int.MaxValue from GetChallengeNum means all five challenge levels for
             // this game are done. The score check is skipped and the leaderboard shows directly. A
-            // return of 0 means no challenge table or an unmapped game, so any score of zero or
-            // more counts as meeting it.
+            // return of 0 means no challenge table or an unmapped game; with no table nothing is
+            // granted.
             long challengeNum = +GetChallengeNum();
             if (challengeNum >= Int32.MaxValue) {
                 CallLeaderboard();
@@ -689,7 +689,7 @@ public class PlatformPanelManager : MonoBehaviour {
 
             // On success the game must map to a credit event key. Unmapped games fall to the
             // default case and go straight to the leaderboard with no credit.
-            if (score2 >= challengeNum) {
+            if (_challenges != null && score2 >= challengeNum) {
                 switch (gameInfo.Id) {
                     case GameId.BeamingBoxes:
                         creditEvent = "CrazyCrane-Challenge";
