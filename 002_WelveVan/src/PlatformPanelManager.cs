@@ -998,7 +998,7 @@ public class PlatformPanelManager : MonoBehaviour {
         }
         // Caps the completed-challenge count at 5, which also matches the level where
         // GetChallengeNum stops. A stored count of 7 reports as 5.
-        challengeTimes = Mathf.Min(challengeTimes, 5);
+        challengeTimes = Mathf.Min(challengeTimes, Constants.MAX_CHALLENGE);
         return challengeTimes;
     }
 
@@ -1013,21 +1013,21 @@ public class PlatformPanelManager : MonoBehaviour {
         if (_challenges == null) return num;
         switch (_currentGameInfo.Id) {
             case GameId.RoverRanger:
-                if(_challenges["RoverRanger-Challenge"] >= 5){
+                if(_challenges["RoverRanger-Challenge"] >= Constants.MAX_CHALLENGE){
                     num = int.MaxValue;
                 } else {
                     num = 25 + _challenges["RoverRanger-Challenge"] * 25;
                 }
                 break;
             case GameId.GustyGrove:
-                if(_challenges["GustyGrove-Challenge"] >= 5){
+                if(_challenges["GustyGrove-Challenge"] >= Constants.MAX_CHALLENGE){
                     num = int.MaxValue;
                 } else {
                     num = 25 + _challenges["GustyGrove-Challenge"] * 25;
                 }
                 break;
             case GameId.Game2048:
-                if(_challenges["Game2048-Challenge"] >= 5){
+                if(_challenges["Game2048-Challenge"] >= Constants.MAX_CHALLENGE){
                     num = int.MaxValue;
                 } else {
                     // Game2048 doubles per level instead of stepping linearly: counts 0..4 give
@@ -1046,147 +1046,147 @@ public class PlatformPanelManager : MonoBehaviour {
                 }
                 break;
             case GameId.GameStack:
-                if(_challenges["GameStack-Challenge"] >= 5){
+                if(_challenges["GameStack-Challenge"] >= Constants.MAX_CHALLENGE){
                     num = int.MaxValue;
                 } else {
                     num = 50 + _challenges["GameStack-Challenge"] * 50;
                 }
                 break;
             case GameId.GameTenTen:
-                if(_challenges["GameTenTen-Challenge"] >= 5){
+                if(_challenges["GameTenTen-Challenge"] >= Constants.MAX_CHALLENGE){
                     num = int.MaxValue;
                 } else {
                     num = 50 + _challenges["GameTenTen-Challenge"] * 50;
                 }
                 break;
             case GameId.GameBuckets:
-                if(_challenges["GameBuckets-Challenge"] >= 5){
+                if(_challenges["GameBuckets-Challenge"] >= Constants.MAX_CHALLENGE){
                     num = int.MaxValue;
                 } else {
                     num = 25 + _challenges["GameBuckets-Challenge"] * 25;
                 }
                 break;
             case GameId.GameCounterQuest:
-                if(_challenges["GameCounterQuest-Challenge"] >= 5){
+                if(_challenges["GameCounterQuest-Challenge"] >= Constants.MAX_CHALLENGE){
                     num = int.MaxValue;
                 } else {
                     num = 20 + _challenges["GameCounterQuest-Challenge"] * 20;
                 }
                 break;
             case GameId.GameJazzBall:
-                if(_challenges["GameJazzBall-Challenge"] >= 5){
+                if(_challenges["GameJazzBall-Challenge"] >= Constants.MAX_CHALLENGE){
                     num = int.MaxValue;
                 } else {
                     num = 20 + _challenges["GameJazzBall-Challenge"] * 20;
                 }
                 break;
             case GameId.GameBrainBattle:
-                if(_challenges["GameBrainBattle-Challenge"] >= 5){
+                if(_challenges["GameBrainBattle-Challenge"] >= Constants.MAX_CHALLENGE){
                     num = int.MaxValue;
                 } else {
                     num = 25 + _challenges["GameBrainBattle-Challenge"] * 25;
                 }
                 break;
             case GameId.GameMannequinChallenge:
-                if(_challenges["GameMannequinChallenge-Challenge"] >= 5){
+                if(_challenges["GameMannequinChallenge-Challenge"] >= Constants.MAX_CHALLENGE){
                     num = int.MaxValue;
                 } else {
                     num = 25 + _challenges["GameMannequinChallenge-Challenge"] * 25;
                 }
                 break;
             case GameId.GameSaberSlash:
-                if(_challenges["GameSaberSlash-Challenge"] >= 5){
+                if(_challenges["GameSaberSlash-Challenge"] >= Constants.MAX_CHALLENGE){
                     num = int.MaxValue;
                 } else {
                     num = 100 + _challenges["GameSaberSlash-Challenge"] * 100;
                 }
                 break;
             case GameId.GalacticGateways:
-                if(_challenges["GalacticGateways-Challenge"] >= 5){
+                if(_challenges["GalacticGateways-Challenge"] >= Constants.MAX_CHALLENGE){
                     num = int.MaxValue;
                 } else {
                     num = 25 + _challenges["GalacticGateways-Challenge"] * 25;
                 }
                 break;
             case GameId.BeamingBoxes:
-                if(_challenges["CrazyCrane-Challenge"] >= 5){
+                if(_challenges["CrazyCrane-Challenge"] >= Constants.MAX_CHALLENGE){
                     num = int.MaxValue;
                 } else {
                     num = 10 + _challenges["CrazyCrane-Challenge"] * 10;
                 }
                 break;
             case GameId.KineticConsole:
-                if(_challenges["PipeStripes-Challenge"] >= 5){
+                if(_challenges["PipeStripes-Challenge"] >= Constants.MAX_CHALLENGE){
                     num = int.MaxValue;
                 } else {
                     num = 10 + _challenges["PipeStripes-Challenge"] * 10;
                 }
                 break;
             case GameId.SimpleStrider:
-                if(_challenges["SimpleStrider-Challenge"] >= 5){
+                if(_challenges["SimpleStrider-Challenge"] >= Constants.MAX_CHALLENGE){
                     num = int.MaxValue;
                 } else {
                     num = 20 + _challenges["SimpleStrider-Challenge"] * 20;
                 }
                 break;
             case GameId.ChronoCombine:
-                if(_challenges["ChronoCombine-Challenge"] >= 5){
+                if(_challenges["ChronoCombine-Challenge"] >= Constants.MAX_CHALLENGE){
                     num = int.MaxValue;
                 } else {
                     num = 10 + _challenges["ChronoCombine-Challenge"] * 10;
                 }
                 break;
             case GameId.DynamicDash:
-                if(_challenges["DynamicDash-Challenge"] >= 5){
+                if(_challenges["DynamicDash-Challenge"] >= Constants.MAX_CHALLENGE){
                     num = int.MaxValue;
                 } else {
                     num = 20 + _challenges["DynamicDash-Challenge"] * 20;
                 }
                 break;
             case GameId.BubblingAbyss:
-                if(_challenges["eid_1969-Challenge"] >= 5){
+                if(_challenges["eid_1969-Challenge"] >= Constants.MAX_CHALLENGE){
                     num = int.MaxValue;
                 } else {
                     num = 25 + _challenges["eid_1969-Challenge"] * 25;
                 }
                 break;
             case GameId.WelveVan:
-                if(_challenges["WelveVan-Challenge"] >= 5){
+                if(_challenges["WelveVan-Challenge"] >= Constants.MAX_CHALLENGE){
                     num = int.MaxValue;
                 } else {
                     num = 25 + _challenges["WelveVan-Challenge"] * 25;
                 }
                 break;
             case GameId.TerraRova:
-                if(_challenges["TerraRova-Challenge"] >= 5){
+                if(_challenges["TerraRova-Challenge"] >= Constants.MAX_CHALLENGE){
                     num = int.MaxValue;
                 } else {
                     num = 20 + _challenges["TerraRova-Challenge"] * 20;
                 }
                 break;
             case GameId.OuterOrbit:  
-                if(_challenges["OuterOrbit-Challenge"] >= 5){
+                if(_challenges["OuterOrbit-Challenge"] >= Constants.MAX_CHALLENGE){
                     num = int.MaxValue;
                 } else {
                     num = 20 + _challenges["OuterOrbit-Challenge"] * 20;
                 }
                 break;
             case GameId.DepthDodge:  
-                if(_challenges["DepthDodge-Challenge"] >= 5){
+                if(_challenges["DepthDodge-Challenge"] >= Constants.MAX_CHALLENGE){
                     num = int.MaxValue;
                 } else {
                     num = 20 + _challenges["DepthDodge-Challenge"] * 20;
                 }
                 break;
             case GameId.TotalRecall:  
-                if(_challenges["TotalRecall-Challenge"] >= 5){
+                if(_challenges["TotalRecall-Challenge"] >= Constants.MAX_CHALLENGE){
                     num = int.MaxValue;
                 } else {
                     num = 10 + _challenges["TotalRecall-Challenge"] * 10;
                 }
                 break;
             case GameId.ThrustVector:  
-                if(_challenges["ThrustVector-Challenge"] >= 5){
+                if(_challenges["ThrustVector-Challenge"] >= Constants.MAX_CHALLENGE){
                     num = int.MaxValue;
                 } else {
                     num = 20 + _challenges["ThrustVector-Challenge"] * 20;

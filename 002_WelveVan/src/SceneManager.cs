@@ -934,7 +934,7 @@ public class SceneManager : MonoBehaviour
 
         // The count shown is capped at 5, matching the point where GetChallengeNum stops offering
         // a next target.
-        times = Mathf.Min(times, 5);
+        times = Mathf.Min(times, Constants.MAX_CHALLENGE);
         return times;
     }
 
@@ -952,92 +952,92 @@ public class SceneManager : MonoBehaviour
             case GameId.RoverRanger:
                 // Five completed challenges is the cap: int.MaxValue tells GameOver that no
                 // further bonus exists and that it should go straight to the leaderboard.
-                if (_challenges["RoverRanger-Challenge"] >= 5)
+                if (_challenges["RoverRanger-Challenge"] >= Constants.MAX_CHALLENGE)
                     score = int.MaxValue;
                 else
                     score = 25 + _challenges["RoverRanger-Challenge"] * 25;
                 break;
             case GameId.GustyGrove:
-                if (_challenges["GustyGrove-Challenge"] >= 5)
+                if (_challenges["GustyGrove-Challenge"] >= Constants.MAX_CHALLENGE)
                     score = int.MaxValue;
                 else
                     score = 25 + _challenges["GustyGrove-Challenge"] * 25;
                 break;
             case GameId.GalacticGateways:
-                if (_challenges["GalacticGateways-Challenge"] >= 5)
+                if (_challenges["GalacticGateways-Challenge"] >= Constants.MAX_CHALLENGE)
                     score = int.MaxValue;
                 else
                     score = 25 + _challenges["GalacticGateways-Challenge"] * 25;
                 break;
             case GameId.BeamingBoxes:
-                if (_challenges["CrazyCrane-Challenge"] >= 5)
+                if (_challenges["CrazyCrane-Challenge"] >= Constants.MAX_CHALLENGE)
                     score = int.MaxValue;
                 else
                     score = 10 + _challenges["CrazyCrane-Challenge"] * 10;
                 break;
             case GameId.KineticConsole:
-                if (_challenges["PipeStripes-Challenge"] >= 5)
+                if (_challenges["PipeStripes-Challenge"] >= Constants.MAX_CHALLENGE)
                     score = int.MaxValue;
                 else
                     score = 10 + _challenges["PipeStripes-Challenge"] * 10;
                 break;
             case GameId.SimpleStrider:
-                if (_challenges["SimpleStrider-Challenge"] >= 5)
+                if (_challenges["SimpleStrider-Challenge"] >= Constants.MAX_CHALLENGE)
                     score = int.MaxValue;
                 else
                     score = 20 + _challenges["SimpleStrider-Challenge"] * 20;
                 break;
             case GameId.ChronoCombine:
-                if (_challenges["ChronoCombine-Challenge"] >= 5)
+                if (_challenges["ChronoCombine-Challenge"] >= Constants.MAX_CHALLENGE)
                     score = int.MaxValue;
                 else
                     score = 10 + _challenges["ChronoCombine-Challenge"] * 10;
                 break;
             case GameId.DynamicDash:
-                if (_challenges["DynamicDash-Challenge"] >= 5)
+                if (_challenges["DynamicDash-Challenge"] >= Constants.MAX_CHALLENGE)
                     score = int.MaxValue;
                 else
                     score = 20 + _challenges["DynamicDash-Challenge"] * 20;
                 break;
             case GameId.BubblingAbyss:
-                if (_challenges["eid_1969-Challenge"] >= 5)
+                if (_challenges["eid_1969-Challenge"] >= Constants.MAX_CHALLENGE)
                     score = int.MaxValue;
                 else
                     score = 25 + _challenges["eid_1969-Challenge"] * 25;
                 break;
             case GameId.WelveVan:
-                if (_challenges["WelveVan-Challenge"] >= 5)
+                if (_challenges["WelveVan-Challenge"] >= Constants.MAX_CHALLENGE)
                     score = int.MaxValue;
                 else
                     score = 25 + _challenges["WelveVan-Challenge"] * 25;
                 break;
             case GameId.TerraRova:
-                if (_challenges["TerraRova-Challenge"] >= 5)
+                if (_challenges["TerraRova-Challenge"] >= Constants.MAX_CHALLENGE)
                     score = int.MaxValue;
                 else
                     score = 20 + _challenges["TerraRova-Challenge"] * 20;
                 break;
             case GameId.OuterOrbit:
-                if (_challenges["OuterOrbit-Challenge"] >= 5)
+                if (_challenges["OuterOrbit-Challenge"] >= Constants.MAX_CHALLENGE)
                     score = int.MaxValue;
                 else
                     score = 20 + _challenges["OuterOrbit-Challenge"] * 20;
                 break;
             case GameId.DepthDodge:
-                if (_challenges["DepthDodge-Challenge"] >= 5)
+                if (_challenges["DepthDodge-Challenge"] >= Constants.MAX_CHALLENGE)
                     score = int.MaxValue;
                 else
                     score = 20 + _challenges["DepthDodge-Challenge"] * 20;
                 break;
             case GameId.TotalRecall:
-                if (_challenges["TotalRecall-Challenge"] >= 5)
+                if (_challenges["TotalRecall-Challenge"] >= Constants.MAX_CHALLENGE)
                     score = int.MaxValue;
                 else
                     score = 10 + _challenges["TotalRecall-Challenge"] * 10;
                 break;
 
             case GameId.ThrustVector:
-                if (_challenges["ThrustVector-Challenge"] >= 5)
+                if (_challenges["ThrustVector-Challenge"] >= Constants.MAX_CHALLENGE)
                     score = int.MaxValue;
                 else
                     score = 20 + _challenges["ThrustVector-Challenge"] * 20;
