@@ -463,22 +463,22 @@ public class ForegroundManager : MonoBehaviour {
             // Both ends are inclusive: exactly 300 s before the draw skips, and so does the draw
             // moment itself (secondsLeft 0). At 301 s the checks fall through to the countdown
             // test.
-            if (secondsLeft >= 0 && secondsLeft <= 300d) {
-                PlatformDebugConsole.Print("skipping transactions because secondsLeft " + secondsLeft + " <= Constants.TIME_SKIP_ADD_CREDIT " + 300f);
+            if (secondsLeft >= 0 && secondsLeft <= Constants.TIME_SKIP_ADD_CREDIT) {
+                PlatformDebugConsole.Print("skipping transactions because secondsLeft " + secondsLeft + " <= Constants.TIME_SKIP_ADD_CREDIT " + Constants.TIME_SKIP_ADD_CREDIT);
                 return true;
-            } else if (secondsLeft < 0 && secondsLeft >= -900d) {
-                PlatformDebugConsole.Print("skipping transactions because secondsLeft " + secondsLeft + " >= -Constants.TIME_SKIP_ADD_CREDIT_ANNOUCEMENT " + -900f);
+            } else if (secondsLeft < 0 && secondsLeft >= -Constants.TIME_SKIP_ADD_CREDIT_ANNOUCEMENT) {
+                PlatformDebugConsole.Print("skipping transactions because secondsLeft " + secondsLeft + " >= -Constants.TIME_SKIP_ADD_CREDIT_ANNOUCEMENT " + -Constants.TIME_SKIP_ADD_CREDIT_ANNOUCEMENT);
                 return true;
             }
         }
 
         // This countdown check also runs when the draw date above is unset or outside its window.
         // A timeLeftInSeconds of 0 means no countdown is running, so it does not skip.
-        if (Constants.TIME_TO_DRAW.timeLeftInSeconds > 0 && Constants.TIME_TO_DRAW.timeLeftInSeconds <= 300f) {
-            PlatformDebugConsole.Print("skipping transactions timeLeftInSeconds " + Constants.TIME_TO_DRAW.timeLeftInSeconds + " <= Constants.TIME_SKIP_ADD_CREDIT " + 300f);
+        if (Constants.TIME_TO_DRAW.timeLeftInSeconds > 0 && Constants.TIME_TO_DRAW.timeLeftInSeconds <= Constants.TIME_SKIP_ADD_CREDIT) {
+            PlatformDebugConsole.Print("skipping transactions timeLeftInSeconds " + Constants.TIME_TO_DRAW.timeLeftInSeconds + " <= Constants.TIME_SKIP_ADD_CREDIT " + Constants.TIME_SKIP_ADD_CREDIT);
             return true;
-        } else if (Constants.TIME_TO_DRAW.timeLeftInSecondsToAnnouncement > 0 && Constants.TIME_TO_DRAW.timeLeftInSecondsToAnnouncement >= (3600f - 900f)) {
-            PlatformDebugConsole.Print("skipping transactions timeLeftInSecondsToAnnouncement " + Constants.TIME_TO_DRAW.timeLeftInSecondsToAnnouncement + " >= (3600f - Constants.TIME_SKIP_ADD_CREDIT_ANNOUCEMENT) " + (3600f - 900f));
+        } else if (Constants.TIME_TO_DRAW.timeLeftInSecondsToAnnouncement > 0 && Constants.TIME_TO_DRAW.timeLeftInSecondsToAnnouncement >= (3600f - Constants.TIME_SKIP_ADD_CREDIT_ANNOUCEMENT)) {
+            PlatformDebugConsole.Print("skipping transactions timeLeftInSecondsToAnnouncement " + Constants.TIME_TO_DRAW.timeLeftInSecondsToAnnouncement + " >= (3600f - Constants.TIME_SKIP_ADD_CREDIT_ANNOUCEMENT) " + (3600f - Constants.TIME_SKIP_ADD_CREDIT_ANNOUCEMENT));
             return true;
         }
         PlatformDebugConsole.Print("not skipping transactions SkipTransactions");

@@ -2049,7 +2049,7 @@ public class NetworkCommunication
                 if (diff.TotalSeconds < 0)
                 {
                     TimeSpan diff1 = Constants.SCHEDULED_DRAW_DATE - DateTime.UtcNow;
-                    if(diff1.TotalSeconds > -900)
+                    if(diff1.TotalSeconds > -Constants.TIME_SKIP_ADD_CREDIT_ANNOUCEMENT)
                     {
                         shouldSave = false;
                     }
