@@ -457,7 +457,7 @@ public class ForegroundManager : MonoBehaviour {
     /// below apply.
     /// </summary>
     public bool SkipTransactions() {
-        if (Constants.SCHEDULED_DRAW_DATE.Year != 1970) {
+        if (Constants.SCHEDULED_DRAW_DATE.Year != Constants.DEFAULT_DRAW_DATE_YEAR) {
             PlatformDebugConsole.Print("checking draw time with Constants.SCHEDULED_DRAW_DATE " + Constants.SCHEDULED_DRAW_DATE);
             double secondsLeft = (Constants.SCHEDULED_DRAW_DATE - DateTime.UtcNow).TotalSeconds;
             // Both ends are inclusive: exactly 300 s before the draw skips, and so does the draw

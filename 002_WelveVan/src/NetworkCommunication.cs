@@ -2038,7 +2038,7 @@ public class NetworkCommunication
                 string currCachedDate = TALNETRO.Encryption.Decrypt("ENCRYPTION_KEY_PLACEHOLDER", "ENCRYPTION_SALT_PLACEHOLDER", currentCachedDate);
                 //
                 bool shouldSave = true;
-                Constants.SCHEDULED_DRAW_DATE = new DateTime(1970, 01, 01);
+                Constants.SCHEDULED_DRAW_DATE = new DateTime(Constants.DEFAULT_DRAW_DATE_YEAR, 01, 01);
                 if (currCachedDate != string.Empty)
                 {
                     DateTime currCachedDateUtc = Convert.ToDateTime(currCachedDate);
