@@ -25,7 +25,7 @@ namespace RoverRanger {
 		/// </summary>
 		private float nextPoint = -15.0f;
 
-		private float nextTutorial = -14.5f;
+		private float nextTutorial = -kNextTutorialStep;
 
 		movementController m;
 
