@@ -590,16 +590,16 @@ public class SceneManager : MonoBehaviour
 
                 if (_challenges.ContainsKey(pair.Key) == true)
                 {
-                    PlatformDebugConsole.Print("SceneManager savedKeyChallenges contains " + pair.Key + " with value " + ((int)(savedKeyChallenges[pair.Key])));
+                    PlatformDebugConsole.Print("SceneManager savedKeyChallenges contains " + pair.Key + " with value " + pair.Value);
                 }
 
                 // Stored shared values can only raise a count, never lower it, and keys not
                 // already in _challenges are ignored, so the shared data cannot add challenges.
-                if (_challenges.ContainsKey(pair.Key) == true && _challenges[pair.Key] < ((int)(savedKeyChallenges[pair.Key])))
+                if (_challenges.ContainsKey(pair.Key) == true && _challenges[pair.Key] < pair.Value)
                 {
                     PlatformDebugConsole.Print("SceneManager switching _challenges["+ pair.Key + "] from "
-                        + _challenges[pair.Key] + " to  value " + ((int)(savedKeyChallenges[pair.Key])));
-                    _challenges[pair.Key] = ((int)(savedKeyChallenges[pair.Key]));
+                        + _challenges[pair.Key] + " to  value " + pair.Value);
+                    _challenges[pair.Key] = pair.Value;
                 }
             }
         }
