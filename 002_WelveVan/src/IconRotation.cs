@@ -46,11 +46,11 @@ public class IconRotation : MonoBehaviour {
             if(FlipIndex) {
                 // The start angle comes from StartIndexPercent of EndDegree, rounded to whole
                 // degrees. Angles that pass StartDegree wrap back from EndDegree.
-                float totalDeg = Mathf.RoundToInt((1.0f - StartIndexPercent) * (float)ShapeCreator.EndDegree);
+                float totalDeg = Mathf.RoundToInt((1.0f - StartIndexPercent) * ShapeCreator.EndDegree);
                 for(int i = 0; i < _buttons.Length; i++) {
                     if(totalDeg < ShapeCreator.StartDegree) {
-                        float sigma = (((float)ShapeCreator.StartDegree - totalDeg));
-                        totalDeg = (float)ShapeCreator.EndDegree - sigma;
+                        float sigma = ((ShapeCreator.StartDegree - totalDeg));
+                        totalDeg = ShapeCreator.EndDegree - sigma;
                     }
                     float rad = (totalDeg * Mathf.Deg2Rad);
                     float x = ShapeCreator.Radius * Mathf.Cos(rad);
@@ -68,11 +68,11 @@ public class IconRotation : MonoBehaviour {
             else {
                 // Here the start is a percent of StartDegree, so with StartDegree 0 every start is
                 // 0. Angles past EndDegree wrap back from StartDegree.
-                float totalDeg = Mathf.RoundToInt(StartIndexPercent * ((float)ShapeCreator.StartDegree));
+                float totalDeg = Mathf.RoundToInt(StartIndexPercent * ShapeCreator.StartDegree);
                 for(int i = 0; i < _buttons.Length; i++) {
                     if(totalDeg > ShapeCreator.EndDegree) {
-                        float sigma = (totalDeg - (float)ShapeCreator.EndDegree);
-                        totalDeg = (float)ShapeCreator.StartDegree + sigma;
+                        float sigma = (totalDeg - ShapeCreator.EndDegree);
+                        totalDeg = ShapeCreator.StartDegree + sigma;
                     }
                     float rad = (totalDeg * Mathf.Deg2Rad);
                     float x = ShapeCreator.Radius * Mathf.Cos(rad);
@@ -99,12 +99,12 @@ public class IconRotation : MonoBehaviour {
                 // Only one wrap per icon. A jump of more than a full span in one frame would leave
                 // an angle out of range.
                 if(iteratorDegree < ShapeCreator.StartDegree) {
-                    float sigma = (((float)ShapeCreator.StartDegree - iteratorDegree));
-                    iteratorDegree = (float)ShapeCreator.EndDegree - sigma;
+                    float sigma = ((ShapeCreator.StartDegree - iteratorDegree));
+                    iteratorDegree = ShapeCreator.EndDegree - sigma;
                 }
                 if(iteratorDegree > ShapeCreator.EndDegree) {
-                    float sigma = (iteratorDegree - (float)ShapeCreator.EndDegree);
-                    iteratorDegree = (float)ShapeCreator.StartDegree + sigma;
+                    float sigma = (iteratorDegree - ShapeCreator.EndDegree);
+                    iteratorDegree = ShapeCreator.StartDegree + sigma;
                 }
 
                 float rad = (iteratorDegree * Mathf.Deg2Rad);
