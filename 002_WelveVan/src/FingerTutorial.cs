@@ -253,7 +253,7 @@ public class FingerTutorial : MonoBehaviour
             {
                 for (int i = 0; i < dif; i++)
                 {
-                    var m = Instantiate(FingerPrefab) as GameObject;
+                    var m = Instantiate(FingerPrefab);
                     m.transform.SetParent(transform);
                     m.transform.localPosition = Vector3.zero;
                     m.transform.localScale = Vector3.one;

@@ -142,7 +142,7 @@ public class LeaderboardContent : MonoBehaviour
         }
         else
         {
-            go = Instantiate(leaderInfoPrefab) as GameObject;
+            go = Instantiate(leaderInfoPrefab);
             go.transform.SetParent(myRectTransform.transform);
             go.transform.localPosition = Vector3.zero;
             go.transform.localEulerAngles = Vector3.zero;

@@ -168,7 +168,7 @@ public class PlatformGameScene : Scene
 		// existing instances.
 		if ((Constants.SINGLE_GAME_PLATFORM ? PlatformPanelManager.Instance.CheckTutorial() : SceneManager.Instance.CheckTutorial()) && this._fingerTutorial == null){
 			GameObject _fingerObj = Resources.Load("TALNETRO/UI/FingerTutorial",typeof(GameObject)) as GameObject;
-			GameObject _gFinger = GameObject.Instantiate(_fingerObj) as GameObject;
+			GameObject _gFinger = GameObject.Instantiate(_fingerObj);
 			// Local position and scale are reset after SetParent so the prefab sits at the canvas
 			// origin at unit size.
 			_gFinger.transform.SetParent(this._middleCanvas.transform);
@@ -183,7 +183,7 @@ public class PlatformGameScene : Scene
 		if (this._ingameChallenge == null){
 			GameObject _chalObj = Resources.Load("TALNETRO/UI/ChallengeBar",typeof(GameObject)) as GameObject;
 			// Without the prefab a bare bar stands in, as the shell shows and hides it.
-			GameObject _gChal = _chalObj != null ? GameObject.Instantiate(_chalObj) as GameObject : new GameObject("ChallengeBar", typeof(InGameChallenge));
+			GameObject _gChal = _chalObj != null ? GameObject.Instantiate(_chalObj) : new GameObject("ChallengeBar", typeof(InGameChallenge));
 			_gChal.transform.SetParent(this._middleCanvas.transform);
 			_gChal.transform.localPosition = Vector3.zero;
 			_gChal.transform.localScale = Vector3.one;
@@ -191,7 +191,7 @@ public class PlatformGameScene : Scene
 		}
 		if (this._ingameTutorialBar == null){
 			GameObject _chalObj = Resources.Load("TALNETRO/UI/TutorialBar",typeof(GameObject)) as GameObject;
-			GameObject _gChal = _chalObj != null ? GameObject.Instantiate(_chalObj) as GameObject : new GameObject("TutorialBar", typeof(InGameTutorialBar));
+			GameObject _gChal = _chalObj != null ? GameObject.Instantiate(_chalObj) : new GameObject("TutorialBar", typeof(InGameTutorialBar));
 			_gChal.transform.SetParent(this._middleCanvas.transform);
 			_gChal.transform.localPosition = Vector3.zero;
 			_gChal.transform.localScale = Vector3.one;

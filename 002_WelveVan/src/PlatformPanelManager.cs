@@ -1479,7 +1479,7 @@ public class PlatformPanelManager : MonoBehaviour {
             MainUIScene.SetActive(false);
             IntroUIScene.SetActive(false);
 
-            DailyBonusScene = GameObject.Instantiate(DailyBonusScenePrefab) as GameObject;
+            DailyBonusScene = GameObject.Instantiate(DailyBonusScenePrefab);
             DailyBonusScene.SetActive(true);
         }
         yield return null;

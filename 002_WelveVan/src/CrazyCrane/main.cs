@@ -146,7 +146,7 @@ namespace CrazyCrane {
                 // The pool is parked far below view, two units apart, so the crates do not overlap
                 // before use. Every replay slot starts at that pose so a rewind never reads empty
                 // data.
-                stackedCubes[i] = Instantiate(cubeSource, Vector3.down * 100f + Vector3.up * i * 2f, Quaternion.identity) as GameObject;
+                stackedCubes[i] = Instantiate(cubeSource, Vector3.down * 100f + Vector3.up * i * 2f, Quaternion.identity);
 
                 for (int j = 0; j < 50; j++) {
                     this.replayPositions[i, j] = stackedCubes[i].transform.position;

@@ -208,7 +208,7 @@ namespace DepthDodge
                 
                 
                 // Rocks start 100 units below the level so they stay out of view until placed.
-                rockPool[i] = (GameObject)Instantiate(rockPrefabs[Random.Range(0, 3)], Vector3.down * 100, Quaternion.identity);
+                rockPool[i] = Instantiate(rockPrefabs[Random.Range(0, 3)], Vector3.down * 100, Quaternion.identity);
                 rockPool[i].transform.parent = holder.transform;
             }
 

@@ -155,7 +155,7 @@ namespace Memory
                 {
                     // Centres the tiles: for gridSize 4, x and y run -1.5, -0.5, 0.5, 1.5. The
                     // 1/gridSize scale set later keeps the grid one unit wide (4 × 1/4).
-                    GameObject g = (GameObject)Instantiate(baseTile, new Vector3(i - gridSize / 2f + 0.5f, j - gridSize / 2f + 0.5f, 0), Quaternion.identity);
+                    GameObject g = Instantiate(baseTile, new Vector3(i - gridSize / 2f + 0.5f, j - gridSize / 2f + 0.5f, 0), Quaternion.identity);
                     g.transform.parent = playArea;
                     grid[i, j] = g.GetComponent<memTile>();
                 }
@@ -422,7 +422,7 @@ namespace Memory
                 {
                     if (!firstTime)
                     {
-                        GameObject g = (GameObject)Instantiate(baseTile, new Vector3(i - gridSize / 2f + 0.5f, j - gridSize / 2f + 0.5f, 0), Quaternion.identity);
+                        GameObject g = Instantiate(baseTile, new Vector3(i - gridSize / 2f + 0.5f, j - gridSize / 2f + 0.5f, 0), Quaternion.identity);
                         g.transform.parent = playArea;
                         grid[i, j] = g.GetComponent<memTile>();
                     }

@@ -181,7 +181,7 @@ namespace SimpleStrider
 
 			// Spawned far below so setup happens off screen before the body moves to its start
 			// height.
-			spider = (GameObject) Instantiate(loadSpider, Vector3.down * 100, Quaternion.identity);
+			spider = Instantiate(loadSpider, Vector3.down * 100, Quaternion.identity);
 			head = spider.transform.Find("Head").gameObject.GetComponent<Rigidbody2D>();
 			head.GetComponent<Rigidbody2D>().mass = jm.headMass;
 			head.GetComponent<Rigidbody2D>().gravityScale = jm.headGravityScale;

@@ -97,13 +97,13 @@ namespace ZigZag
             for(int w = 0; w < wallPool.GetLength(1); w++)
             {
                 // Left walls
-                GameObject g = (GameObject)Instantiate(leftWallPrefabs[Random.Range(0, leftWallPrefabs.Length)], Vector3.down * 100, Quaternion.identity);
+                GameObject g = Instantiate(leftWallPrefabs[Random.Range(0, leftWallPrefabs.Length)], Vector3.down * 100, Quaternion.identity);
                 wallPool[(int)PathSide.Left, w] = g.GetComponent<pathSegment>();
                 wallPool[(int)PathSide.Left, w].transform.parent = transform;
                 wallPool[(int)PathSide.Left, w].TurnOffPath();
 
                 // Right walls
-                g = (GameObject) Instantiate(rightWallPrefabs[Random.Range(0, rightWallPrefabs.Length)], Vector3.down * 100, Quaternion.identity);
+                g = Instantiate(rightWallPrefabs[Random.Range(0, rightWallPrefabs.Length)], Vector3.down * 100, Quaternion.identity);
                 wallPool[(int)PathSide.Right, w] = g.GetComponent<pathSegment>();
                 wallPool[(int)PathSide.Right, w].transform.parent = transform;
                 wallPool[(int)PathSide.Right, w].TurnOffPath();
@@ -113,13 +113,13 @@ namespace ZigZag
             for(int w = 0; w < innerCornerPool.GetLength(1); w++)
             {
                 // Left Inner Corners
-                GameObject g = (GameObject)Instantiate(leftInnerCornerPrefabs[Random.Range(0, leftInnerCornerPrefabs.Length)], Vector3.down * 100, Quaternion.identity);
+                GameObject g = Instantiate(leftInnerCornerPrefabs[Random.Range(0, leftInnerCornerPrefabs.Length)], Vector3.down * 100, Quaternion.identity);
                 innerCornerPool[(int)PathSide.Left, w] = g.GetComponent<pathSegment>();
                 innerCornerPool[(int)PathSide.Left, w].transform.parent = transform;
                 innerCornerPool[(int)PathSide.Left, w].TurnOffPath();
 
                 // Right Inner Corners
-                g = (GameObject)Instantiate(rightInnerCornerPrefabs[Random.Range(0, rightInnerCornerPrefabs.Length)], Vector3.down * 100, Quaternion.identity);
+                g = Instantiate(rightInnerCornerPrefabs[Random.Range(0, rightInnerCornerPrefabs.Length)], Vector3.down * 100, Quaternion.identity);
                 innerCornerPool[(int)PathSide.Right, w] = g.GetComponent<pathSegment>();
                 innerCornerPool[(int)PathSide.Right, w].transform.parent = transform;
                 innerCornerPool[(int)PathSide.Right, w].TurnOffPath();
@@ -129,13 +129,13 @@ namespace ZigZag
             for(int w = 0; w < outerCornerPool.GetLength(1); w++)
             {
                 // Left Outer Corners
-                GameObject g = (GameObject)Instantiate(leftOuterCornerPrefabs[Random.Range(0, leftOuterCornerPrefabs.Length)], Vector3.down * 100, Quaternion.identity);
+                GameObject g = Instantiate(leftOuterCornerPrefabs[Random.Range(0, leftOuterCornerPrefabs.Length)], Vector3.down * 100, Quaternion.identity);
                 outerCornerPool[(int)PathSide.Left, w] = g.GetComponent<pathSegment>();
                 outerCornerPool[(int)PathSide.Left, w].transform.parent = transform;
                 outerCornerPool[(int)PathSide.Left, w].TurnOffPath();
 
                 // Right Outer Corners
-                g = (GameObject)Instantiate(rightOuterCornerPrefabs[Random.Range(0, rightOuterCornerPrefabs.Length)], Vector3.down * 100, Quaternion.identity);
+                g = Instantiate(rightOuterCornerPrefabs[Random.Range(0, rightOuterCornerPrefabs.Length)], Vector3.down * 100, Quaternion.identity);
                 outerCornerPool[(int)PathSide.Right, w] = g.GetComponent<pathSegment>();
                 outerCornerPool[(int)PathSide.Right, w].transform.parent = transform;
                 outerCornerPool[(int)PathSide.Right, w].TurnOffPath();
@@ -144,7 +144,7 @@ namespace ZigZag
             // Pool all the tickets
             for(int t = 0; t < ticketPool.Length; t++)
             {
-                GameObject g = (GameObject)Instantiate(ticketPrefab, Vector3.down * 100, Quaternion.identity);
+                GameObject g = Instantiate(ticketPrefab, Vector3.down * 100, Quaternion.identity);
                 ticketPool[t] = g.GetComponent<ticket>();
                 ticketPool[t].transform.parent = transform;
                 ticketPool[t].Deactivate();
@@ -153,7 +153,7 @@ namespace ZigZag
             // Pool corridor pieces
             for(int c = 0; c < corridorPool.Length; c++)
             {
-                GameObject g = (GameObject)Instantiate(corridorPrefabs[Random.Range(0, corridorPrefabs.Length)], Vector3.down * 100, Quaternion.Euler(new Vector3(0, 0, -45)));
+                GameObject g = Instantiate(corridorPrefabs[Random.Range(0, corridorPrefabs.Length)], Vector3.down * 100, Quaternion.Euler(new Vector3(0, 0, -45)));
                 corridorPool[c] = g.transform;
                 corridorPool[c].transform.parent = transform;
                 corridorPool[c].GetComponent<Renderer>().enabled = false;
