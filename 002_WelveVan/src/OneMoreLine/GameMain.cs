@@ -47,7 +47,7 @@ namespace OneMoreLine
 			_camera = GetComponent<Camera>();
 			if(_camera != null)
 			{
-				_blurCamera = _camera.gameObject.AddComponent<BlurOptimizedCamera>() as BlurOptimizedCamera;
+				_blurCamera = _camera.gameObject.AddComponent<BlurOptimizedCamera>();
 
 				if(_blurCamera != null)
 				{
