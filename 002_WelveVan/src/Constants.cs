@@ -208,7 +208,7 @@ public static class Constants
 	{
 		get
 		{
-			if(_platform == string.Empty)_platform = ((int)Constant.PLATFORM).ToString();	
+			if(_platform == string.Empty)_platform = Constant.PLATFORM.ToString();	
 			return _platform;
 		}
 	}

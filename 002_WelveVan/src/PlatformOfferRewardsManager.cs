@@ -651,7 +651,7 @@ public class PlatformOfferRewardsManager : MonoBehaviour
                 // value of 50. The keys must match those used wherever DrawPoints is read.
                 newTickets = TALNETRO.Encryption.DecryptLong("RESERVED_WORD_PLACEHOLDER", "ENCRYPTION_KEY_PLACEHOLDER", PlayerProfile.DrawPoints);
 
-                newTickets += (long)Constants.APP_BONUS_CREDIT;
+                newTickets += Constants.APP_BONUS_CREDIT;
                 PlayerProfile.DrawPoints = TALNETRO.Encryption.Encrypt("RESERVED_WORD_PLACEHOLDER", "ENCRYPTION_KEY_PLACEHOLDER", newTickets);
 
                 // The strip panel is refreshed after the balance is written so it shows the new

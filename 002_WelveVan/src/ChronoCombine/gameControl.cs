@@ -333,7 +333,7 @@ namespace ChronoCombine
             }
 			// One score ticket event is queued per whole unit of solved puzzles times the factor,
 			// rounded down. Example: 7 solved with a factor of 0.5 gives floor(3.5) = 3 events.
-			int scoreTicketAmount = (int) Mathf.Floor((float)puzzlesSolved.GetDecryptedInt * ScoreManager.Instance.ScoreEventFactor);
+			int scoreTicketAmount = (int) Mathf.Floor(puzzlesSolved.GetDecryptedInt * ScoreManager.Instance.ScoreEventFactor);
             if(scoreTicketAmount > 0)
             {
                 for(int i=0;i<scoreTicketAmount;++i)

@@ -114,7 +114,7 @@ namespace ChronoCombine
                         // Tiles are placed one unit apart and centred on the origin; for size 3
                         // the x positions are -1, 0, 1. The parent is later scaled by 1/size, so
                         // the grid always spans one unit.
-                        GameObject go = Instantiate(tileToLoad, new Vector3(x - (((float)gridSize) / 2f) + (1f * 0.5f), y - (((float)gridSize) / 2f) + (1f * 0.5f), 0f), Quaternion.identity);
+                        GameObject go = Instantiate(tileToLoad, new Vector3(x - (gridSize / 2f) + (1f * 0.5f), y - (gridSize / 2f) + (1f * 0.5f), 0f), Quaternion.identity);
                         go.transform.parent = playArea;
                         colourGrid[x, y] = go.GetComponent<SpriteRenderer>();
                     }
@@ -127,7 +127,7 @@ namespace ChronoCombine
                     originalGrid[x, y] = colourValues[x, y];
                 }
             }
-            playArea.localScale = new Vector3(1f, 1f, 1f) / (float)gridSize;
+            playArea.localScale = new Vector3(1f, 1f, 1f) / gridSize;
 
             startActiveX = UnityEngine.Random.Range(0, gridSize);
             startActiveY = UnityEngine.Random.Range(0, gridSize);

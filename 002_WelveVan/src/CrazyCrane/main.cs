@@ -290,7 +290,7 @@ namespace CrazyCrane {
 
         public void SetBestScoreIcon(int score) {
             // The best marker sits at -4.5 plus one unit per crate. For 6 crates it is at 1.5.
-            this.bestMarker.transform.position = new Vector3(this.bestMarker.transform.position.x, -4.5f + (float)score, this.bestMarker.transform.position.z);
+            this.bestMarker.transform.position = new Vector3(this.bestMarker.transform.position.x, -4.5f + score, this.bestMarker.transform.position.z);
         }
 
         void AdjustCameraPosition() {
@@ -325,7 +325,7 @@ namespace CrazyCrane {
                 _camera.WorldToScreenPoint(stackedCubes[stackIndex].transform.position),
                 _camera.WorldToScreenPoint(stackedCubes[stackIndex].transform.position + (Vector3.up + Vector3.left) * -0.5f)
             };
-                ScoreManager.Instance.QueueGameTickets("CrazyCrane-Matching", ticketPos, (long)0, GamePlayTracker.Instance.GamePlayID, GamePlayTracker.Instance.GamePlayTime, GamePlayTracker.Instance.CharacterID, true);
+                ScoreManager.Instance.QueueGameTickets("CrazyCrane-Matching", ticketPos, 0, GamePlayTracker.Instance.GamePlayID, GamePlayTracker.Instance.GamePlayTime, GamePlayTracker.Instance.CharacterID, true);
 
                 animMatch.Play("animateMatch");
                 prevIndices[0] = -1;
@@ -342,7 +342,7 @@ namespace CrazyCrane {
                 _camera.WorldToScreenPoint(stackedCubes[stackIndex].transform.position),
                 _camera.WorldToScreenPoint(stackedCubes[stackIndex].transform.position + (Vector3.up + Vector3.left) * -0.5f)
             };
-                ScoreManager.Instance.QueueGameTickets("CrazyCrane-TicketBlock", ticketPos, (long)0, GamePlayTracker.Instance.GamePlayID, GamePlayTracker.Instance.GamePlayTime, GamePlayTracker.Instance.CharacterID, true);
+                ScoreManager.Instance.QueueGameTickets("CrazyCrane-TicketBlock", ticketPos, 0, GamePlayTracker.Instance.GamePlayID, GamePlayTracker.Instance.GamePlayTime, GamePlayTracker.Instance.CharacterID, true);
             }
 
             // Best Score
@@ -358,7 +358,7 @@ namespace CrazyCrane {
                     _camera.WorldToScreenPoint(stackedCubes[stackIndex].transform.position),
                     _camera.WorldToScreenPoint(stackedCubes[stackIndex].transform.position + (Vector3.up + Vector3.left) * -0.5f)
                 };
-                    ScoreManager.Instance.QueueGameTickets("CrazyCrane-Accuracy", ticketPos, (long)0, GamePlayTracker.Instance.GamePlayID, GamePlayTracker.Instance.GamePlayTime, GamePlayTracker.Instance.CharacterID, true);
+                    ScoreManager.Instance.QueueGameTickets("CrazyCrane-Accuracy", ticketPos, 0, GamePlayTracker.Instance.GamePlayID, GamePlayTracker.Instance.GamePlayTime, GamePlayTracker.Instance.CharacterID, true);
                     animAccuracy.Play("animate");
                     AudioManager.Play("BB Accuracy FX", SoundType.SFX, 0.4f, null, false, false, false, 2f, 2f, 1f);
                 }
@@ -372,7 +372,7 @@ namespace CrazyCrane {
                 _camera.WorldToScreenPoint(stackedCubes[stackIndex].transform.position),
                 _camera.WorldToScreenPoint(stackedCubes[stackIndex].transform.position + (Vector3.up + Vector3.left) * -0.5f)
             };
-                ScoreManager.Instance.QueueGameTickets("CrazyCrane-Speed", ticketPos, (long)0, GamePlayTracker.Instance.GamePlayID, GamePlayTracker.Instance.GamePlayTime, GamePlayTracker.Instance.CharacterID, true);
+                ScoreManager.Instance.QueueGameTickets("CrazyCrane-Speed", ticketPos, 0, GamePlayTracker.Instance.GamePlayID, GamePlayTracker.Instance.GamePlayTime, GamePlayTracker.Instance.CharacterID, true);
                 speedCountDown = 5;
                 animSpeed.Play("animateSpeed");
                 AudioManager.Play("BB Speedy 2 FX", SoundType.SFX, 0.4f, null, false, false, false, 2f, 2f, 1f);
@@ -792,7 +792,7 @@ namespace CrazyCrane {
             int scoreTicketAmount = (Mathf.FloorToInt(numberStacked.GetDecryptedInt * ScoreManager.Instance.ScoreEventFactor));
             if (scoreTicketAmount > 0) {
                 for (int i = 0; i < scoreTicketAmount; ++i) {
-                    ScoreManager.Instance.QueueGameTickets("CrazyCrane-StackedBlock", (long)numberStacked.GetDecryptedInt,
+                    ScoreManager.Instance.QueueGameTickets("CrazyCrane-StackedBlock", numberStacked.GetDecryptedInt,
                         GamePlayTracker.Instance.GamePlayID, GamePlayTracker.Instance.GamePlayTime, GamePlayTracker.Instance.CharacterID, false, false);
                 }
             }

@@ -141,7 +141,7 @@ namespace DynamicDash
             int scoreTicketAmount = Mathf.FloorToInt(_score.GetDecryptedInt * ScoreManager.Instance.ScoreEventFactor);
 			if (scoreTicketAmount > 0) {
 				for (int i = 0; i < scoreTicketAmount; i++) {
-					ScoreManager.Instance.QueueGameTickets(scoreEvent, (long)_score.GetDecryptedInt, GamePlayTracker.Instance.GamePlayID, GamePlayTracker.Instance.GamePlayTime, GamePlayTracker.Instance.CharacterID);
+					ScoreManager.Instance.QueueGameTickets(scoreEvent, _score.GetDecryptedInt, GamePlayTracker.Instance.GamePlayID, GamePlayTracker.Instance.GamePlayTime, GamePlayTracker.Instance.CharacterID);
 				}
 			}
 			GamePlayTracker.Instance.GameScore = _score.GetDecryptedInt;

@@ -201,7 +201,7 @@ namespace Radical{
 				if (i < 2) {
 					normalSegments [activeSegs, i].transform.position = placePos;
 
-					ticketPool [ticketIndex].Place (placePos + Vector3.right * (1.15f * (float)ticketOffset) + Vector3.up * 0.1f);
+					ticketPool [ticketIndex].Place (placePos + Vector3.right * (1.15f * ticketOffset) + Vector3.up * 0.1f);
 					// Draws from four lanes and skips the current one, so consecutive tickets
 					// never share a lane, e.g. current 0 with a draw of 0 gives 1.
 					int nextOffset = Random.Range (-2, 2);
@@ -223,7 +223,7 @@ namespace Radical{
 				}
 				else if(i == 2){
 					
-					ticketPool [ticketIndex].Place (placePos + Vector3.right * (1.15f * (float)ticketOffset) + Vector3.up * 0.1f);
+					ticketPool [ticketIndex].Place (placePos + Vector3.right * (1.15f * ticketOffset) + Vector3.up * 0.1f);
 					int nextOffset = Random.Range (-2, 2);
 					if(nextOffset >= ticketOffset){
 						ticketOffset = nextOffset + 1;

@@ -489,10 +489,10 @@ namespace RoverRanger
                 }
                 else
                 {
-                    startHeight = (float)w.NewGetFloorHeight(currentPos + 1, false);
+                    startHeight = w.NewGetFloorHeight(currentPos + 1, false);
                 }
 
-                if (currentPos == 2 || (float)(startHeight) > transform.position.y)
+                if (currentPos == 2 || startHeight > transform.position.y)
                 {
                     a.Rewind();
                     a.Sample();
@@ -514,10 +514,10 @@ namespace RoverRanger
                 }
                 else
                 {
-                    startHeight = (float)w.NewGetFloorHeight(currentPos - 1, false);
+                    startHeight = w.NewGetFloorHeight(currentPos - 1, false);
                 }
 
-                if (currentPos == 0 || (float)(startHeight) > transform.position.y)
+                if (currentPos == 0 || startHeight > transform.position.y)
                 {
                     a.Rewind();
                     a.Sample();

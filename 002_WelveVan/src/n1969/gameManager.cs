@@ -152,7 +152,7 @@ namespace n1969
 			if (scoreTicketAmount > 0) {
 				// One ticket is queued per loop pass, each carrying the full score.
 				for (int i = 0; i < scoreTicketAmount; i++) {
-					ScoreManager.Instance.QueueGameTickets (scoreEvent, (long)scoreNum.GetDecryptedInt, GamePlayTracker.Instance.GamePlayID, GamePlayTracker.Instance.GamePlayTime, GamePlayTracker.Instance.CharacterID, false, false);
+					ScoreManager.Instance.QueueGameTickets (scoreEvent, scoreNum.GetDecryptedInt, GamePlayTracker.Instance.GamePlayID, GamePlayTracker.Instance.GamePlayTime, GamePlayTracker.Instance.CharacterID, false, false);
 				}
 			}
 			
