@@ -271,9 +271,6 @@ public class BTAdsSuperSonic : AdImplementation
 
     private void RewardedVideoAdRewardedEvent(SupersonicPlacement placement)
     {
-        String name = placement.getPlacementName();
-        String rewardName = placement.getRewardName();
-        int rewardAmount = placement.getRewardAmount();
         // The watch counter lives in PlayerPrefs so the analytics "Amount" keeps growing across
         // sessions.
         int watched = PlayerPrefs.GetInt("w_ads_watched", 0) + 1;
