@@ -275,8 +275,6 @@ namespace PipeStripes
 
             // Centres the board on the origin. For gridSize 5 and a cell of 1.7 it shifts by -4.25
             // on both axes, then moves back half a cell (0.85) in x and 0.85 - 0.5 = 0.35 in y.
-            var savedTranslate = Vector3.left * gridSize * sizeMultiplier / 2 + Vector3.down * gridSize * sizeMultiplier / 2;
-            var viewportOffset = Vector3.right * sizeMultiplier * 0.5f + Vector3.up * sizeMultiplier * 0.5f;
             topLevelGridParent.transform.Translate(Vector3.left * gridSize * sizeMultiplier / 2 + Vector3.down * gridSize * sizeMultiplier / 2);
 
             // Moving up .5 in the `y`axis due to weirdness in pwn positioning in unity-inspector.
