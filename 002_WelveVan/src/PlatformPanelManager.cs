@@ -368,12 +368,11 @@ public class PlatformPanelManager : MonoBehaviour {
     public void ShowInGameTutorialAtLocation(Vector3 viewPort) {
         if (_currentscene == SCENE.GAME && _gameScene != null) {
             _isShowChallenge = true;//set true so it will hide the before play panel on ingame
-            Vector3 viewPort2 = viewPort;
             // Offsets the tutorial anchor by +0.075 right and -0.05 down in viewport units. A
             // point at (0.5, 0.5) becomes (0.575, 0.45).
-            viewPort2.x +=  0.075f;
-            viewPort2.y -= 0.05f;
-            _gameScene.ShowTutorialAtLocation(viewPort2, _tutorialStep);
+            viewPort.x +=  0.075f;
+            viewPort.y -= 0.05f;
+            _gameScene.ShowTutorialAtLocation(viewPort, _tutorialStep);
         }
     }
 
