@@ -670,7 +670,7 @@ public class PlatformPanelManager : MonoBehaviour {
             // this game are done. The score check is skipped and the leaderboard shows directly. A
             // return of 0 means no challenge table or an unmapped game; with no table nothing is
             // granted.
-            long challengeNum = +GetChallengeNum();
+            long challengeNum = GetChallengeNum();
             if (challengeNum >= Int32.MaxValue) {
                 CallLeaderboard();
                 return;
