@@ -131,8 +131,7 @@ public class PlatformSharedDataManager : MonoBehaviour
 		{
 			DateTime dt = DateTime.UtcNow;
 			string year = dt.ToString("yyyy-MM-dd");
-			DateTime dt2 = DateTime.UtcNow;
-			string time = dt2.ToString("HH:mm:ss");		
+			string time = dt.ToString("HH:mm:ss");		
 			_currentUserAppData.LastSaveTime = string.Empty + year + " " + time + string.Empty;
 		}
 		
