@@ -2048,8 +2048,7 @@ public class NetworkCommunication
                 TimeSpan diff = Constants.SCHEDULED_DRAW_DATE - DateTime.UtcNow;
                 if (diff.TotalSeconds < 0)
                 {
-                    TimeSpan diff1 = Constants.SCHEDULED_DRAW_DATE - DateTime.UtcNow;
-                    if(diff1.TotalSeconds > -Constants.TIME_SKIP_ADD_CREDIT_ANNOUCEMENT)
+                    if(diff.TotalSeconds > -Constants.TIME_SKIP_ADD_CREDIT_ANNOUCEMENT)
                     {
                         shouldSave = false;
                     }
