@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Ads, logins, push and rewards (issue 13) on the SDK stand-ins and the game server stand-in.
+/// Ads, logins, push and rewards on the SDK stand-ins and the game server stand-in.
 /// </summary>
 public class AdsTests : EngineTest
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The shell's panels and the foreground's dialog (issue 12).
+/// The shell's panels and the foreground's dialog.
 /// </summary>
 public class PanelTests : EngineTest
 {
