@@ -180,7 +180,7 @@ namespace RoverRanger {
 		/// Hides every obstacle and ticket, picks this segment's lane types from the previous row
 		/// o, shows them, and returns the new row for the caller to store.
 		/// </summary>
-		public segment.obstacleType[] SpawnShit(segment.obstacleType[] o, bool start = false) {
+		public segment.obstacleType[] SpawnRow(segment.obstacleType[] o, bool start = false) {
 
 			for(int i = 0; i < 3; i++) {
 				trainObstacles[i].SetActive(false);

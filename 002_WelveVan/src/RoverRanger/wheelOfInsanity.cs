@@ -71,7 +71,7 @@ namespace RoverRanger {
 		// Use this for initialization
 		void Start () {
 			for(int i = 0; i < s.Length; i++) {
-				s[i].SpawnShit(prevSpawns[0], true);
+				s[i].SpawnRow(prevSpawns[0], true);
 			}
 		}
 
@@ -119,7 +119,7 @@ namespace RoverRanger {
 				prevSpawns[i][1] = segment.obstacleType.None;
 				prevSpawns[i][2] = segment.obstacleType.None;
 
-				s[i].SpawnShit(prevSpawns[0], true);
+				s[i].SpawnRow(prevSpawns[0], true);
 			}
 			startLeftovers = 3;
 
@@ -272,10 +272,10 @@ namespace RoverRanger {
 				// 40 degrees (8 x 5) to the front of the drum.
 				int ind = (activeSpawnIndex + 1) % 8;
 				if (startLeftovers > 0) {
-					prevSpawns[ind] = s[backTile].SpawnShit(prevSpawns[activeSpawnIndex], true);
+					prevSpawns[ind] = s[backTile].SpawnRow(prevSpawns[activeSpawnIndex], true);
 					startLeftovers--;
 				} else {
-					prevSpawns[ind] = s[backTile].SpawnShit(prevSpawns[activeSpawnIndex]);
+					prevSpawns[ind] = s[backTile].SpawnRow(prevSpawns[activeSpawnIndex]);
 				}
 
 				activeSpawnIndex = ind;
