@@ -178,9 +178,9 @@ namespace RoverRanger {
 
 		/// <summary>
 		/// Hides every obstacle and ticket, picks this segment's lane types from the previous row
-		/// o, shows them, and returns the new row for the caller to store.
+		/// previousRow, shows them, and returns the new row for the caller to store.
 		/// </summary>
-		public segment.obstacleType[] SpawnRow(segment.obstacleType[] o, bool start = false) {
+		public segment.obstacleType[] SpawnRow(segment.obstacleType[] previousRow, bool start = false) {
 
 			for(int i = 0; i < 3; i++) {
 				trainObstacles[i].SetActive(false);
@@ -221,7 +221,7 @@ namespace RoverRanger {
 						}
 					}
 				} else {
-					CreateObstacles(ref newO, ref o);
+					CreateObstacles(ref newO, ref previousRow);
 				}
 			}
 
@@ -232,7 +232,7 @@ namespace RoverRanger {
 			// This string is built but never used; the method's result does not depend on it.
 			string s = "Starting from: ";
 			for (int i = 0; i < 3; i++) {
-				s = s + o[i].ToString();
+				s = s + previousRow[i].ToString();
 			}
 			s = s + System.Environment.NewLine + "Going to: ";
 			for (int i = 0; i < 3; i++) {
@@ -245,44 +245,44 @@ namespace RoverRanger {
 		/// Chooses each lane from what that lane held in the previous row, then forces at least one
 		/// lane open so a path continues.
 		/// </summary>
-		private void CreateObstacles(ref obstacleType[] n, ref obstacleType[] o) {
+		private void CreateObstacles(ref obstacleType[] newRow, ref obstacleType[] previousRow) {
 			for (int i = 0; i < 3; i++) {
 				// A ramp is always followed by a train, so the rover lands on top of one.
-				if (o[i] == obstacleType.Ramp) {
-					n[i] = obstacleType.Train;
-				} else if (o[i] == obstacleType.Train) {
+				if (previousRow[i] == obstacleType.Ramp) {
+					newRow[i] = obstacleType.Train;
+				} else if (previousRow[i] == obstacleType.Train) {
 					int newInd = UnityEngine.Random.Range(0, 10);
 					if (newInd < 5) {
-						n[i] = obstacleType.Train;
+						newRow[i] = obstacleType.Train;
 					} else if (newInd < 7) {
-						n[i] = obstacleType.TrainBlockade;
+						newRow[i] = obstacleType.TrainBlockade;
 					} else {
-						n[i] = obstacleType.None;
+						newRow[i] = obstacleType.None;
 					}
-				} else if (o[i] == obstacleType.TrainBlockade) {
+				} else if (previousRow[i] == obstacleType.TrainBlockade) {
 					int newInd = UnityEngine.Random.Range(0, 10);
 					if (newInd < 7) {
-						n[i] = obstacleType.Train;
+						newRow[i] = obstacleType.Train;
 					} else {
-						n[i] = obstacleType.None;
+						newRow[i] = obstacleType.None;
 					}
-				} else if (o[i] == obstacleType.Blockade) {
+				} else if (previousRow[i] == obstacleType.Blockade) {
 					int newInd = UnityEngine.Random.Range(0, 10);
 					if (newInd < 7) {
-						n[i] = obstacleType.None;
+						newRow[i] = obstacleType.None;
 					} else {
-						n[i] = obstacleType.Ramp;
+						newRow[i] = obstacleType.Ramp;
 					}
 				} else {
 					int newInd = UnityEngine.Random.Range(0, 10);
 					if (newInd < 4) {
-						n[i] = obstacleType.None;
+						newRow[i] = obstacleType.None;
 					} else if (newInd < 7) {
-						n[i] = obstacleType.Train;
+						newRow[i] = obstacleType.Train;
 					} else if (newInd < 9) {
-						n[i] = obstacleType.Blockade;
+						newRow[i] = obstacleType.Blockade;
 					} else {
-						n[i] = obstacleType.Ramp;
+						newRow[i] = obstacleType.Ramp;
 					}
 				}
 			}
@@ -291,7 +291,7 @@ namespace RoverRanger {
 			// (None or Blockade).
 			bool[] continuity = new bool[3];
 			for(int i = 0; i < 3; i++) {
-				if (o[i] == obstacleType.None || o[i] == obstacleType.Blockade) {
+				if (previousRow[i] == obstacleType.None || previousRow[i] == obstacleType.Blockade) {
 					continuity[i] = true;
 				} else {
 					continuity[i] = false;
@@ -303,34 +303,34 @@ namespace RoverRanger {
 			if (continuity[0] && continuity[1] && continuity[2]) {
 				int ind = UnityEngine.Random.Range(0, 3);
 				int val = UnityEngine.Random.Range(0, 3);
-				if (val == 0 && o[ind] == obstacleType.None) {
-					n[ind] = obstacleType.Blockade;
+				if (val == 0 && previousRow[ind] == obstacleType.None) {
+					newRow[ind] = obstacleType.Blockade;
 				} else {
-					n[ind] = obstacleType.None;
+					newRow[ind] = obstacleType.None;
 				}
 			} else {
 				if (continuity[0] && !continuity[1]) {//Middle Lane is filled
 					int val = UnityEngine.Random.Range(0, 4);
-					if (val == 0 && o[0] == obstacleType.None) {
-						n[0] = obstacleType.Blockade;
+					if (val == 0 && previousRow[0] == obstacleType.None) {
+						newRow[0] = obstacleType.Blockade;
 					} else {
-						n[0] = obstacleType.None;
+						newRow[0] = obstacleType.None;
 					}
 				}
 				if (continuity[2] && !continuity[1]) {//Middle Lane is filled
 					int val = UnityEngine.Random.Range(0, 4);
-					if (val == 0 && o[2] == obstacleType.None) {
-						n[2] = obstacleType.Blockade;
+					if (val == 0 && previousRow[2] == obstacleType.None) {
+						newRow[2] = obstacleType.Blockade;
 					} else {
-						n[2] = obstacleType.None;
+						newRow[2] = obstacleType.None;
 					}
 				}
 				if (continuity[1] && !continuity[0] && !continuity[2]) {//Only Middle Lane is free
 					int val = UnityEngine.Random.Range(0, 4);
-					if (val == 0 && o[1] == obstacleType.None) {
-						n[1] = obstacleType.Blockade;
+					if (val == 0 && previousRow[1] == obstacleType.None) {
+						newRow[1] = obstacleType.Blockade;
 					} else {
-						n[1] = obstacleType.None;
+						newRow[1] = obstacleType.None;
 					}
 				}
 				// These later checks can overwrite a lane already set above; each keeps one of the
@@ -338,19 +338,19 @@ namespace RoverRanger {
 				if (continuity[0] && continuity[1]) {
 					int ind = UnityEngine.Random.Range(0, 2);
 					int val = UnityEngine.Random.Range(0, 4);
-					if (val == 0 && o[ind] == obstacleType.None) {
-						n[ind] = obstacleType.Blockade;
+					if (val == 0 && previousRow[ind] == obstacleType.None) {
+						newRow[ind] = obstacleType.Blockade;
 					} else {
-						n[ind] = obstacleType.None;
+						newRow[ind] = obstacleType.None;
 					}
 				}
 				if (continuity[1] && continuity[2]) {
 					int ind = UnityEngine.Random.Range(1, 3);
 					int val = UnityEngine.Random.Range(0, 4);
-					if (val == 0 && o[ind] == obstacleType.None) {
-						n[ind] = obstacleType.Blockade;
+					if (val == 0 && previousRow[ind] == obstacleType.None) {
+						newRow[ind] = obstacleType.Blockade;
 					} else {
-						n[ind] = obstacleType.None;
+						newRow[ind] = obstacleType.None;
 					}
 				}
 			}
