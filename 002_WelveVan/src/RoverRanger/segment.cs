@@ -12,7 +12,7 @@ namespace RoverRanger {
 		/// Counts up by 0.5 per empty tutorial segment, so its integer part reaches the tutorial
 		/// step after two empty segments, and only then is the next blockade spawned.
 		/// </summary>
-		private static float _isSetupTutorial = 0;
+		private static float _tutorialObstacleProgress = 0;
 
 		private GameObject[] trainObstacles = new GameObject[3];
 		private GameObject[] wallObstacles = new GameObject[3];
@@ -57,7 +57,7 @@ namespace RoverRanger {
 				ticketLayers[i, 3] = layer.transform.Find("Top Air").transform.Find("Ticket").gameObject.GetComponent<ticket>();
 			}
 			// The field is static, so every segment's Awake resets the shared tutorial counter.
-			_isSetupTutorial = 0f;
+			_tutorialObstacleProgress = 0f;
 		}
 		
 		private void SetupObstacle(obstacleType type, int index, bool start) {
@@ -206,11 +206,11 @@ namespace RoverRanger {
 						if (TALNETRO.SceneManager.Instance.tutorialStep == 0 || TALNETRO.SceneManager.Instance.tutorialStep == 1) {
 							if (i == 1) {
 
-								int decemalValue = TALNETRO.SceneManager.Instance.tutorialStep - (int)_isSetupTutorial;
-								if(decemalValue == 0){
+								int progressGap = TALNETRO.SceneManager.Instance.tutorialStep - (int)_tutorialObstacleProgress;
+								if(progressGap == 0){
 									newO[i] = segment.obstacleType.Blockade;
 								}else{
-									_isSetupTutorial+=0.5f;
+									_tutorialObstacleProgress+=0.5f;
 									newO[i] = segment.obstacleType.None; 
 								}
 							} else {
