@@ -34,7 +34,7 @@ namespace ChronoCombine
         private Camera _camera;
         private Vector3[] _buttonsPos;
         private BlurOptimizedCamera _blurCamera;
-        private bool _isPlay1 = false;
+        private bool _playSecondTrack = false;
         private bool _isBarShow = false;
 
         private string solveEvent = "ChronoCombine-ScoreEvent";
@@ -79,7 +79,7 @@ namespace ChronoCombine
         /// </summary>
         private void OnRestart() 
         {
-            if(_isPlay1 == false)
+            if(_playSecondTrack == false)
             {
                 // Music is only restarted when the wanted loop is not already playing, so a
                 // restart does not cut the track.
@@ -349,7 +349,7 @@ namespace ChronoCombine
         void ResetGame()
         {
             GamePlayTracker.Instance.StartTrackinNewGame();
-            _isPlay1 = false;
+            _playSecondTrack = false;
             //Set paused to false and is playing to false
             //Set bonusMoves to 10
             //Set movesRemaining to 0
@@ -392,7 +392,7 @@ namespace ChronoCombine
         IEnumerator GetNewGrid()
         {
             yield return new WaitForSeconds(0.5f);
-            if(_isPlay1 == false)
+            if(_playSecondTrack == false)
             {
                 if(AudioManager.IsPlaying("CC Gameplay BGM 1 LOOP", SoundType.MUSIC) == false)
                 {
@@ -410,7 +410,7 @@ namespace ChronoCombine
             }
             // The track alternates with each solved puzzle: the choice above uses the old value,
             // so the first new grid after a reset keeps track 1 and the next one gets track 2.
-            _isPlay1 = !_isPlay1;
+            _playSecondTrack = !_playSecondTrack;
 
             gridMin = -1;
             perfectText.SetActive(false);

@@ -52,7 +52,7 @@ namespace Memory
 
         private Camera _camera;
         private BlurOptimizedCamera _blurCamera;
-        private bool _isPlay1;
+        private bool _playSecondTrack;
 
         private void Awake()
         {
@@ -93,7 +93,7 @@ namespace Memory
 
             // Music is switched only when the wanted gameplay loop isn't already playing, so a
             // restart doesn't cut the track.
-            if (!_isPlay1)
+            if (!_playSecondTrack)
             {
                 if (!AudioManager.IsPlaying("CC Gameplay BGM 1 LOOP", SoundType.MUSIC))
                 {
