@@ -708,15 +708,15 @@ public class NetworkCommunication
     {
         _slots = string.Empty;
         _addCreditEvents = creditEvent;
-        string[] eventCutter = creditEvent.Split('&');
-        if (eventCutter.Length > 1)
+        string[] events = creditEvent.Split('&');
+        if (events.Length > 1)
         {
             _gameNameAddCredit = "combo";
         }
         else
         {
-            string[] eventCutter1 = eventCutter[0].Split('|');
-            _gameNameAddCredit = eventCutter1[5];
+            string[] eventFields = events[0].Split('|');
+            _gameNameAddCredit = eventFields[5];
         }
         ConnectToServer(REST.ADD_CREDIT);
     }
@@ -2231,23 +2231,23 @@ public class NetworkCommunication
                     LanlaTix.CharityStatus tempStatus = JsonConvert.DeserializeObject<LanlaTix.CharityStatus>(fulldataCharity[0].ToString());
                     Constants.CHARITY_STATUS = tempStatus;
 
-                    LanlaTix.CharityInfoData[] characters = JsonConvert.DeserializeObject<LanlaTix.CharityInfoData[]>(fulldataCharity[1].ToString());
-                    int lenCharac = characters.Length;
-                    if(characters.Length < Constants.MAX_CHARITY)
+                    LanlaTix.CharityInfoData[] charities = JsonConvert.DeserializeObject<LanlaTix.CharityInfoData[]>(fulldataCharity[1].ToString());
+                    int charityCount = charities.Length;
+                    if(charities.Length < Constants.MAX_CHARITY)
                     {
-                        lenCharac = characters.Length;
+                        charityCount = charities.Length;
                     }
-                    else if(characters.Length > Constants.MAX_CHARITY)
+                    else if(charities.Length > Constants.MAX_CHARITY)
                     {
-                        lenCharac = Constants.MAX_CHARITY;
+                        charityCount = Constants.MAX_CHARITY;
                     }
 
                     System.Collections.Generic.List<LanlaTix.CharityInfoData> dataCharity = new System.Collections.Generic.List<LanlaTix.CharityInfoData>();
                     Constants.MAX_CHARITY_TICKETS = 0;
-                    for(int i = 0; i < lenCharac; i++)
+                    for(int i = 0; i < charityCount; i++)
                     {
-                        dataCharity.Add(characters[i]);
-                        Constants.MAX_CHARITY_TICKETS += characters[i].currentCredit;
+                        dataCharity.Add(charities[i]);
+                        Constants.MAX_CHARITY_TICKETS += charities[i].currentCredit;
                     }
 
                     Constants.CHARITY_DATA = dataCharity.ToArray();
