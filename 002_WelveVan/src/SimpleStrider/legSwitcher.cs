@@ -20,7 +20,7 @@ namespace SimpleStrider
 		private PhysicsMaterial2D highFrict;
 		public GameObject loadSpider;
 		private GameObject spider;
-		bool currentMode = true;
+		bool rightLegNext = true;
 		private bool tap;
 		public bool stop;
 		private bool computer;
@@ -34,7 +34,7 @@ namespace SimpleStrider
         private TextMesh endGameLabel;
         private GameObject endGameSign;
         private GameObject fireworks;
-		private bralenixMod jm;
+		private bralenixMod tuning;
 		public bool isTap {
 			get {
 				return tap;
@@ -116,8 +116,8 @@ namespace SimpleStrider
                 if (SceneManager.Instance.tutorialStep == 0)
                 {
                     _needAddForce = false;
-                    TakeStep3(currentMode);
-                    head.GetComponent<Rigidbody2D>().AddForce(Vector2.right * Time.deltaTime * jm.headForceAddToMakeSpeedFactor);
+                    TakeStep3(rightLegNext);
+                    head.GetComponent<Rigidbody2D>().AddForce(Vector2.right * Time.deltaTime * tuning.headForceAddToMakeSpeedFactor);
                 }
                 paused = isPause;
             }
@@ -164,9 +164,9 @@ namespace SimpleStrider
             lowFrict = Resources.Load("Low Friction") as PhysicsMaterial2D;
             highFrict = Resources.Load("High Friction") as PhysicsMaterial2D;
 
-			jm = GameObject.Find("Bralenix's Modifier").GetComponent<bralenixMod>();
-			minVelocity = jm.startMinVelocity;
-			headForce = jm.headForceAddToMakeSpeedFactor;
+			tuning = GameObject.Find("Bralenix's Modifier").GetComponent<bralenixMod>();
+			minVelocity = tuning.startMinVelocity;
+			headForce = tuning.headForceAddToMakeSpeedFactor;
 			SpawnSpider();
 			SetKinematic(true);
 			if (!AudioManager.IsPlaying("SS Splash BGM LOOP", SoundType.MUSIC))
@@ -183,29 +183,29 @@ namespace SimpleStrider
 			// height.
 			spider = Instantiate(loadSpider, Vector3.down * 100, Quaternion.identity);
 			head = spider.transform.Find("Head").gameObject.GetComponent<Rigidbody2D>();
-			head.GetComponent<Rigidbody2D>().mass = jm.headMass;
-			head.GetComponent<Rigidbody2D>().gravityScale = jm.headGravityScale;
-			head.GetComponent<Rigidbody2D>().angularDrag = jm.headAngularDrag;
+			head.GetComponent<Rigidbody2D>().mass = tuning.headMass;
+			head.GetComponent<Rigidbody2D>().gravityScale = tuning.headGravityScale;
+			head.GetComponent<Rigidbody2D>().angularDrag = tuning.headAngularDrag;
 			jumpParticles[0] = head.transform.Find("JumpParticles").gameObject.GetComponent<ParticleSystem>();
 			jumpParticles[1] = head.transform.Find("JumpParticleBlast").gameObject.GetComponent<ParticleSystem>();
 			rightTop = spider.transform.Find("RightLegTop").gameObject.GetComponent<HingeJoint2D>();
-			rightTop.GetComponent<Rigidbody2D>().mass = jm.rightLegTopMass;
-			rightTop.GetComponent<Rigidbody2D>().gravityScale = jm.rightLegTopGravityScale;
+			rightTop.GetComponent<Rigidbody2D>().mass = tuning.rightLegTopMass;
+			rightTop.GetComponent<Rigidbody2D>().gravityScale = tuning.rightLegTopGravityScale;
 			rightBottom = spider.transform.Find("RightLegBottom").gameObject.GetComponent<HingeJoint2D>();
-			rightBottom.GetComponent<Rigidbody2D>().mass = jm.rightLegBottomMass;
-			rightBottom.GetComponent<Rigidbody2D>().gravityScale = jm.rightLegBottomGravityScale;
+			rightBottom.GetComponent<Rigidbody2D>().mass = tuning.rightLegBottomMass;
+			rightBottom.GetComponent<Rigidbody2D>().gravityScale = tuning.rightLegBottomGravityScale;
 			leftTop = spider.transform.Find("LeftLegTop").gameObject.GetComponent<HingeJoint2D>();
-			leftTop.GetComponent<Rigidbody2D>().mass = jm.leftLegTopMass;
-			leftTop.GetComponent<Rigidbody2D>().gravityScale = jm.leftLegTopGravityScale;
+			leftTop.GetComponent<Rigidbody2D>().mass = tuning.leftLegTopMass;
+			leftTop.GetComponent<Rigidbody2D>().gravityScale = tuning.leftLegTopGravityScale;
 			leftBottom = spider.transform.Find("LeftLegBottom").gameObject.GetComponent<HingeJoint2D>();
-			leftBottom.GetComponent<Rigidbody2D>().mass = jm.leftLegBottomMass;
-			leftBottom.GetComponent<Rigidbody2D>().gravityScale = jm.leftLegBottomGravityScale;
+			leftBottom.GetComponent<Rigidbody2D>().mass = tuning.leftLegBottomMass;
+			leftBottom.GetComponent<Rigidbody2D>().gravityScale = tuning.leftLegBottomGravityScale;
 			leftShoe = spider.transform.Find("LeftShoe").gameObject.GetComponent<HingeJoint2D>();
-			leftShoe.GetComponent<Rigidbody2D>().mass = jm.leftShoeMass;
-			leftShoe.GetComponent<Rigidbody2D>().gravityScale = jm.leftShoeGravityScale;
+			leftShoe.GetComponent<Rigidbody2D>().mass = tuning.leftShoeMass;
+			leftShoe.GetComponent<Rigidbody2D>().gravityScale = tuning.leftShoeGravityScale;
 			rightShoe = spider.transform.Find("RightShoe").gameObject.GetComponent<HingeJoint2D>();
-			rightShoe.GetComponent<Rigidbody2D>().mass = jm.rightShoeMass;
-			rightShoe.GetComponent<Rigidbody2D>().gravityScale = jm.rightShoeGravityScale;
+			rightShoe.GetComponent<Rigidbody2D>().mass = tuning.rightShoeMass;
+			rightShoe.GetComponent<Rigidbody2D>().gravityScale = tuning.rightShoeGravityScale;
 			jointParticles[0] = rightTop.transform.Find("JointSpark").gameObject.GetComponent<ParticleSystem>();
 			jointParticles[1] = rightBottom.transform.Find("JointSpark").gameObject.GetComponent<ParticleSystem>();
 			jointParticles[2] = leftTop.transform.Find("JointSpark").gameObject.GetComponent<ParticleSystem>();
@@ -229,7 +229,7 @@ namespace SimpleStrider
 			// Releasing the top hinges detaches the legs so the head flies free.
 			rightTop.enabled = false;
 			leftTop.enabled = false;
-			head.mass = jm.headMass;
+			head.mass = tuning.headMass;
 			head.AddForce((Vector2.up + Vector2.right) * 2500);
 			jumpParticles[0].Play();
 			jumpParticles[1].Play();
@@ -273,9 +273,9 @@ namespace SimpleStrider
                 timePassed = 0.05f;
             }
             SetKinematic(false);
-            TakeStep3(currentMode);
-            head.GetComponent<Rigidbody2D>().AddForce(Vector2.right * Time.deltaTime * jm.headForceAddToMakeSpeedFactor);
-            currentMode = !currentMode;
+            TakeStep3(rightLegNext);
+            head.GetComponent<Rigidbody2D>().AddForce(Vector2.right * Time.deltaTime * tuning.headForceAddToMakeSpeedFactor);
+            rightLegNext = !rightLegNext;
             tap = false;
         }
 
@@ -332,8 +332,8 @@ namespace SimpleStrider
                     // A tap on the jump button is spent on the jump and does not also take a step.
                     if (!CanJump())
                     {
-                        TakeStep3(currentMode);
-                        currentMode = !currentMode;
+                        TakeStep3(rightLegNext);
+                        rightLegNext = !rightLegNext;
                     }
                 }
             }
@@ -344,37 +344,37 @@ namespace SimpleStrider
 				// 0.2 units, then snap to the fixed up and down offsets.
 				if (shiftTime < 0.1f)
 				{
-					if (currentMode)
+					if (rightLegNext)
 					{
-						leftTop.connectedAnchor = new Vector2(-0.25f, jm.leftLegDownYOffset + shiftTime * 2);
-						rightTop.connectedAnchor = new Vector2(0.25f, jm.rightLegUpYOffset - shiftTime * 2);
+						leftTop.connectedAnchor = new Vector2(-0.25f, tuning.leftLegDownYOffset + shiftTime * 2);
+						rightTop.connectedAnchor = new Vector2(0.25f, tuning.rightLegUpYOffset - shiftTime * 2);
 					}
 					else
 					{
-						leftTop.connectedAnchor = new Vector2(-0.25f, jm.leftLegUpYOffset - shiftTime * 2);
-						rightTop.connectedAnchor = new Vector2(0.25f, jm.rightLegDownYOffset + shiftTime * 2);
+						leftTop.connectedAnchor = new Vector2(-0.25f, tuning.leftLegUpYOffset - shiftTime * 2);
+						rightTop.connectedAnchor = new Vector2(0.25f, tuning.rightLegDownYOffset + shiftTime * 2);
 					}
 				}
 				else
 				{
-					if (currentMode)
+					if (rightLegNext)
 					{
-						leftTop.connectedAnchor = new Vector2(-0.25f, jm.leftLegUpYOffset);
-						rightTop.connectedAnchor = new Vector2(0.25f, jm.rightLegDownYOffset);
+						leftTop.connectedAnchor = new Vector2(-0.25f, tuning.leftLegUpYOffset);
+						rightTop.connectedAnchor = new Vector2(0.25f, tuning.rightLegDownYOffset);
 					}
 					else
 					{
-						leftTop.connectedAnchor = new Vector2(-0.25f, jm.leftLegDownYOffset);
-						rightTop.connectedAnchor = new Vector2(0.25f, jm.rightLegUpYOffset);
+						leftTop.connectedAnchor = new Vector2(-0.25f, tuning.leftLegDownYOffset);
+						rightTop.connectedAnchor = new Vector2(0.25f, tuning.rightLegUpYOffset);
 					}
 				}
 			}
 			// Failure height drops as minVelocity climbs, clamped below at endFailureYThreshold.
 			// Example: start 2, rate 1, minVelocity 5 above start gives 2 - (5/20)*1 = 1.75.
-			float thresholdY = jm.startFailureYThreshold - ((minVelocity - jm.startMinVelocity) / 20) * jm.failureThresholdIncreaseRate;
-			if (thresholdY < jm.endFailureYThreshold)
+			float thresholdY = tuning.startFailureYThreshold - ((minVelocity - tuning.startMinVelocity) / 20) * tuning.failureThresholdIncreaseRate;
+			if (thresholdY < tuning.endFailureYThreshold)
 			{
-				thresholdY = jm.endFailureYThreshold;
+				thresholdY = tuning.endFailureYThreshold;
 			}
 			// This check runs every frame until stop is set, but once stop is true Update returns
 			// early above, so the coroutine is started only once per run.
@@ -390,14 +390,14 @@ namespace SimpleStrider
 			}
 			// minVelocity grows each frame until capped at maxMinVelocity, which also lowers the
 			// failure height and speeds up the leg motors.
-			minVelocity += Time.deltaTime * jm.velocityIncreasePerSecond;
-			if (minVelocity > jm.maxMinVelocity)
+			minVelocity += Time.deltaTime * tuning.velocityIncreasePerSecond;
+			if (minVelocity > tuning.maxMinVelocity)
 			{
-				minVelocity = jm.maxMinVelocity;
+				minVelocity = tuning.maxMinVelocity;
 			}
 			// headForce keeps decreasing with no floor; once it is zero or below, the extra push
 			// stops.
-			headForce -= Time.deltaTime * jm.headForceDecreasePerSecond;
+			headForce -= Time.deltaTime * tuning.headForceDecreasePerSecond;
 			if (!firstClick)
 			{
 				if (head.GetComponent<Rigidbody2D>().velocity.x < minVelocity)
@@ -419,7 +419,7 @@ namespace SimpleStrider
 			}
 			// Torque is proportional to the tilt and of opposite sign, acting as a spring toward
 			// level.
-			head.AddTorque(headAngle * -jm.headAngleCorrectionalTorqueFactor);
+			head.AddTorque(headAngle * -tuning.headAngleCorrectionalTorqueFactor);
 		}
 
 		IEnumerator WaitThenRestart()
@@ -514,9 +514,9 @@ namespace SimpleStrider
             endGameAnim.Play("Inactive");
 			paused = false;
 			firstClick = true;
-			minVelocity = jm.startMinVelocity;
-			headForce = jm.headForceAddToMakeSpeedFactor;
-			currentMode = true;
+			minVelocity = tuning.startMinVelocity;
+			headForce = tuning.headForceAddToMakeSpeedFactor;
+			rightLegNext = true;
 			timePassed = 0;
 			// The old spider is destroyed and rebuilt so joints and masses start fresh.
 			Destroy(spider.gameObject);
@@ -555,19 +555,19 @@ namespace SimpleStrider
 			else {
                 AudioManager.Play("SS Step Right", SoundType.SFX, 0.7f, null, false, false, false, 2f, 2f, 1f);
             }
-			// The first step must start with the right leg forward; currentMode starts true, so
+			// The first step must start with the right leg forward; rightLegNext starts true, so
 			// the other branch is not expected.
 			if (firstClick)
 			{
 				firstClick = false;
 				if (right)
 				{
-					SetupMotor(LegSegment.RightTop, jm.firstClickRightLegForwardTopSectionSpeed, jm.firstClickRightLegForwardTopSectionForce);
-					SetupMotor(LegSegment.RightBottom, jm.firstClickRightLegForwardBottomSectionSpeed, jm.firstClickRightLegForwardBottomSectionForce);
-					SetupMotor(LegSegment.LeftTop, jm.firstClickLeftLegBackwardTopSectionSpeed, jm.firstClickLeftLegBackwardTopSectionForce);
-					SetupMotor(LegSegment.LeftBottom, jm.firstClickLeftLegBackwardBottomSectionSpeed, jm.firstClickLeftLegBackwardBottomSectionForce);
-					leftShoe.GetComponent<Rigidbody2D>().mass = jm.firstClickLeftShoeMass;
-					rightShoe.GetComponent<Rigidbody2D>().mass = jm.firstClickRightShoeMass;
+					SetupMotor(LegSegment.RightTop, tuning.firstClickRightLegForwardTopSectionSpeed, tuning.firstClickRightLegForwardTopSectionForce);
+					SetupMotor(LegSegment.RightBottom, tuning.firstClickRightLegForwardBottomSectionSpeed, tuning.firstClickRightLegForwardBottomSectionForce);
+					SetupMotor(LegSegment.LeftTop, tuning.firstClickLeftLegBackwardTopSectionSpeed, tuning.firstClickLeftLegBackwardTopSectionForce);
+					SetupMotor(LegSegment.LeftBottom, tuning.firstClickLeftLegBackwardBottomSectionSpeed, tuning.firstClickLeftLegBackwardBottomSectionForce);
+					leftShoe.GetComponent<Rigidbody2D>().mass = tuning.firstClickLeftShoeMass;
+					rightShoe.GetComponent<Rigidbody2D>().mass = tuning.firstClickRightShoeMass;
 					// The planted shoe gets high friction and the swinging shoe low, and the even
 					// branch swaps them.
 					leftShoe.GetComponent<Collider2D>().sharedMaterial = highFrict;
@@ -584,24 +584,24 @@ namespace SimpleStrider
 			{
 				if (right)
 				{
-					SetupMotor(LegSegment.RightTop, jm.oddClickRightLegForwardTopSectionSpeed, jm.oddClickRightLegForwardTopSectionForce);
-					SetupMotor(LegSegment.RightBottom, jm.oddClickRightLegForwardBottomSectionSpeed, jm.oddClickRightLegForwardBottomSectionForce);
-					SetupMotor(LegSegment.LeftTop, jm.oddClickLeftLegBackwardTopSectionSpeed, jm.oddClickLeftLegBackwardTopSectionForce);
-					SetupMotor(LegSegment.LeftBottom, jm.oddClickLeftLegBackwardBottomSectionSpeed, jm.oddClickLeftLegBackwardBottomSectionForce);
-					leftShoe.GetComponent<Rigidbody2D>().mass = jm.oddClickLeftShoeMass;
-					rightShoe.GetComponent<Rigidbody2D>().mass = jm.oddClickRightShoeMass;
+					SetupMotor(LegSegment.RightTop, tuning.oddClickRightLegForwardTopSectionSpeed, tuning.oddClickRightLegForwardTopSectionForce);
+					SetupMotor(LegSegment.RightBottom, tuning.oddClickRightLegForwardBottomSectionSpeed, tuning.oddClickRightLegForwardBottomSectionForce);
+					SetupMotor(LegSegment.LeftTop, tuning.oddClickLeftLegBackwardTopSectionSpeed, tuning.oddClickLeftLegBackwardTopSectionForce);
+					SetupMotor(LegSegment.LeftBottom, tuning.oddClickLeftLegBackwardBottomSectionSpeed, tuning.oddClickLeftLegBackwardBottomSectionForce);
+					leftShoe.GetComponent<Rigidbody2D>().mass = tuning.oddClickLeftShoeMass;
+					rightShoe.GetComponent<Rigidbody2D>().mass = tuning.oddClickRightShoeMass;
 					leftShoe.GetComponent<Collider2D>().sharedMaterial = highFrict;
 					rightShoe.GetComponent<Collider2D>().sharedMaterial = lowFrict;
 					shiftTime = 0;
 				}
 				else
 				{
-					SetupMotor(LegSegment.RightTop, jm.evenClickRightLegBackwardTopSectionSpeed, jm.evenClickRightLegBackwardTopSectionForce);
-					SetupMotor(LegSegment.RightBottom, jm.evenClickRightLegBackwardBottomSectionSpeed, jm.evenClickRightLegBackwardBottomSectionForce);
-					SetupMotor(LegSegment.LeftTop, jm.evenClickLeftLegForwardTopSectionSpeed, jm.evenClickLeftLegForwardTopSectionForce);
-					SetupMotor(LegSegment.LeftBottom, jm.evenClickLeftLegForwardBottomSectionSpeed, jm.evenClickLeftLegForwardBottomSectionForce);
-					leftShoe.GetComponent<Rigidbody2D>().mass = jm.evenClickLeftShoeMass;
-					rightShoe.GetComponent<Rigidbody2D>().mass = jm.evenClickRightShoeMass;
+					SetupMotor(LegSegment.RightTop, tuning.evenClickRightLegBackwardTopSectionSpeed, tuning.evenClickRightLegBackwardTopSectionForce);
+					SetupMotor(LegSegment.RightBottom, tuning.evenClickRightLegBackwardBottomSectionSpeed, tuning.evenClickRightLegBackwardBottomSectionForce);
+					SetupMotor(LegSegment.LeftTop, tuning.evenClickLeftLegForwardTopSectionSpeed, tuning.evenClickLeftLegForwardTopSectionForce);
+					SetupMotor(LegSegment.LeftBottom, tuning.evenClickLeftLegForwardBottomSectionSpeed, tuning.evenClickLeftLegForwardBottomSectionForce);
+					leftShoe.GetComponent<Rigidbody2D>().mass = tuning.evenClickLeftShoeMass;
+					rightShoe.GetComponent<Rigidbody2D>().mass = tuning.evenClickRightShoeMass;
 					leftShoe.GetComponent<Collider2D>().sharedMaterial = lowFrict;
 					rightShoe.GetComponent<Collider2D>().sharedMaterial = highFrict;
 					shiftTime = 0;
@@ -642,7 +642,7 @@ namespace SimpleStrider
 			// Motor speed scales with minVelocity over its starting value, so legs turn faster as
 			// the run goes on; at twice the start velocity the speed doubles, before
 			// legSpeedIncreaseRate.
-			motor.motorSpeed = speed * jm.legSpeedIncreaseRate * minVelocity / jm.startMinVelocity;
+			motor.motorSpeed = speed * tuning.legSpeedIncreaseRate * minVelocity / tuning.startMinVelocity;
 			if (leg == LegSegment.LeftBottom)
 			{
 				leftBottom.motor = motor;
