@@ -116,7 +116,7 @@ namespace SimpleStrider
                 if (SceneManager.Instance.tutorialStep == 0)
                 {
                     _needAddForce = false;
-                    TakeStep3(rightLegNext);
+                    TakeStep(rightLegNext);
                     head.GetComponent<Rigidbody2D>().AddForce(Vector2.right * Time.deltaTime * tuning.headForceAddToMakeSpeedFactor);
                 }
                 paused = isPause;
@@ -273,7 +273,7 @@ namespace SimpleStrider
                 timePassed = 0.05f;
             }
             SetKinematic(false);
-            TakeStep3(rightLegNext);
+            TakeStep(rightLegNext);
             head.GetComponent<Rigidbody2D>().AddForce(Vector2.right * Time.deltaTime * tuning.headForceAddToMakeSpeedFactor);
             rightLegNext = !rightLegNext;
             tap = false;
@@ -332,7 +332,7 @@ namespace SimpleStrider
                     // A tap on the jump button is spent on the jump and does not also take a step.
                     if (!CanJump())
                     {
-                        TakeStep3(rightLegNext);
+                        TakeStep(rightLegNext);
                         rightLegNext = !rightLegNext;
                     }
                 }
@@ -546,7 +546,7 @@ namespace SimpleStrider
 			LeftShoe
 		}
 
-		private void TakeStep3(bool right)
+		private void TakeStep(bool right)
 		{
 			if (right)
 			{
