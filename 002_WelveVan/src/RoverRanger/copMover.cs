@@ -42,9 +42,9 @@ namespace RoverRanger
 
 				float desiredHeight = transform.position.y + yVelocity;
 
-				if (desiredHeight <= w.NewGetFloorHeight(prevPos, true))
+				if (desiredHeight <= w.GetFloorHeight(prevPos, true))
 				{
-					desiredHeight = w.NewGetFloorHeight(prevPos, true);
+					desiredHeight = w.GetFloorHeight(prevPos, true);
 					yVelocity = 0;
 
 					transform.position = new Vector3(transform.position.x, desiredHeight, zPos);
@@ -87,9 +87,9 @@ namespace RoverRanger
 
 					float desiredHeight = transform.position.y + yVelocity;
 
-					if (desiredHeight <= w.NewGetFloorHeight(rover.currentPos, true))
+					if (desiredHeight <= w.GetFloorHeight(rover.currentPos, true))
 					{
-						desiredHeight = w.NewGetFloorHeight(rover.currentPos, true);
+						desiredHeight = w.GetFloorHeight(rover.currentPos, true);
 						yVelocity = 0;
 
 						transform.position = new Vector3(rover.transform.position.x, desiredHeight, zPos);
@@ -103,7 +103,7 @@ namespace RoverRanger
 				{
 					// After a lane change the pursuer stays in its old lane and falls until it is
 					// level with the new lane's floor, then takes on the new lane.
-					if (transform.position.y < w.NewGetFloorHeight(rover.currentPos, true))
+					if (transform.position.y < w.GetFloorHeight(rover.currentPos, true))
 					{
 						rover.bumpCD = 0;
 
@@ -120,9 +120,9 @@ namespace RoverRanger
 
 						float desiredHeight = transform.position.y + yVelocity;
 
-						if (desiredHeight <= w.NewGetFloorHeight(prevPos, true))
+						if (desiredHeight <= w.GetFloorHeight(prevPos, true))
 						{
-							desiredHeight = w.NewGetFloorHeight(prevPos, true);
+							desiredHeight = w.GetFloorHeight(prevPos, true);
 							yVelocity = 0;
 
 							transform.position = new Vector3(transform.position.x, desiredHeight, zPos);

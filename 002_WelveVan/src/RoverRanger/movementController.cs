@@ -489,7 +489,7 @@ namespace RoverRanger
                 }
                 else
                 {
-                    startHeight = w.NewGetFloorHeight(currentPos + 1, false);
+                    startHeight = w.GetFloorHeight(currentPos + 1, false);
                 }
 
                 if (currentPos == 2 || startHeight > transform.position.y)
@@ -514,7 +514,7 @@ namespace RoverRanger
                 }
                 else
                 {
-                    startHeight = w.NewGetFloorHeight(currentPos - 1, false);
+                    startHeight = w.GetFloorHeight(currentPos - 1, false);
                 }
 
                 if (currentPos == 0 || startHeight > transform.position.y)
@@ -791,7 +791,7 @@ namespace RoverRanger
 
             float floorPos;
 
-            floorPos = w.NewGetFloorHeight(currentPos, false);
+            floorPos = w.GetFloorHeight(currentPos, false);
 
 
 

@@ -162,7 +162,7 @@ namespace RoverRanger {
 			return false;
 		}
 
-		public float NewGetFloorHeight(int index, bool isRobot = false) {
+		public float GetFloorHeight(int index, bool isRobot = false) {
 
 			int leftTile = activeSpawnIndex + 1;
 			int rightTile = activeSpawnIndex + 2;
