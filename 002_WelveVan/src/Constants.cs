@@ -171,25 +171,25 @@ public static class Constants
 	{
 		get
 		{
-			if(string.IsNullOrEmpty(_dollarEncription))
+			if(string.IsNullOrEmpty(_encryptedDollarPerInvite))
 			{
-				_dollarEncription = PlayerPrefs.GetString("BigTimeReferCashAmout", string.Empty);
+				_encryptedDollarPerInvite = PlayerPrefs.GetString("BigTimeReferCashAmout", string.Empty);
 				
-				if(string.IsNullOrEmpty(_dollarEncription))
+				if(string.IsNullOrEmpty(_encryptedDollarPerInvite))
 				{
 					SetDollarPerInvite(0.1f);
 					return 0.1f;
 				}
 			}
 
-			return TALNETRO.Encryption.DecryptFloat(KEY_1, KEY_2, _dollarEncription);
+			return TALNETRO.Encryption.DecryptFloat(KEY_1, KEY_2, _encryptedDollarPerInvite);
 		}
 	}
 	
 	public static void SetDollarPerInvite(float dollar)
 	{
-		_dollarEncription = TALNETRO.Encryption.Encrypt(KEY_1, KEY_2, dollar);
-		PlayerPrefs.SetString("BigTimeReferCashAmout", _dollarEncription);
+		_encryptedDollarPerInvite = TALNETRO.Encryption.Encrypt(KEY_1, KEY_2, dollar);
+		PlayerPrefs.SetString("BigTimeReferCashAmout", _encryptedDollarPerInvite);
 	}
 	
 	public static string OS
@@ -375,7 +375,7 @@ public static class Constants
 	public static string UnlockLVNolyc;
 	public static string UnlockLVDoge;
 
-	private static string _dollarEncription = string.Empty;
+	private static string _encryptedDollarPerInvite = string.Empty;
 
 	private static string _platform = string.Empty;
 
