@@ -110,69 +110,69 @@ namespace n1969
 		/// </summary>
 		void SetupObstacle(Transform obs)
 		{
-			int switc;
+			int layoutIndex;
 			if (prevObstacle < 0)
 			{
-				switc = Random.Range(0, obs.childCount);
+				layoutIndex = Random.Range(0, obs.childCount);
 			}
 			else
 			{
 				// Picks from one fewer layout and shifts past the previous one, giving a uniform
 				// choice that excludes the previous layout; needs at least two children.
-				switc = Random.Range(0, obs.childCount-1);
-				if (switc >= prevObstacle)
-					switc ++;
+				layoutIndex = Random.Range(0, obs.childCount-1);
+				if (layoutIndex >= prevObstacle)
+					layoutIndex ++;
 			}
-			prevObstacle = switc;
+			prevObstacle = layoutIndex;
 			for (int i = 0; i < obs.childCount; i++)
 			{
-				if (i == switc)
+				if (i == layoutIndex)
 				{
-					Transform npc = obs.GetChild(i);
-					npc.gameObject.SetActive(true);
+					Transform layout = obs.GetChild(i);
+					layout.gameObject.SetActive(true);
 					// A pickup is placed only when the roll is below the pool size, so a pool of 3
 					// gives a 3 in 15 chance.
-					int tic = Random.Range(0, 15);
-					if (tic < pickups.Length)
+					int pickupIndex = Random.Range(0, 15);
+					if (pickupIndex < pickups.Length)
 					{
 						// Walks the pool from the rolled index to the first free slot; if every
 						// slot is in use, none is placed.
 						for (int j = 0; j < pickups.Length; j ++)
 						{
-							if (!pickups[tic].inUse)
+							if (!pickups[pickupIndex].inUse)
 							{
 								break;
 							}
 								
 							else
 							{
-								tic = (tic+1) % (pickups.Length);
+								pickupIndex = (pickupIndex+1) % (pickups.Length);
 							}
 						}
-						if (!pickups[tic].inUse)
+						if (!pickups[pickupIndex].inUse)
 						{
-							int tot = 0;
-							for (int j = 0; j < npc.childCount; j ++)
+							int locationCount = 0;
+							for (int j = 0; j < layout.childCount; j ++)
 							{
-								if (npc.GetChild(j).name == "Location")
+								if (layout.GetChild(j).name == "Location")
 								{
-									tot ++;
+									locationCount ++;
 								}
 							}
-							// If the layout has no "Location" children, tot is 0 and nothing is
+							// If the layout has no "Location" children, locationCount is 0 and nothing is
 							// placed.
-							int ran = Random.Range(0, tot);
-							for (int j = 0; j < npc.childCount; j ++)
+							int locationPick = Random.Range(0, locationCount);
+							for (int j = 0; j < layout.childCount; j ++)
 							{
-								if (npc.GetChild(j).name == "Location")
+								if (layout.GetChild(j).name == "Location")
 								{
-									if (ran == 0)
+									if (locationPick == 0)
 									{
-										pickups[tic].transform.position = npc.GetChild(j).position;
-										pickups[tic].Setup();
+										pickups[pickupIndex].transform.position = layout.GetChild(j).position;
+										pickups[pickupIndex].Setup();
 										break;
 									}
-									ran--;
+									locationPick--;
 								}
 							}
 									
