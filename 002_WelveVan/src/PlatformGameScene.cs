@@ -167,35 +167,35 @@ public class PlatformGameScene : Scene
 		// Each overlay is created once; the null checks make repeated StartPlaying calls reuse the
 		// existing instances.
 		if ((Constants.SINGLE_GAME_PLATFORM ? PlatformPanelManager.Instance.CheckTutorial() : SceneManager.Instance.CheckTutorial()) && this._fingerTutorial == null){
-			GameObject _fingerObj = Resources.Load("TALNETRO/UI/FingerTutorial",typeof(GameObject)) as GameObject;
-			GameObject _gFinger = GameObject.Instantiate(_fingerObj);
+			GameObject fingerPrefab = Resources.Load("TALNETRO/UI/FingerTutorial",typeof(GameObject)) as GameObject;
+			GameObject finger = GameObject.Instantiate(fingerPrefab);
 			// Local position and scale are reset after SetParent so the prefab sits at the canvas
 			// origin at unit size.
-			_gFinger.transform.SetParent(this._middleCanvas.transform);
-			_gFinger.transform.localPosition = Vector3.zero;
-			_gFinger.transform.localScale = Vector3.one;
-			this._fingerTutorial = _gFinger.GetComponent<FingerTutorial>();
+			finger.transform.SetParent(this._middleCanvas.transform);
+			finger.transform.localPosition = Vector3.zero;
+			finger.transform.localScale = Vector3.one;
+			this._fingerTutorial = finger.GetComponent<FingerTutorial>();
 		}
 		if (Constants.SINGLE_GAME_PLATFORM && PlatformPanelManager.Instance.currentAssetBundle != null)
 		{
 			AudioManager.Instance.bundle = PlatformPanelManager.Instance.currentAssetBundle;
 		}
 		if (this._ingameChallenge == null){
-			GameObject _chalObj = Resources.Load("TALNETRO/UI/ChallengeBar",typeof(GameObject)) as GameObject;
+			GameObject challengeBarPrefab = Resources.Load("TALNETRO/UI/ChallengeBar",typeof(GameObject)) as GameObject;
 			// Without the prefab a bare bar stands in, as the shell shows and hides it.
-			GameObject _gChal = _chalObj != null ? GameObject.Instantiate(_chalObj) : new GameObject("ChallengeBar", typeof(InGameChallenge));
-			_gChal.transform.SetParent(this._middleCanvas.transform);
-			_gChal.transform.localPosition = Vector3.zero;
-			_gChal.transform.localScale = Vector3.one;
-			this._ingameChallenge = _gChal.GetComponent<InGameChallenge>();
+			GameObject challengeBar = challengeBarPrefab != null ? GameObject.Instantiate(challengeBarPrefab) : new GameObject("ChallengeBar", typeof(InGameChallenge));
+			challengeBar.transform.SetParent(this._middleCanvas.transform);
+			challengeBar.transform.localPosition = Vector3.zero;
+			challengeBar.transform.localScale = Vector3.one;
+			this._ingameChallenge = challengeBar.GetComponent<InGameChallenge>();
 		}
 		if (this._ingameTutorialBar == null){
-			GameObject _chalObj = Resources.Load("TALNETRO/UI/TutorialBar",typeof(GameObject)) as GameObject;
-			GameObject _gChal = _chalObj != null ? GameObject.Instantiate(_chalObj) : new GameObject("TutorialBar", typeof(InGameTutorialBar));
-			_gChal.transform.SetParent(this._middleCanvas.transform);
-			_gChal.transform.localPosition = Vector3.zero;
-			_gChal.transform.localScale = Vector3.one;
-			this._ingameTutorialBar = _gChal.GetComponent<InGameTutorialBar>();
+			GameObject tutorialBarPrefab = Resources.Load("TALNETRO/UI/TutorialBar",typeof(GameObject)) as GameObject;
+			GameObject tutorialBar = tutorialBarPrefab != null ? GameObject.Instantiate(tutorialBarPrefab) : new GameObject("TutorialBar", typeof(InGameTutorialBar));
+			tutorialBar.transform.SetParent(this._middleCanvas.transform);
+			tutorialBar.transform.localPosition = Vector3.zero;
+			tutorialBar.transform.localScale = Vector3.one;
+			this._ingameTutorialBar = tutorialBar.GetComponent<InGameTutorialBar>();
 		}
 
 		if (this._title == null)
