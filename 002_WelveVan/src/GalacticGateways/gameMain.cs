@@ -9,7 +9,7 @@ namespace GalacticGateways
 	public class gameMain : MonoBehaviour
 	{
 		private movementController pc;
-		private sideScroller ss;
+		private sideScroller scroller;
 
 		private TextMesh scoreDisp;
 		/// <summary>
@@ -104,7 +104,7 @@ namespace GalacticGateways
 				AudioManager.PlayLoop("GG Splash BGM LOOP1", SoundType.MUSIC, 0.5f, false, 2.0f);
 			}
 			//get assets for the fly and forward roller mechanic
-			ss = GameObject.Find("Scroll Control").GetComponent<sideScroller>();
+			scroller = GameObject.Find("Scroll Control").GetComponent<sideScroller>();
 			pc = GameObject.Find("Player").GetComponent<movementController>();
 
 			scoreDisp = GameObject.Find("Score Display").GetComponent<TextMesh>();
@@ -134,7 +134,7 @@ namespace GalacticGateways
 
 			//reset transforms
 			transform.position = new Vector3(0, 0, transform.position.z);
-			ss.ResetScroll();
+			scroller.ResetScroll();
 			//sound
 			AudioManager.Play("GG Start Race", SoundType.SFX, 1, null, false, false, false, 2.0f, 2.0f, 1f);
         }
@@ -309,7 +309,7 @@ namespace GalacticGateways
 			pc.HandleMovement(moveAmt);
 			
 			//roll and move the sideviews
-			ss.ScrollAmount(moveAmt, transform.position.y);
+			scroller.ScrollAmount(moveAmt, transform.position.y);
 		}
 		#endregion
 	}

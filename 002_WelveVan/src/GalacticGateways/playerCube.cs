@@ -9,7 +9,7 @@ namespace GalacticGateways {
 public class playerCube : MonoBehaviour
 {
     gameMain gm;
-    movementController m;
+    movementController movement;
 
     Transform explosionParticleHolder;
     ParticleSystem[] explosionParticles = new ParticleSystem[11];
@@ -18,7 +18,7 @@ public class playerCube : MonoBehaviour
     SpriteRenderer childSprite;
 
     // Read from the movement controller, which ResetShip sets again for each run.
-    bool alive { get { return m.leftAlive && m.rightAlive; } }
+    bool alive { get { return movement.leftAlive && movement.rightAlive; } }
 
     AutoActiveParticle[] ticketExplosions = new AutoActiveParticle[2];
 
@@ -26,7 +26,7 @@ public class playerCube : MonoBehaviour
 
     void Awake() {
         gm = GameObject.Find("Main Camera").GetComponent<gameMain>();
-        m = GameObject.Find("Player").GetComponent<movementController>();
+        movement = GameObject.Find("Player").GetComponent<movementController>();
 
         Transform pTrail = transform.Find("Particle Trail");
         if (pTrail != null) {
@@ -60,15 +60,15 @@ public class playerCube : MonoBehaviour
     }
 
     /// <summary>
-    /// m.characterNum must lie within 0 to 10, since it indexes both the sprite and the trail
+    /// movement.characterNum must lie within 0 to 10, since it indexes both the sprite and the trail
     /// arrays.
     /// </summary>
     public void SetSprite(bool showing, bool particles = false) {
         if (showing) {
             for (int i = 0; i < 11; i++) {
-                if (i != m.characterNum) characterSprites[i].SetActive(false);
+                if (i != movement.characterNum) characterSprites[i].SetActive(false);
             }
-            characterSprites[m.characterNum].SetActive(true);
+            characterSprites[movement.characterNum].SetActive(true);
         }
         else {
             for (int i = 0; i < 11; i++) {
@@ -77,14 +77,14 @@ public class playerCube : MonoBehaviour
         }
         // Play is skipped while the trail is already playing, so calling this every frame does not
         // restart it.
-        if (particles && trailParticles[m.characterNum] != null) {
-            if (!trailParticles[m.characterNum].isPlaying) trailParticles[m.characterNum].Play();
+        if (particles && trailParticles[movement.characterNum] != null) {
+            if (!trailParticles[movement.characterNum].isPlaying) trailParticles[movement.characterNum].Play();
         }
     }
 
     public void SetParticleScale(float amt) {
         for (int i = 0; i < trailParticles.Length; i++) {
-            if (i == m.characterNum) {
+            if (i == movement.characterNum) {
                 trailParticles[i].gameObject.SetActive(true);
             } else {
                 trailParticles[i].gameObject.SetActive(false);
@@ -92,13 +92,13 @@ public class playerCube : MonoBehaviour
         }
         // startSize is written through the module struct, which forwards the change to the live
         // particle system.
-        ParticleSystem.MainModule mod = trailParticles[m.characterNum].main;
+        ParticleSystem.MainModule mod = trailParticles[movement.characterNum].main;
         mod.startSize = amt;
     }
 
     public void Explode() {
         AudioManager.Play("GG Explode");
-        trailParticles[m.characterNum].Stop();
+        trailParticles[movement.characterNum].Stop();
 
         // Uses the middle slot of the position history, which is the holder position from two
         // UpdateExpPosition calls ago.
@@ -124,7 +124,7 @@ public class playerCube : MonoBehaviour
         if (other.GetComponent<Collider>().name == "Asteroid_Middle_Large" || other.GetComponent<Collider>().name == "Asteroid_Middle_Small" || other.GetComponent<Collider>().name == "Asteroid_Side_Large") {
             // The alive check keeps a second asteroid hit from calling KillShip again.
             if (alive) {
-                m.KillShip();
+                movement.KillShip();
             }
         }
 

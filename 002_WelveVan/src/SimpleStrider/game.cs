@@ -33,7 +33,7 @@ namespace SimpleStrider
         /// <summary>
         /// Reference to the text in the scene that's the player's current score!
         /// </summary>
-        private TextMesh sd;
+        private TextMesh scoreText;
 
         /// <summary>
         /// The best score so far, updated whenever the game is reset.
@@ -86,7 +86,7 @@ namespace SimpleStrider
             ls = GetComponent<legSwitcher>();
             // Child lookups by name; the scoreboard must be a child called "New Text" and the
             // scenery an object called "Backgrounds".
-            sd = transform.Find("New Text").GetComponent<TextMesh>();
+            scoreText = transform.Find("New Text").GetComponent<TextMesh>();
             bs = GameObject.Find("Backgrounds").GetComponent<backgroundScroller>();
 
             // Remember where to go back to on reset.
@@ -461,7 +461,7 @@ namespace SimpleStrider
             transform.position = new Vector3(cameraLate.x, transform.position.y, transform.position.z);
 
             // Update the score display.
-            sd.text = string.Empty + score;
+            scoreText.text = string.Empty + score;
         }
     }
 }

@@ -9,7 +9,7 @@ namespace WelveVan
     /// </summary>
     public class newBreakable : MonoBehaviour
     {
-        newGameControl ng;
+        newGameControl gameControl;
 
         Mesh mesh;
 
@@ -21,7 +21,7 @@ namespace WelveVan
         // Start is called before the first frame update
         void Start()
         {
-            ng = GameObject.Find("Main Camera").GetComponent<newGameControl>();
+            gameControl = GameObject.Find("Main Camera").GetComponent<newGameControl>();
 
             mesh = GetComponent<MeshFilter>().sharedMesh;
             _meshRenderer = GetComponent<MeshRenderer>();
@@ -230,7 +230,7 @@ namespace WelveVan
                 gameObject.SetActive(false);
                 if (hostile)
                 {
-                    ng.SmashedHostileTile();
+                    gameControl.SmashedHostileTile();
                 }
                 else
                 {
@@ -238,11 +238,11 @@ namespace WelveVan
                     // other non-hostile tiles are normal hits.
                     if(ticketValue > 0)
                     {
-                        ng.SmashedTicketTile(ticketValue, transform.position);
+                        gameControl.SmashedTicketTile(ticketValue, transform.position);
                     }
                     else
                     {
-                        ng.SmashedTile();
+                        gameControl.SmashedTile();
                     }
 
                 }

@@ -10,7 +10,7 @@ namespace WelveVan
     {
         GameObject[] panels;
         track[] tracks;
-        newGameControl ng;
+        newGameControl gameControl;
 
         void Awake()
         {
@@ -27,7 +27,7 @@ namespace WelveVan
 
         void Start()
         {
-            ng = GameObject.Find("Main Camera").GetComponent<newGameControl>();
+            gameControl = GameObject.Find("Main Camera").GetComponent<newGameControl>();
         }
 
         public void PrepareStation()
@@ -109,18 +109,18 @@ namespace WelveVan
                     // it.
                     if (panels[i].GetComponent<trackMover>().AdvanceAmount(Time.deltaTime*5.0f*newGameControl.speedFactor))
                     {
-                        if (TALNETRO.SceneManager.Instance.CheckTutorial() && (ng.paused == false))
+                        if (TALNETRO.SceneManager.Instance.CheckTutorial() && (gameControl.paused == false))
                         {
                             // In the tutorial, gameplay pauses once the panel drops to a height of
                             // 12 or lower. Throwing is allowed during the pause except on step 1,
                             // where Update waits for a click.
                             if (panels[i].transform.position.y <= 12.0f)
                             {
-                                ng.paused = true;
+                                gameControl.paused = true;
                                 if (TALNETRO.SceneManager.Instance.tutorialStep == 1)
-                                    ng.SetThrowable(false);
+                                    gameControl.SetThrowable(false);
                                 else
-                                    ng.SetThrowable(true);
+                                    gameControl.SetThrowable(true);
                                 TALNETRO.SceneManager.Instance.ShowInGameTutorial(false);
                                 // Stops the loop so the remaining panels do not move on this
                                 // frame.

@@ -22,7 +22,7 @@ namespace ZigZag{
 
 		private float scoreCD = 1f;
 
-		private TextMesh scoreD;
+		private TextMesh scoreText;
 
 		private Vector3 startPos;
 
@@ -85,7 +85,7 @@ namespace ZigZag{
 			player = GameObject.Find ("Player").GetComponent<playerMover> ();
 			pathGen = GameObject.Find ("PathGenerator").GetComponent<pathGenerator> ();
 			_score.EncryptedVariable = "" + 0;
-			scoreD = GameObject.Find ("ScoreDisp").GetComponent<TextMesh>();
+			scoreText = GameObject.Find ("ScoreDisp").GetComponent<TextMesh>();
 
 			if(!AudioManager.IsPlaying("GG Splash BGM LOOP1",SoundType.MUSIC)){
 				AudioManager.StopSoundOfType(SoundType.MUSIC);
@@ -137,7 +137,7 @@ namespace ZigZag{
 			TALNETRO.GamePlayTracker.Instance.StartTrackinNewGame ();
 
 			_score.EncryptedVariable = "" + 0;
-			scoreD.text = "0";
+			scoreText.text = "0";
 			paused = false;
 			pathGen.updating = true;
 			player.ResetPlayer ();
@@ -168,7 +168,7 @@ namespace ZigZag{
 				//Add a Ticket!
 				GameObject.Find ("TPH Tracker").GetComponent<tphTracker>().AddTicketsToTracker(1);
 				_score.EncryptedVariable = "" + (_score.GetDecryptedInt + 1);
-				scoreD.text = "" + _score.GetDecryptedInt;
+				scoreText.text = "" + _score.GetDecryptedInt;
 				scoreCD += 1f;
 			}
 		}
