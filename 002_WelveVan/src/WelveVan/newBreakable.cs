@@ -27,13 +27,13 @@ namespace WelveVan
             _meshRenderer = GetComponent<MeshRenderer>();
         }
 
-        public void SetValues(Material[] mats, bool h, int tv)
+        public void SetValues(Material[] mats, bool isHostile, int tileTicketValue)
         {
             // Assigning .materials creates instance copies on this renderer; the pieces later copy
             // these materials.
             GetComponent<MeshRenderer>().materials = mats;
-            hostile = h;
-            ticketValue = tv;
+            hostile = isHostile;
+            ticketValue = tileTicketValue;
         }
 
         /// <summary>
