@@ -677,18 +677,18 @@ public class PlatformPanelManager : MonoBehaviour {
             }
             string creditEvent = string.Empty;
 
-            long score2 = 0;
+            long challengeScore = 0;
             // Game2048 is judged on the highest tile reached, passed in as highestPuzzleSolved,
             // not on the queued score. Its thresholds run 512 to 8192.
             if (gameInfo.Id == GameId.Game2048) {
-                score2 = highestPuzzleSolved;
+                challengeScore = highestPuzzleSolved;
             } else {
-                score2 = score;
+                challengeScore = score;
             }
 
             // On success the game must map to a credit event key. Unmapped games fall to the
             // default case and go straight to the leaderboard with no credit.
-            if (_challenges != null && score2 >= challengeNum) {
+            if (_challenges != null && challengeScore >= challengeNum) {
                 switch (gameInfo.Id) {
                     case GameId.BeamingBoxes:
                         creditEvent = "CrazyCrane-Challenge";
