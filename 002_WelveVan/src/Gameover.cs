@@ -165,13 +165,13 @@ public class Gameover : Panel
                     // Games whose id contains "slot" add to draw points but not to lifetime
                     // points.
                     if(PlatformPanelManager.Instance.gameInfo != null && PlatformPanelManager.Instance.gameInfo.Id.ToString().ToLower().IndexOf("slot") == -1) {
-                        long points2 = Encryption.DecryptLong ("<data-key-1>", "<data-key-2>", PlayerProfile.LifeTimePoints) + scoreBoard.totalTickets;
-				        PlayerProfile.LifeTimePoints = Encryption.Encrypt ("<data-key-1>", "<data-key-2>", points2);
+                        long lifeTimePoints = Encryption.DecryptLong ("<data-key-1>", "<data-key-2>", PlayerProfile.LifeTimePoints) + scoreBoard.totalTickets;
+				        PlayerProfile.LifeTimePoints = Encryption.Encrypt ("<data-key-1>", "<data-key-2>", lifeTimePoints);
                     }
                 } else {
                     if(SceneManager.Instance.gameInfo != null && SceneManager.Instance.gameInfo.Id.ToString().ToLower().IndexOf("slot") == -1) {
-                        long points2 = Encryption.DecryptLong ("<data-key-1>", "<data-key-2>", PlayerProfile.LifeTimePoints) + scoreBoard.totalTickets;
-				        PlayerProfile.LifeTimePoints = Encryption.Encrypt ("<data-key-1>", "<data-key-2>", points2);
+                        long lifeTimePoints = Encryption.DecryptLong ("<data-key-1>", "<data-key-2>", PlayerProfile.LifeTimePoints) + scoreBoard.totalTickets;
+				        PlayerProfile.LifeTimePoints = Encryption.Encrypt ("<data-key-1>", "<data-key-2>", lifeTimePoints);
                     }
                 }
 				// Update Offline data
