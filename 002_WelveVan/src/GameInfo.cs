@@ -528,6 +528,4 @@ public class GameInfo : ISerializable
 
         return result;
     }
-
-    static Dictionary<string, int> np;
 }

@@ -8,8 +8,6 @@ using TALNETRO;
 /// </summary>
 public class MainScene : Scene
 {
-	private static Action<string> ur = null;
-
 	protected override void CheckConnection (bool isConnect, REST rest)
 	{
 		if (PanelManager.Instance.type != PANEL.NONE){

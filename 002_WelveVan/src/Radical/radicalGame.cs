@@ -28,7 +28,6 @@ namespace Radical
 	    private BlurOptimizedCamera _blurCamera;
 
 		public bool paused = true;
-	    private static OnDonePlaying lb;
 
         private void Awake()
         {
