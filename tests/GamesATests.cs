@@ -135,6 +135,20 @@ public class GamesATests : EngineTest
 		bird.SendMessage("OnTriggerEnter2D", spike);
 		StandInPlayer.RunSeconds(1.1f);
 		AssertGameOver("GustyGrove", "GustyGrove-HitWall", 2);
+
+		// The next round rebuilds the stalks: each side counts the thorns and balls it now holds.
+		shell.Restart();
+		GustyGrove.main game = cam.GetComponent<GustyGrove.main>();
+		System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+		int[] spikes = (int[])typeof(GustyGrove.main).GetField("activeSpikes", flags).GetValue(game);
+		int[] balls = (int[])typeof(GustyGrove.main).GetField("activeFruit", flags).GetValue(game);
+		string[] sides = { "Left Stalk", "Right Stalk" };
+		for (int side = 0; side < 2; side++)
+		{
+			Transform[] held = GameObject.Find(sides[side]).GetComponentsInChildren<Transform>();
+			Assert.Equal(held.Count(t => t.name == "Stalk_With_Thorn"), spikes[side]);
+			Assert.Equal(held.Count(t => t.name == "Thorn_Ball"), balls[side]);
+		}
 	}
 
 	/// <summary>

@@ -354,4 +354,30 @@ public class GamesCTests : EngineTest
 		Assert.Equal("" + final, score.text);
 		AssertGameOver("RoverRanger", "RoverRanger-ScoreEvent", final);
 	}
+
+	/// <summary>How far a pursuer let go at height 100 falls in half a second at this frame step.</summary>
+	static float PursuerDrop(float frameStep)
+	{
+		StandInPlayer.FrameStep = frameStep;
+		Transform cop = Make("Cop", null).transform;
+		cop.position = Vector3.up * 100f;
+		cop.gameObject.AddComponent<RoverRanger.copMover>();
+		// Its first frame takes on the rover's lane.
+		StandInPlayer.Step();
+		float start = cop.position.y;
+		StandInPlayer.RunSeconds(0.5f);
+		return start - cop.position.y;
+	}
+
+	[Fact]
+	public void RoverRangerPursuerFallsAsFarAtAnyFrameRate()
+	{
+		SceneManager shell = InGame(GameId.RoverRanger);
+		RoverRangerScene();
+		StandInPlayer.Step();
+		shell.Restart();
+		float drop = PursuerDrop(1f / 60f);
+		Assert.True(drop > 1f);
+		Assert.Equal(drop, PursuerDrop(1f / 30f), 0.1f * drop);
+	}
 }

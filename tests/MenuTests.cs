@@ -81,9 +81,19 @@ public class MenuTests : EngineTest
 
 			// The game's level holds its MidgroundCanvas; the loading ends in the first round,
 			// with the loader down and the bars ready.
+			// Its foreground overlay holds the fade image over a hidden icon.
 			GameObject canvas = GameoverPanel().transform.parent.gameObject;
+			GameObject overlay = Obj("MiniGameForegroundPanel");
+			Image fade = Child(overlay, "GameForegroundFade", typeof(Image), typeof(GameFadeAnimation)).GetComponent<Image>();
+			Child(fade.gameObject, "Icon", typeof(Image)).GetComponent<Image>().color = new Color(1f, 1f, 1f, 0f);
 			Assert.True(StandInPlayer.RunUntil(() => rounds == 1, 10));
 			Assert.False(ForegroundManager.Instance.isLoading);
+
+			// Play clears the overlay by a step a frame, then puts it away.
+			StandInPlayer.Run(10);
+			Assert.True(overlay.activeSelf);
+			Assert.True(StandInPlayer.RunUntil(() => !overlay.activeSelf, 30));
+			Assert.Equal(0f, fade.color.a);
 
 			// A game's challenge bar holds the round until its button lets it go.
 			shell.ShowInGameChallenge();

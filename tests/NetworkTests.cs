@@ -112,6 +112,7 @@ public class NetworkTests : EngineTest
 		});
 		Assert.Equal(userId, PlayerPrefs.GetString("BigTimeUserID", ""));
 		Assert.Equal(email, PlayerPrefs.GetString("BigTimeEmail", ""));
+		Assert.NotEqual("secret", PlayerPrefs.GetString("BigTimePassword", "secret"));
 		Assert.Equal(LOGIN_TYPE.EMAIL, LoginManager.Instance.loginType);
 
 		// A wrong password: the failure popup; its button clears the session back to the email login.
@@ -129,6 +130,11 @@ public class NetworkTests : EngineTest
 
 		loggedIn = false;
 		login(() => LoginManager.Instance.LoginUser(LOGIN_TYPE.EMAIL, new EmailInfo { email = email, password = "secret" }, false));
+		Assert.Equal(userId, PlayerPrefs.GetString("BigTimeUserID", ""));
+
+		// The saved email session logs in again by itself.
+		loggedIn = false;
+		login(() => LoginManager.Instance.LoginUser(LOGIN_TYPE.EMAIL, null, false));
 		Assert.Equal(userId, PlayerPrefs.GetString("BigTimeUserID", ""));
 	}
 

@@ -71,7 +71,7 @@ public class GameFadeAnimation : MonoBehaviour
 					{
 						if (!_instant) 
 						{
-							temp.SetAlpha (temp.color.a - _deltaAlphaInterval);
+							temp.SetAlpha (Mathf.Max (temp.color.a - _deltaAlphaInterval, _targetAlphaValue));
 						}
 						else
 						{
@@ -88,7 +88,7 @@ public class GameFadeAnimation : MonoBehaviour
 					{
 						if (!_instant) 
 						{
-							temp.SetAlpha (temp.color.a + _deltaAlphaInterval);
+							temp.SetAlpha (Mathf.Min (temp.color.a + _deltaAlphaInterval, _targetAlphaValue));
 						}
 						else
 						{
@@ -101,6 +101,10 @@ public class GameFadeAnimation : MonoBehaviour
 						}
 					}
 				}
+				else
+				{
+					checkCount++;
+				}
 			}
 			
 			Image[] tempArray = gameObject.GetComponentsInChildren<Image> ();
@@ -109,13 +113,19 @@ public class GameFadeAnimation : MonoBehaviour
 			{
 				count++;
 
+				// The children include this object's own Image, which is stepped and counted above.
+				if (image == temp)
+				{
+					continue;
+				}
+
 				if (image.color.a != _targetAlphaValue) 
 				{
 					if (image.color.a > _targetAlphaValue) 
 					{
 						if (!_instant) 
 						{
-							image.SetAlpha (image.color.a - _deltaAlphaInterval);
+							image.SetAlpha (Mathf.Max (image.color.a - _deltaAlphaInterval, _targetAlphaValue));
 						}
 						else
 						{
@@ -132,7 +142,7 @@ public class GameFadeAnimation : MonoBehaviour
 					{
 						if (!_instant) 
 						{
-							image.SetAlpha (image.color.a + _deltaAlphaInterval);
+							image.SetAlpha (Mathf.Min (image.color.a + _deltaAlphaInterval, _targetAlphaValue));
 						}
 						else
 						{
@@ -144,6 +154,10 @@ public class GameFadeAnimation : MonoBehaviour
 							checkCount++;
 						}
 					}
+				}
+				else
+				{
+					checkCount++;
 				}
 			}
 

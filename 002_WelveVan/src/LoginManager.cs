@@ -89,7 +89,7 @@ public class LoginManager
 				if (string.IsNullOrEmpty(email))
 				{
 					email = PlayerPrefs.GetString("BigTimeEmail", string.Empty);
-					password = PlayerPrefs.GetString("BigTimePassword", string.Empty);
+					password = TALNETRO.Encryption.Decrypt("ENCRYPTION_KEY_PLACEHOLDER", "ENCRYPTION_SALT_PLACEHOLDER", PlayerPrefs.GetString("BigTimePassword", string.Empty));
 				}
 				NetworkCommunication.Instance.LoginWithEmail(email, password, fromCache);
 				break;

@@ -1802,7 +1802,7 @@ public class NetworkCommunication
                     LoginManager.Instance.loginType = LOGIN_TYPE.EMAIL;
                 }
                 PlayerPrefs.SetString("BigTimeEmail", _email);
-                PlayerPrefs.SetString("BigTimePassword", _password);
+                PlayerPrefs.SetString("BigTimePassword", TALNETRO.Encryption.Encrypt("ENCRYPTION_KEY_PLACEHOLDER", "ENCRYPTION_SALT_PLACEHOLDER", _password));
                 PlayerPrefs.SetInt("BigTimeFacebookUser", 0);
                 PlayerPrefs.SetInt("BigTimeGuestUser", 0);
             }

@@ -512,7 +512,7 @@ namespace GustyGrove
 
         /// <summary>
         /// Puts roof, floor, ticket, wind and launched balls back to their start state. Walls are
-        /// rebuilt only after the first run, and the per-side counters are zeroed after that
+        /// rebuilt only after the first run, and the per-side counters are zeroed before that
         /// rebuild because SetupWallPiece increments them.
         /// </summary>
         public void RestartGame()
@@ -550,14 +550,14 @@ namespace GustyGrove
             }
             else
             {
-                for (int x = 0; x < 11; x++)
-                {
-                    SetupWallPiece(x, true);
-                }
                 activeSpikes[0] = 0;
                 activeSpikes[1] = 0;
                 activeFruit[0] = 0;
                 activeFruit[1] = 0;
+                for (int x = 0; x < 11; x++)
+                {
+                    SetupWallPiece(x, true);
+                }
             }
             paused = false;
         }

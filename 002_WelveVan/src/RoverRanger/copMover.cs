@@ -37,10 +37,11 @@ namespace RoverRanger
 				}
 
 				// Gravity scales with the wheel's animation speed, so falls get faster as the
-				// wheel speeds up.
+				// wheel speeds up. yVelocity is the fall per thirtieth of a second (the engine's
+				// default frame rate on mobile), so the fall takes the same time at any frame rate.
 				yVelocity -= Time.deltaTime * 0.5f * w.GetAnimationSpeed();
 
-				float desiredHeight = transform.position.y + yVelocity;
+				float desiredHeight = transform.position.y + yVelocity * Time.deltaTime * 30f;
 
 				if (desiredHeight <= w.GetFloorHeight(prevPos, true))
 				{
@@ -85,7 +86,7 @@ namespace RoverRanger
 
 					yVelocity -= Time.deltaTime * 0.5f * w.GetAnimationSpeed();
 
-					float desiredHeight = transform.position.y + yVelocity;
+					float desiredHeight = transform.position.y + yVelocity * Time.deltaTime * 30f;
 
 					if (desiredHeight <= w.GetFloorHeight(rover.currentPos, true))
 					{
@@ -118,7 +119,7 @@ namespace RoverRanger
 
 						yVelocity -= Time.deltaTime * 0.5f * w.GetAnimationSpeed();
 
-						float desiredHeight = transform.position.y + yVelocity;
+						float desiredHeight = transform.position.y + yVelocity * Time.deltaTime * 30f;
 
 						if (desiredHeight <= w.GetFloorHeight(prevPos, true))
 						{
