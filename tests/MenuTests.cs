@@ -79,9 +79,9 @@ public class MenuTests : EngineTest
 			Assert.True(StandInPlayer.RunUntil(() => shell.currentScene == SCENE.GAME, 60));
 			Assert.Same(shell.gamesToLoad[0], shell.gameInfo);
 
-			// The game's level holds its MidgroundCanvas; the loading ends in the first round,
-			// with the loader down and the bars ready.
-			// Its foreground overlay holds the fade image over a hidden icon.
+			// The game's level holds its MidgroundCanvas and its foreground overlay (the fade image
+			// over a hidden icon); the loading ends in the first round, with the loader down and the
+			// bars ready.
 			GameObject canvas = GameoverPanel().transform.parent.gameObject;
 			GameObject overlay = Obj("MiniGameForegroundPanel");
 			Image fade = Child(overlay, "GameForegroundFade", typeof(Image), typeof(GameFadeAnimation)).GetComponent<Image>();

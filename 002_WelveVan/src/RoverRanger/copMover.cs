@@ -4,6 +4,12 @@ namespace RoverRanger
 {
 	public class copMover : MonoBehaviour
 	{
+		/// <summary>
+		/// yVelocity is the fall per frame at this rate (the engine's default frame rate on mobile);
+		/// scaling each step by deltaTime times it makes the fall take the same time at any frame rate.
+		/// </summary>
+		const float kTunedFrameRate = 30f;
+
 		wheelOfInsanity w;
 		movementController rover;
 		float yVelocity = 0;
@@ -37,11 +43,10 @@ namespace RoverRanger
 				}
 
 				// Gravity scales with the wheel's animation speed, so falls get faster as the
-				// wheel speeds up. yVelocity is the fall per thirtieth of a second (the engine's
-				// default frame rate on mobile), so the fall takes the same time at any frame rate.
+				// wheel speeds up.
 				yVelocity -= Time.deltaTime * 0.5f * w.GetAnimationSpeed();
 
-				float desiredHeight = transform.position.y + yVelocity * Time.deltaTime * 30f;
+				float desiredHeight = transform.position.y + yVelocity * Time.deltaTime * kTunedFrameRate;
 
 				if (desiredHeight <= w.GetFloorHeight(prevPos, true))
 				{
@@ -86,7 +91,7 @@ namespace RoverRanger
 
 					yVelocity -= Time.deltaTime * 0.5f * w.GetAnimationSpeed();
 
-					float desiredHeight = transform.position.y + yVelocity * Time.deltaTime * 30f;
+					float desiredHeight = transform.position.y + yVelocity * Time.deltaTime * kTunedFrameRate;
 
 					if (desiredHeight <= w.GetFloorHeight(rover.currentPos, true))
 					{
@@ -119,7 +124,7 @@ namespace RoverRanger
 
 						yVelocity -= Time.deltaTime * 0.5f * w.GetAnimationSpeed();
 
-						float desiredHeight = transform.position.y + yVelocity * Time.deltaTime * 30f;
+						float desiredHeight = transform.position.y + yVelocity * Time.deltaTime * kTunedFrameRate;
 
 						if (desiredHeight <= w.GetFloorHeight(prevPos, true))
 						{
